@@ -1,0 +1,60 @@
+using UnityEngine;
+
+namespace Pelsara.Galaga.Gameplay.Effect
+{
+	/// <summary>
+	/// Plays every clip whose name ends with a given suffix on all child Animation components,
+	/// including inactive ones.
+	/// </summary>
+	public class PlayAnimation : MonoBehaviour
+	{
+	#region Internal_Visual_Logic
+		private Animation [] Animations
+		{
+			get
+			{
+				return GetComponentsInChildren<Animation>(true);
+			}
+		}
+	
+		/// <summary>
+		/// Returns the length of the longest matched clip, or 0 when nothing matches.
+		/// </summary>
+		public float PlayAndReturnClipLength (string clipName, float blendTime)
+		{
+			Animation [] targets = Animations;
+			float totalTime = 0.0f;
+			foreach (Animation target in targets)
+			{
+				foreach (AnimationState test in target)
+				{
+					if (test.name.EndsWith(clipName))
+					{
+						Play (target, test, blendTime);
+						float testLength = test.length;
+						if (totalTime < testLength)
+						{
+							totalTime = testLength;
+						}
+					}
+				}
+			}
+			return totalTime;
+		}
+		
+		private void Play (Animation animation, AnimationState state, float blendTime)
+		{
+			// Blend times under 0.01 seconds are treated as no blend and the clip plays at once.
+			if (blendTime < 0.01f)
+			{
+				animation.Play (state.name);
+			}
+			else
+			{
+				animation.CrossFade (state.name, blendTime);
+			}
+		}
+
+		#endregion
+	}
+}

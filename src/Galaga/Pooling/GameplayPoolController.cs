@@ -1,0 +1,11 @@
+namespace Pelsara.Galaga.Pooling
+{
+    /// <summary>
+    /// Pool controller keyed by GameplayPoolType; all behaviour comes from BasePoolController.
+    /// </summary>
+    public class GameplayPoolController 
+        : BasePoolController<GameplayPoolData, GameplayPoolType>
+    {
+
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelsara.Galaga.StateMachine.Play
+{
+    /// <summary>
+    /// Ends the intro.
+    /// </summary>
+    public class IntroCompletePlayTransition : PlayTransition
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Pelsara.Galaga.StateMachine.Play
+{
+    /// <summary>
+    /// Leads to hyperspace.
+    /// </summary>
+    public class ToHyperspacePlayTransition : PlayTransition
+    {
+    }
+}

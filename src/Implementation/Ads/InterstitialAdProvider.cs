@@ -1,0 +1,22 @@
+namespace Pelsara.Implementation.Ads
+{
+    /// <summary>
+    /// Common contract for interstitial ad back ends, so callers do not depend on a specific SDK.
+    /// </summary>
+    public abstract class InterstitialAdProvider
+    {
+        public delegate void VoideDelegate();
+
+        public abstract event VoideDelegate OnInterstitialCloseEvent;
+
+        public abstract void Initialize();
+
+        public abstract void ShowInterstitial();
+
+        public abstract bool IsInterstitialAvailable();
+
+        public abstract bool CanDisplayInterstitial();
+
+        public abstract void ResetAdShowTime();
+    }
+}
