@@ -4,10 +4,8 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Data;
 using Pelsara.Galaga.Gameplay;
 using Pelsara.Galaga.Gameplay.Ship.Player;
-using Pelsara.Galaga.ServiceLocator;
 using Pelsara.Galaga.StateMachine.Game;
 using Pelsara.Galaga.StateMachine.Play;
-using Pelsara.Galaga.StateMachine.Transition;
 using UnityEngine;
 using UnityEngine.Audio;
 

@@ -11,7 +11,6 @@ using Pelsara.Galaga.Gameplay.Input;
 using Pelsara.Galaga.Gameplay.Score;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Localization;
-using Pelsara.Galaga.Gameplay.Currency;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Metagame.Currency;
 using Pelsara.Galaga.Metagame.Missions;

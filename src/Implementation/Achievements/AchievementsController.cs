@@ -11,7 +11,6 @@ using Pelsara.Galaga.Gameplay.Ship.Enemy;
 using Pelsara.Galaga.Gameplay.Ship.Player;
 using Pelsara.Galaga.StateMachine.Game;
 using Pelsara.Galaga.StateMachine.Play;
-using Pelsara.Galaga.StateMachine.Transition;
 using Pelsara.Implementation.GameActivities;
 using Pelsara.Implementation.Social;
 using UnityEngine;

@@ -7,7 +7,7 @@ namespace Pelsara.Implementation.Ads
     using Galaga.Gameplay.Score;
     using Galaga.UI;
     using InAppPurchases;
-    using InAppPurchases.Products;
+    using static Pelsara.Implementation.InAppPurchases.Products;
     using UnityEngine;
     using Achievements;
 

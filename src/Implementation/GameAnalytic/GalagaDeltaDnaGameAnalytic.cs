@@ -15,10 +15,9 @@ namespace Pelsara.Implementation.GameAnalytic
     using Galaga.UI;
     using Galaga.UI.Screens;
     using InAppPurchases;
-    using InAppPurchases.Products;
+    using static Pelsara.Implementation.InAppPurchases.Products;
     using Prime31;
     using Social;
-    using StateMachine.Transition;
     using UnityEngine;
     using Galaga.Warping;
 

@@ -5,7 +5,6 @@ using Pelsara.Framework.Routines;
 using Pelsara.Galaga.Data.Ability;
 using Pelsara.Galaga.Extensions;
 using Pelsara.Galaga.Gameplay.Damage;
-using Pelsara.Galaga.Gameplay.StateMachine;
 using Pelsara.Galaga.Pooling;
 using UnityEngine;
 using UnityEngine.Assertions;

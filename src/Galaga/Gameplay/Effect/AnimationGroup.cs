@@ -14,7 +14,7 @@ namespace Pelsara.Galaga.Gameplay.Effect
 		/// <summary>
 		/// Returns 0 when the list is empty or every length is 0 or less.
 		/// </summary>
-		public float PlayAndReturnMaxClipLength(string clipName, float blendTime)
+		public float PlayAndReturnMaxClipLength(string clipName, float blendTime = 0f)
 		{
 			float maxTime = 0.0f;
 			float time = 0.0f;

@@ -20,7 +20,7 @@ namespace Pelsara.Galaga.Gameplay.Effect
 		/// <summary>
 		/// Returns the length of the longest matched clip, or 0 when nothing matches.
 		/// </summary>
-		public float PlayAndReturnClipLength (string clipName, float blendTime)
+		public float PlayAndReturnClipLength (string clipName, float blendTime = 0f)
 		{
 			Animation [] targets = Animations;
 			float totalTime = 0.0f;

@@ -20,7 +20,7 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
     /// </summary>
     public class AttackController {
         private Grid grid = null;
-        private GridDifficultyConfig gridDifficulty = null;
+        private GridDifficultyConfig gridDifficulty;
         private ServiceReference<GameplayController> gameplayService;
         private ServiceReference<IAudioService> audioService;
 

@@ -26,7 +26,7 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
         [HideInInspector]
         [SerializeField]
         private GridSlot[] slots = default;
-        private GridDifficultyConfig currentGridDifficulty = null;
+        private GridDifficultyConfig currentGridDifficulty;
         private AttackController attackController = null;
         private GridStageConfig gridStageConfig = null;
 

@@ -10,7 +10,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
 using Pelsara.Galaga.Data;
 using Pelsara.Galaga.Extensions;
-using Pelsara.Galaga.StateMachine.Transition;
 using UnityEngine.Serialization;
 
 namespace Pelsara.Galaga.Gameplay.GridSystem

@@ -1,7 +1,7 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Metagame.Currency;
 using Pelsara.Implementation.InAppPurchases;
-using Pelsara.Implementation.InAppPurchases.Products;
+using static Pelsara.Implementation.InAppPurchases.Products;
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -6,7 +6,7 @@ using Pelsara.Galaga.Metagame.Missions;
 using Pelsara.Galaga.Gameplay.Ship.Player;
 using Pelsara.Galaga.Warping;
 using Pelsara.Implementation.InAppPurchases;
-using Pelsara.Implementation.InAppPurchases.Products;
+using static Pelsara.Implementation.InAppPurchases.Products;
 using Pelsara.Implementation.Level;
 using Pelsara.Implementation.Social;
 using UnityEngine;

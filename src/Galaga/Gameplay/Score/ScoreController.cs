@@ -2,7 +2,6 @@ using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Data;
 using Pelsara.Galaga.Gameplay.Bullet;
-using Pelsara.Galaga.Gameplay.Enemy.Enemy.LocationBasedBehaviour;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;

@@ -4,7 +4,6 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Utility;
 using Pelsara.Galaga.Data;
 using Pelsara.Galaga.Gameplay.Bullet;
-using Pelsara.Galaga.Gameplay.Enemy.Enemy.LocationBasedBehaviour;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;

@@ -2,7 +2,6 @@ using Pelsara.Galaga.Gameplay;
 using Pelsara.Galaga.Gameplay.Pickups;
 using UnityEngine;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Galaga.Gameplay.Player;
 
 namespace Pelsara.Galaga.Metagame.Currency
 {

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using DeltaDNA;
 using DG.Tweening;
 using Pelsara.Framework.Core.PFSM;
 using Pelsara.Framework.Core.ServiceLocator;
@@ -26,6 +25,7 @@ using UnityEngine.UI;
 
 namespace Pelsara.Galaga.UI.Screens
 {
+    using DeltaDNA;
     /// <summary>
     /// Settings screen: sound, music and notification toggles stored in PlayerPrefs, plus language,
     /// credits, social logout, purchase restore and external links, each recorded in analytics.

@@ -13,10 +13,10 @@ using Pelsara.Implementation.GameAnalytic;
 using System;
 using UnityEngine;
 using UnityEngine.UI;
-using DeltaDNA;
 
 namespace Pelsara.Galaga.UI.Screens
 {
+    using DeltaDNA;
     /// <summary>
     ///		Represent a single sub ability (lets pretend for now, that one player ship has two upgradeable abilities.)
     /// that can be upgraded in the ui.

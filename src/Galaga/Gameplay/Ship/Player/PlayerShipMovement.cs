@@ -142,7 +142,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
                 return;
             }
 
-            Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+            Ray ray = Camera.main.ScreenPointToRay(UnityEngine.Input.mousePosition);
             // The plane is y = 0. If the ray runs parallel to it, distance comes back 0 and the
             // point falls back to the ray origin.
             inputXZPlane.Raycast(ray, out var distance);

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DeltaDNA;
 using DG.Tweening;
 using Pelsara.Framework;
 using Pelsara.Framework.Core.ServiceLocator;
@@ -16,6 +15,7 @@ using UnityEngine.UI;
 
 namespace Pelsara.Galaga.UI.Screens.ShipSelect
 {
+    using DeltaDNA;
     /// <summary>
     /// Ship carousel. Items sit SHIP_GRID_SPACING apart, the root slides by whole spacings, and
     /// items that pass half a row away from the root's original position wrap to the other end.

@@ -5,10 +5,10 @@ using Pelsara.Galaga.Gameplay.Abilities;
 using UnityEngine;
 using UnityEngine.UI;
 using Pelsara.Implementation.GameAnalytic;
-using DeltaDNA;
 
 namespace Pelsara.Galaga.UI.Screens.ShipSelect
 {
+    using DeltaDNA;
     /// <summary>
     ///     View controller for a playership ability.
     ///     responsible for rendering a playership ability button and handle user interaction over the button.

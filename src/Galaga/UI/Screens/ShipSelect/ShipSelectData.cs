@@ -9,15 +9,15 @@ using Pelsara.Galaga.Gameplay.Abilities;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Implementation.InAppPurchases;
-using Pelsara.Implementation.InAppPurchases.Products;
+using static Pelsara.Implementation.InAppPurchases.Products;
 using UnityEngine;
 using UnityEngine.Serialization;
 using UnityEngine.UI;
-using DeltaDNA;
 using Pelsara.Implementation.GameAnalytic;
 
 namespace Pelsara.Galaga.UI.Screens.ShipSelect
 {
+    using DeltaDNA;
     /// <summary>
     ///     Visual and interaction control for a playership element. This component is responsible for displaying and setting up
     ///     assets for the playership shown, AND earning, saving, updating, selecting, unlocking etc. a playership.

@@ -1,0 +1,161 @@
+// Stand-in for the Facebook SDK for Unity's Facebook.Unity.FB: there is no network. Init succeeds at once, and so does
+// every login, for one local user (all permissions asked for are granted) who has no friends. The Graph API calls the
+// game makes are answered at once from local state: GET /me (id, name, gender, location, birthday; "fields" picks),
+// GET /me/friends (empty), POST /me/scores (needs publish_actions; keeps the score), DELETE /me/scores and
+// GET /app/scores (the local user's posted score, if any). Everything is forgotten on StandIn.Engine.Reset.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace Facebook.Unity
+{
+    public static class FB
+    {
+        private const string LocalUserId = "1000000000000001";
+        private const string LocalUserName = "Local Player";
+        private const string PublishPermission = "publish_actions";
+
+        private static bool initialized;
+        private static long? postedScore;
+
+        static FB()
+        {
+            StandIn.Engine.Resetting += () =>
+            {
+                initialized = false;
+                postedScore = null;
+                AccessToken.CurrentAccessToken = null;
+            };
+        }
+
+        public static bool IsInitialized { get { return initialized; } }
+
+        public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
+
+        public static void Init(InitDelegate onInitComplete = null)
+        {
+            initialized = true;
+            onInitComplete?.Invoke();
+        }
+
+        public static void LogInWithReadPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            LogIn(permissions, callback);
+        }
+
+        public static void LogInWithPublishPermissions(IEnumerable<string> permissions = null, FacebookDelegate<ILoginResult> callback = null)
+        {
+            LogIn(permissions, callback);
+        }
+
+        public static void LogOut()
+        {
+            CheckInitialized();
+            AccessToken.CurrentAccessToken = null;
+        }
+
+        public static void API(string query, HttpMethod method, FacebookDelegate<IGraphResult> callback = null, IDictionary<string, string> formData = null)
+        {
+            CheckInitialized();
+            string error;
+            IDictionary<string, object> answer = Answer(query, method, formData, out error);
+            callback?.Invoke(new StandInResult(answer, error));
+        }
+
+        private static void CheckInitialized()
+        {
+            if (!initialized)
+            {
+                throw new InvalidOperationException("Facebook object is not yet loaded.  Did you call FB.Init()?");
+            }
+        }
+
+        // Permissions add up over logins, as the SDK's do; public_profile is always granted.
+        private static void LogIn(IEnumerable<string> permissions, FacebookDelegate<ILoginResult> callback)
+        {
+            CheckInitialized();
+            var granted = new List<string> { "public_profile" };
+            if (IsLoggedIn)
+            {
+                granted.AddRange(AccessToken.CurrentAccessToken.Permissions);
+            }
+            granted.AddRange(permissions ?? Enumerable.Empty<string>());
+            AccessToken.CurrentAccessToken = new AccessToken(LocalUserId, granted.Distinct());
+            callback?.Invoke(new StandInResult(new Dictionary<string, object> { { "user_id", LocalUserId } }, null));
+        }
+
+        private static IDictionary<string, object> Answer(string query, HttpMethod method, IDictionary<string, string> formData, out string error)
+        {
+            error = null;
+            if (!IsLoggedIn)
+            {
+                error = "An active access token must be used to query information about the current user.";
+                return null;
+            }
+
+            string[] split = (query ?? string.Empty).Split(new[] { '?' }, 2);
+            string path = "/" + split[0].Trim('/');
+            var parameters = new Dictionary<string, string>();
+            foreach (string pair in split.Length > 1 ? split[1].Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries) : new string[0])
+            {
+                string[] keyValue = pair.Split(new[] { '=' }, 2);
+                parameters[Uri.UnescapeDataString(keyValue[0])] = keyValue.Length > 1 ? Uri.UnescapeDataString(keyValue[1]) : string.Empty;
+            }
+            foreach (KeyValuePair<string, string> pair in formData ?? new Dictionary<string, string>())
+            {
+                parameters[pair.Key] = pair.Value;
+            }
+
+            switch (method + " " + path)
+            {
+                case "GET /me":
+                    string fields;
+                    var wanted = parameters.TryGetValue("fields", out fields) ? fields.Split(',').Select(f => f.Trim()).ToList() : new List<string> { "id", "name" };
+                    var profile = new Dictionary<string, object>
+                    {
+                        { "id", LocalUserId },
+                        { "name", LocalUserName },
+                        { "gender", "male" },
+                        { "location", new Dictionary<string, object> { { "id", "1" }, { "name", "Local" } } },
+                        { "birthday", "01/01/1990" },
+                    };
+                    return profile.Where(p => p.Key == "id" || wanted.Contains(p.Key)).ToDictionary(p => p.Key, p => p.Value);
+                case "GET /me/friends":
+                    return new Dictionary<string, object>
+                    {
+                        { "data", new List<object>() },
+                        { "summary", new Dictionary<string, object> { { "total_count", 0L } } },
+                    };
+                case "GET /app/scores":
+                    var scores = new List<object>();
+                    if (postedScore.HasValue)
+                    {
+                        scores.Add(new Dictionary<string, object>
+                        {
+                            { "user", new Dictionary<string, object> { { "id", LocalUserId }, { "name", LocalUserName } } },
+                            { "score", postedScore.Value },
+                        });
+                    }
+                    return new Dictionary<string, object> { { "data", scores } };
+                case "POST /me/scores":
+                case "DELETE /me/scores":
+                    long score = 0;
+                    string scoreText;
+                    if (!AccessToken.CurrentAccessToken.Permissions.Contains(PublishPermission))
+                    {
+                        error = "(#200) Requires extended permission: " + PublishPermission;
+                        return null;
+                    }
+                    if (method == HttpMethod.POST && !(parameters.TryGetValue("score", out scoreText) && long.TryParse(scoreText, out score)))
+                    {
+                        error = "(#100) Param score must be an integer";
+                        return null;
+                    }
+                    postedScore = method == HttpMethod.POST ? score : (long?)null;
+                    return new Dictionary<string, object> { { "success", true } };
+            }
+            error = "Unsupported " + method + " request: " + query + " (the stand-in answers /me, /me/friends, /me/scores and /app/scores)";
+            return null;
+        }
+    }
+}
