@@ -156,6 +156,13 @@ namespace StandIn
 
         internal static void Reset()
         {
+            // As when Unity unloads everything: references kept in static fields now compare equal to null.
+            foreach (GameObject gameObject in objects)
+            {
+                gameObject.isDestroyed = true;
+                gameObject.components.ForEach(c => c.isDestroyed = true);
+            }
+
             objects.Clear();
             coroutines.Clear();
             pendingDestroys.Clear();

@@ -18,7 +18,18 @@ namespace UnityEngine
         private Transform parentTransform;
 
         public Vector3 localPosition { get; set; } = Vector3.zero;
-        public Quaternion localRotation { get; set; } = Quaternion.identity;
+        private Quaternion rotationInParent = Quaternion.identity;
+
+        /// <summary>A zero quaternion (Quaternion's default) becomes the identity, as in Unity.</summary>
+        public Quaternion localRotation
+        {
+            get { return rotationInParent; }
+            set
+            {
+                float length = Mathf.Sqrt(value.x * value.x + value.y * value.y + value.z * value.z + value.w * value.w);
+                rotationInParent = length < 1e-6f ? Quaternion.identity : new Quaternion(value.x / length, value.y / length, value.z / length, value.w / length);
+            }
+        }
         public Vector3 localScale { get; set; } = Vector3.one;
         public bool hasChanged { get; set; }
 

@@ -1,4 +1,3 @@
-using Pelsara.Galaga.Cinematic;
 using UnityEngine;
 
 namespace Pelsara.Galaga.Gameplay {

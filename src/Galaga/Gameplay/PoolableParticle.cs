@@ -1,7 +1,6 @@
 using Pelsara.Framework;
 using Pelsara.Galaga.Data;
 using Pelsara.Galaga.Gameplay.PlayerData;
-using Pelsara.Galaga.Gameplay.Powerup;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
 using UnityEngine;

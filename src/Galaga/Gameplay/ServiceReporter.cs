@@ -14,7 +14,6 @@ using Pelsara.Framework.Localization;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Metagame.Currency;
 using Pelsara.Galaga.Metagame.Missions;
-using Pelsara.Galaga.Metagame.Volatile;
 using Pelsara.Galaga.StateMachine.Game;
 using Pelsara.Galaga.Gameplay.Abilities;
 using Pelsara.Galaga.Gameplay.FreeRewardChest;
@@ -28,7 +27,6 @@ using Pelsara.Implementation.InAppPurchases;
 using Pelsara.Implementation.GameActivities;
 using Pelsara.Implementation.UserAcquisition.AppFlyerSDK;
 using Pelsara.SharePlugin;
-using Pelsara.Galaga.Gameplay.InGameBadge;
 
 namespace Pelsara.Galaga.Gameplay
 {

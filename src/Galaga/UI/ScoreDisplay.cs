@@ -9,9 +9,7 @@ using Pelsara.Galaga.UI.Gameplay;
 using Pelsara.Galaga.UI.InGame;
 using UnityEngine;
 using UnityEngine.UI;
-using Pelsara.Framework.Reactive;
 using Pelsara.Galaga.Gameplay.Ship.Player;
-using Pelsara.Galaga.Skills;
 using Pelsara.Galaga.StateMachine.Game;
 using Pelsara.Galaga.StateMachine.Play;
 

@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Data.Gacha;
-using Pelsara.Galaga.Definitions.ID;
 using Pelsara.Galaga.Gameplay;
 using Pelsara.Galaga.Gameplay.PlayerData;
-using Pelsara.Galaga.StateMachine.Game.States;
 using Prime31;
 using UnityEngine;
 

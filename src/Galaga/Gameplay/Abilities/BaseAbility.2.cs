@@ -1,7 +1,6 @@
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Routines;
-using Pelsara.Framework.Serialization;
 using Pelsara.Framework.Time;
 using Pelsara.Galaga.Data.Ability;
 using Pelsara.Galaga.Gameplay.Ship.Player;

@@ -1,7 +1,6 @@
 using System.Collections;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Routines;
-using Pelsara.Framework.Serialization;
 using Pelsara.Galaga.Data.Ability;
 using Pelsara.Galaga.Gameplay.Damage;
 using Pelsara.Galaga.Pooling;

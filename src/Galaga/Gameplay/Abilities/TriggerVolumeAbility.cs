@@ -1,5 +1,4 @@
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Debug;
 using Pelsara.Framework.Gameplay;
 using Pelsara.Galaga.Data.Ability;
 using Pelsara.Galaga.Gameplay.Boss;

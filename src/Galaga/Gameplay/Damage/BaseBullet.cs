@@ -1,12 +1,10 @@
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Gameplay;
-using Pelsara.Framework.Utils.CallbackData;
 using Pelsara.Galaga.Gameplay.Boss;
 using Pelsara.Galaga.Gameplay.Effect;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Galaga.Pooling;
-using Pelsara.Galaga.Sequence;
 using UnityEngine;
 using UnityEngine.Assertions;
 

@@ -1,4 +1,3 @@
-using Pelsara.Framework.Delays;
 using Pelsara.Framework.Routines;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
 using Pelsara.Galaga.Gameplay.Splines;

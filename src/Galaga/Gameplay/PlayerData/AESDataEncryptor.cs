@@ -66,7 +66,7 @@ namespace Pelsara.Galaga.Gameplay.PlayerData
 
 			byte[] unEncryptedDataBytes					= new byte[cipherBytes.Length];
 
-			int unEncryptedByteCount					= cryptoStream.Read(unEncryptedDataBytes, 0, unEncryptedDataBytes.Length);
+			int unEncryptedByteCount					= cryptoStream.ReadAtLeast(unEncryptedDataBytes, unEncryptedDataBytes.Length, false);
 
 			memoryStream.Close();
 			cryptoStream.Close();

@@ -7,7 +7,6 @@ using Pelsara.Galaga.Gameplay.Ship.Player;
 using Pelsara.Galaga.Warping;
 using Pelsara.Implementation.InAppPurchases;
 using static Pelsara.Implementation.InAppPurchases.Products;
-using Pelsara.Implementation.Level;
 using Pelsara.Implementation.Social;
 using UnityEngine;
 

@@ -1,14 +1,9 @@
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Data;
-using Pelsara.Galaga.Gameplay.Bullet;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
-using Pelsara.Galaga.Gameplay.Ship.Wave;
-using Pelsara.Galaga.Gameplay.ShipController.ShipImpactHandler;
-using Pelsara.Galaga.Gameplay.Switch;
-using Pelsara.Galaga.Visual.UI;
 using Pelsara.Implementation.GameActivities;
 using Pelsara.Implementation.Social;
 using System;

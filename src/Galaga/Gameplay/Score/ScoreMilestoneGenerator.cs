@@ -1,17 +1,10 @@
 using Pelsara.Framework;
 using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.Utility;
 using Pelsara.Galaga.Data;
-using Pelsara.Galaga.Gameplay.Bullet;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
-using Pelsara.Galaga.Gameplay.Ship.Wave;
-using Pelsara.Galaga.Gameplay.ShipController.ShipImpactHandler;
-using Pelsara.Galaga.Gameplay.Switch;
-using Pelsara.Galaga.Visual;
-using Pelsara.Galaga.Visual.UI;
 using Pelsara.Implementation.GameActivities;
 using Pelsara.Implementation.Social;
 using System;

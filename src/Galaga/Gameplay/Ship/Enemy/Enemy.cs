@@ -24,6 +24,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy
 			Maple			 = 7,
 			Dragonfly		 = 8,
 			SpecialCommander = 9,
+			ScorpionEngineer = 10,
 		}
 	}
 }

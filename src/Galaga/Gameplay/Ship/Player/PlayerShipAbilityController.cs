@@ -1,9 +1,7 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Gameplay;
-using Pelsara.Framework.Gameplay.Pickups;
 using Pelsara.Framework.Routines;
 using Pelsara.Galaga.Data;
-using Pelsara.Galaga.Data.Save;
 using Pelsara.Galaga.Gameplay.Abilities;
 using Pelsara.Galaga.Gameplay.Hazards;
 using Pelsara.Galaga.Gameplay.Pickups;

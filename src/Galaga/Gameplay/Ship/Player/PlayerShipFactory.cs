@@ -1,5 +1,4 @@
 using Pelsara.Framework.Core.ServiceLocator;
-using Pelsara.Framework.PersistentData;
 using Pelsara.Galaga.Data;
 using SpawnPool = Pelsara.Galaga.Pooling.SimplePool;
 using UnityEngine;

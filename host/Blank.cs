@@ -1,0 +1,72 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Host
+{
+    /// <summary>
+    /// Art is a blank placeholder: fills every still-null serialized reference of the game's components in a
+    /// hierarchy with a blank child object or a blank asset of the field's type, so that scene builders set by hand
+    /// only what carries meaning.
+    /// </summary>
+    public static class Blank
+    {
+        private static readonly Assembly GameAssembly = typeof(Pelsara.Galaga.StateMachine.Game.GameStateMachine).Assembly;
+
+        public static void Fill(GameObject root)
+        {
+            foreach (MonoBehaviour component in root.GetComponentsInChildren<MonoBehaviour>(true).Where(c => c.GetType().Assembly == GameAssembly))
+            {
+                for (Type type = component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+                {
+                    foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    {
+                        if (!field.IsInitOnly && typeof(Object).IsAssignableFrom(field.FieldType)
+                            && (field.IsPublic || field.IsDefined(typeof(SerializeField), false))
+                            && (Object)field.GetValue(component) == null)
+                        {
+                            field.SetValue(component, Make(field.FieldType, component.transform, field.Name));
+                        }
+                    }
+                }
+            }
+        }
+
+        /// <summary>A blank object of the given type: a child for components, an empty asset otherwise.</summary>
+        public static Object Make(Type type, Transform parent, string name)
+        {
+            if (type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                var child = new GameObject(name);
+                child.transform.SetParent(parent, false);
+                if (type == typeof(GameObject))
+                {
+                    return child;
+                }
+
+                Type concrete = type == typeof(Collider) ? typeof(SphereCollider)
+                    : type == typeof(Renderer) ? typeof(MeshRenderer)
+                    : type == typeof(Graphic) ? typeof(Image)
+                    : type;
+                return concrete.IsAbstract ? null : child.GetComponent(concrete) ?? child.AddComponent(concrete);
+            }
+
+            if (typeof(ScriptableObject).IsAssignableFrom(type))
+            {
+                return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+            }
+
+            var asset = (Object)Activator.CreateInstance(type, true);
+            asset.name = name;
+            if (asset is AudioClip clip)
+            {
+                clip.length = 1f;
+            }
+
+            return asset;
+        }
+    }
+}

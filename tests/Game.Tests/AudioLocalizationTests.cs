@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
+using Pelsara.Framework.Audio;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.Localization;
+using Pelsara.Framework.Localization.UI;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class AudioLocalizationTests
+    {
+        private static readonly string RepoRoot = FindRepoRoot();
+
+        public AudioLocalizationTests()
+        {
+            StandIn.Engine.Reset();
+            StandIn.Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            ServiceLocator.Instance.RemoveAll();
+        }
+
+        private static string FindRepoRoot()
+        {
+            var folder = new DirectoryInfo(AppContext.BaseDirectory);
+            while (!File.Exists(Path.Combine(folder.FullName, "README.md")))
+            {
+                folder = folder.Parent;
+            }
+            return folder.FullName;
+        }
+
+        private static T Set<T>(T target, string fieldName, object value)
+        {
+            target.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+            return target;
+        }
+
+        private static AudioContext Context(float clipLength, AudioOption options = 0)
+        {
+            var context = ScriptableObject.CreateInstance<AudioContext>();
+            Set(context, "clips", new[] { new AudioClip { length = clipLength } });
+            return Set(context, "options", options);
+        }
+
+        private static void Run(float seconds)
+        {
+            for (float t = 0; t < seconds - 0.001f; t += 0.1f)
+            {
+                StandIn.Engine.Tick(0.1f);
+            }
+        }
+
+        private static LocalizationService NewLocalizationService()
+        {
+            var service = new GameObject("Localization").AddComponent<LocalizationService>();
+            Set(service, "localizationFile", new TextAsset(File.ReadAllText(Path.Combine(RepoRoot, "assets", "Localization.csv"))));
+            ServiceLocator.Instance.RegisterInstance<ILocalizationService>(service);
+            return service;
+        }
+
+        [Fact]
+        public void DelayedSoundStartsOnThePooledSourceAfterItsDelayAndEndsWithItsClip()
+        {
+            IAudioService audio = new GameObject("Audio").AddComponent<AudioManager>();
+
+            AudioPlayer player = audio.PlaySound(Context(1f), 0.5);
+            AudioSource source = ((Component)audio).GetComponentInChildren<AudioSource>();
+            Run(0.3f);
+            Assert.True(player.IsPlaying);
+            Assert.Equal(0f, source.time);
+            Assert.False(source.playOnAwake);
+            Run(0.5f);
+            Assert.True(source.time > 0f);
+            Run(1f);
+            Assert.False(player.IsPlaying);
+            Assert.False(source.isPlaying);
+        }
+
+        [Fact]
+        public void SingleInstanceLoopsUntilStoppedAndAnOldHandleNeverStopsTheSoundReusingItsSource()
+        {
+            var manager = new GameObject("Audio").AddComponent<AudioManager>();
+            AudioContext music = Context(1f, AudioOption.SingleInstance | AudioOption.Looping);
+
+            AudioPlayer first = manager.PlaySound(music);
+            Assert.Same(first, manager.PlaySound(music));
+            Run(3f);
+            Assert.True(first.IsPlaying);
+            first.Stop();
+            first.Stop();
+            Assert.False(first.IsPlaying);
+
+            AudioPlayer next = manager.PlaySound(Context(1f));
+            Assert.Single(manager.GetComponentsInChildren<AudioSource>());
+            first.Stop();
+            Assert.True(next.IsPlaying);
+        }
+
+        [Fact]
+        public void StopAllSoundsKeepsPersistentSoundsUnlessTheyAreIncluded()
+        {
+            var manager = new GameObject("Audio").AddComponent<AudioManager>();
+            AudioPlayer persistent = manager.PlaySound(Context(5f, AudioOption.Persistent));
+            AudioPlayer plain = manager.PlaySound(Context(5f));
+
+            manager.StopAllSounds(false);
+            Assert.False(plain.IsPlaying);
+            Assert.True(persistent.IsPlaying);
+            manager.StopAllSounds(true);
+            Assert.False(persistent.IsPlaying);
+        }
+
+        [Fact]
+        public void LanguageChangeIsAnnouncedKeptForTheNextStartAndTranslatesTexts()
+        {
+            LocalizationService service = NewLocalizationService();
+            ILocalizationService announced = null;
+            service.OnLanguageChangeEvent += changed => announced = changed;
+            Assert.Equal("english", service.GetLanguage());
+            Assert.Equal("WAVE CLEARED", service.GetString("WaveClearedText"));
+
+            service.SetLanguage("dutch");
+
+            Assert.Same(service, announced);
+            Assert.Equal("GOLF VERSLAGEN", service.GetString("WaveClearedText"));
+            LocalizationService restarted = NewLocalizationService();
+            Assert.Equal("dutch", restarted.GetLanguage());
+            Assert.True(restarted.IsCurrentLanguageValid());
+            Assert.Equal("NoSuchKey", restarted.GetString("NoSuchKey"));
+        }
+
+        [Fact]
+        public void TextLocalizationFormatsItsKeyWithTheHandlerValuesAndFollowsTheLanguage()
+        {
+            LocalizationService service = NewLocalizationService();
+            var textObject = new GameObject("Label");
+            Text text = textObject.AddComponent<Text>();
+            textObject.SetActive(false);
+            var localization = Set(textObject.AddComponent<TextLocalization>(), "key", "NextUpgrade");
+            textObject.SetActive(true);
+
+            localization.SetParametersHandler(() => new[] { "X" });
+            Assert.Equal("NEXT: X", text.text);
+            service.SetLanguage("dutch");
+            Assert.Equal("VOLGENDE: X", text.text);
+        }
+
+        [Fact]
+        public void QuotedValuesKeepTheirSeparatorsAndQuotes()
+        {
+            var data = new LanguageData("key,english,dutch\r\nA,\"one, \"\"two\"\"\r\nthree\",een\r\n\r\nB,b,\"\"\n");
+
+            Assert.Equal("one, \"two\"\r\nthree", data.GetString("english", "A"));
+            Assert.Equal("een", data.GetString("dutch", "A"));
+            Assert.Equal("", data.GetString("dutch", "B"));
+            Assert.Null(data.GetString("english", "C"));
+        }
+
+        [Fact]
+        public void EveryKeyNamedInTheSourceHasEnglishAndDutchText()
+        {
+            var data = new LanguageData(File.ReadAllText(Path.Combine(RepoRoot, "assets", "Localization.csv")));
+            var keys = Directory.GetFiles(Path.Combine(RepoRoot, "src"), "*.cs", SearchOption.AllDirectories).SelectMany(path =>
+            {
+                string code = File.ReadAllText(path);
+                return Regex.Matches(code, @"(?:(?<!PlayerPrefs\.)GetString|OverlayPopupScreen\.Show\w*)\(\s*(""[^""]*""|\w+)")
+                    .Select(match => match.Groups[1].Value)
+                    .Select(argument => argument.StartsWith("\"")
+                        ? argument.Trim('"')
+                        : Regex.Match(code, @"const string " + argument + @"\s*=\s*""([^""]*)""").Groups[1].Value)
+                    .Where(key => key.Length > 0);
+            }).Distinct().ToList();
+
+            Assert.True(keys.Count >= 19, string.Join(", ", keys));
+            Assert.All(keys, key =>
+            {
+                Assert.False(string.IsNullOrEmpty(data.GetString("english", key)), key);
+                Assert.False(string.IsNullOrEmpty(data.GetString("dutch", key)), key);
+            });
+        }
+    }
+}

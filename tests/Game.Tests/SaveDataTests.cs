@@ -1,0 +1,53 @@
+using System.IO;
+using System.Reflection;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Galaga.Data;
+using Pelsara.Galaga.Gameplay;
+using Pelsara.Galaga.Gameplay.PlayerData;
+using Pelsara.Galaga.Gameplay.Ship.Player;
+using Pelsara.Galaga.Warping;
+using Pelsara.Implementation.InAppPurchases;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+    [Collection("Engine")]
+    public class SaveDataTests
+    {
+        private static T Set<T>(T target, string fieldName, object value)
+        {
+            target.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+            return target;
+        }
+
+        [Fact]
+        public void ProfileSavedByOneServiceIsReadBackWholeByANewOne()
+        {
+            StandIn.Engine.Reset();
+            StandIn.Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            ServiceLocator.Instance.RemoveAll();
+            var config = Set(ScriptableObject.CreateInstance<Config>(), "warpSectorsConfig", Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0, 2, 5 }));
+            ServiceLocator.Instance.RegisterInstance(Set(new GameObject().AddComponent<ConfigService>(), "config", config));
+
+            var saving = new PlayerSaveDataPlayerPrefsService();
+            PlayerSaveData saved = saving.GetPlayerSaveData();
+            saved.Coins.AddAmount(1234);
+            saved.WarpCapsules.AddAmount(7);
+            saved.InAppPurchases[Products.NonConsumables.coin_doubler] = true;
+            saved.GetShipUpgradeData(PlayerShipType.Starblade).UpgradeSlots[2].Level = 3;
+            saving.Save();
+
+            var loading = new PlayerSaveDataPlayerPrefsService();
+            bool createdNew = false;
+            loading.OnNewPlayerDataCreatedEvent += () => createdNew = true;
+            PlayerSaveData loaded = loading.GetPlayerSaveData();
+
+            Assert.False(createdNew);
+            Assert.Equal(1234, loaded.Coins.Amount);
+            Assert.Equal(7, loaded.WarpCapsules.Amount);
+            Assert.True(loaded.InAppPurchases[Products.NonConsumables.coin_doubler]);
+            Assert.Equal(3, loaded.GetShipUpgradeData(PlayerShipType.Starblade).UpgradeSlots[2].Level);
+        }
+    }
+}
