@@ -322,11 +322,14 @@ namespace DG.Tweening
             int steps = pathType == PathType.CatmullRom ? resolution * 2 : 1;
             for (int segment = 0; segment + 1 < points.Count; segment++)
             {
-                Vector3 p0 = points[Math.Max(segment - 1, 0)], p1 = points[segment], p2 = points[segment + 1], p3 = points[Math.Min(segment + 2, points.Count - 1)];
+                // A missing or repeated neighbour is mirrored, so a point repeated at the start adds no backward dip.
+                Vector3 p1 = points[segment], p2 = points[segment + 1];
+                Vector3 p0 = segment > 0 && points[segment - 1] != p1 ? points[segment - 1] : 2f * p1 - p2;
+                Vector3 p3 = segment + 2 < points.Count && points[segment + 2] != p2 ? points[segment + 2] : 2f * p2 - p1;
                 for (int step = 1; step <= steps; step++)
                 {
                     float t = step / (float)steps;
-                    Vector3 point = pathType == PathType.CatmullRom ? CatmullRom(p0, p1, p2, p3, t) : Vector3.LerpUnclamped(p1, p2, t);
+                    Vector3 point = pathType == PathType.CatmullRom && p1 != p2 ? CatmullRom(p0, p1, p2, p3, t) : Vector3.LerpUnclamped(p1, p2, t);
                     distances.Add(distances[distances.Count - 1] + Vector3.Distance(samples[samples.Count - 1], point));
                     samples.Add(point);
                 }

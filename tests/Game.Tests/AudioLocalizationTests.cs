@@ -7,6 +7,7 @@ using Pelsara.Framework.Audio;
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Framework.Localization;
 using Pelsara.Framework.Localization.UI;
+using Pelsara.Galaga.Audio;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -65,21 +66,29 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void DelayedSoundStartsOnThePooledSourceAfterItsDelayAndEndsWithItsClip()
+        public void StageAudioMenuMusicStartsAfterItsDelayLoopsAndIsReplacedWhenRestarted()
         {
-            IAudioService audio = new GameObject("Audio").AddComponent<AudioManager>();
+            var manager = new GameObject("Audio").AddComponent<AudioManager>();
+            ServiceLocator.Instance.RegisterInstance<IAudioService>(manager);
+            var holder = new GameObject("StageAudio");
+            holder.SetActive(false);
+            StageAudio stageAudio = Set(holder.AddComponent<StageAudio>(), "menuMusic", Context(2f, AudioOption.Looping));
 
-            AudioPlayer player = audio.PlaySound(Context(1f), 0.5);
-            AudioSource source = ((Component)audio).GetComponentInChildren<AudioSource>();
-            Run(0.3f);
-            Assert.True(player.IsPlaying);
+            stageAudio.PlayMenuMusic();
+            AudioSource source = manager.GetComponentInChildren<AudioSource>();
+            Run(1f);
+            Assert.True(source.isPlaying);
             Assert.Equal(0f, source.time);
             Assert.False(source.playOnAwake);
-            Run(0.5f);
+            Run(4f);
             Assert.True(source.time > 0f);
-            Run(1f);
-            Assert.False(player.IsPlaying);
-            Assert.False(source.isPlaying);
+            var first = (AudioPlayer)typeof(StageAudio).GetField("menuMusicPlayer", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(stageAudio);
+            Assert.True(first.IsPlaying);
+
+            stageAudio.PlayMenuMusic();
+            Assert.False(first.IsPlaying);
+            Assert.Single(manager.GetComponentsInChildren<AudioSource>(), playing => playing.isPlaying);
+            Assert.Equal(0f, source.time);
         }
 
         [Fact]

@@ -38,7 +38,7 @@ namespace Game.Tests
                 Set(Set(new ProductConfig(), "productID", Products.NonConsumables.starter_pack), "gachaItems", StarterPackItems.ToList()),
             };
             var config = ScriptableObject.CreateInstance<Config>();
-            Set(config, "warpSectorsConfig", Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0, 2, 5 }));
+            Set(config, "warpSectorsConfig", Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0, 2, 6 }));
             Set(config, "missionsConfig", Set(ScriptableObject.CreateInstance<MissionsConfig>(), "missionConfigs", new List<GenericMissionConfig> { killMission }));
             Set(config, "productsConfig", Set(ScriptableObject.CreateInstance<ProductsConfig>(), "productConfigs", products));
             Set(config, "welcomePackCoinAmount", 500);
@@ -79,7 +79,7 @@ namespace Game.Tests
         public void OpeningASectorNeedsItBuyableAndItsCapsulesThenSpendsThemAndSaves()
         {
             var warpSectorService = new WarpSectorService();
-            SaveData().WarpCapsules.AddAmount(3);
+            SaveData().WarpCapsules.AddAmount(7);
 
             warpSectorService.UnlockSectorsUpTo(1);
             Assert.False(warpSectorService.OpenWarpSector(2));
@@ -89,10 +89,10 @@ namespace Game.Tests
             warpSectorService.UnlockSectorsUpTo(2);
             Assert.False(warpSectorService.OpenWarpSector(2));
             Assert.Equal(WarpSector.State.Buyable, warpSectorService.GetWarpSector(2).SectorState);
-            Assert.Equal(5, warpSectorService.GetWarpSector(2).WarpCapsulesRequiredToWarp);
+            Assert.Equal(6, warpSectorService.GetWarpSector(2).WarpCapsulesRequiredToWarp);
 
             var reloaded = SaveData(reload: true);
-            Assert.Equal(1, reloaded.WarpCapsules.Amount);
+            Assert.Equal(5, reloaded.WarpCapsules.Amount);
             Assert.Equal(new[] { WarpSector.State.Open, WarpSector.State.Open, WarpSector.State.Buyable }, reloaded.WarpSectorsData.Select(s => s.State));
         }
 

@@ -253,7 +253,7 @@ namespace Pelsara.Galaga.Pooling
         private static void Park(GameObject instance, GameObject prefab)
         {
             instance.SetActive(false);
-            instance.transform.SetParent(PoolRoot, false);
+            instance.transform.SetParent(PoolRoot);
 
             Stack<GameObject> instances;
             if (!available.TryGetValue(prefab, out instances))

@@ -1,9 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// Balance sheet of the enemies: one row per enemy type and tier.
+/// Enemy table imported from the balance spreadsheet, one row per enemy type and tier.
 /// </summary>
-[CreateAssetMenu(fileName = "EnemyBalance", menuName = "ScriptableObject/Galaga/Balance/EnemyBalance")]
 public class EnemyBalance : ScriptableObject
 {
     /// <summary>
