@@ -32,6 +32,43 @@ namespace Host
                         }
                     }
                 }
+
+                Serializables(component);
+            }
+        }
+
+        /// <summary>
+        /// Unity's serializer never leaves a serialized array, list or [Serializable] class field null: it makes an
+        /// empty one. Does the same for an object and the serializable objects it holds.
+        /// </summary>
+        public static void Serializables(object target, int depth = 0)
+        {
+            for (Type type = target.GetType(); type != null && type != typeof(MonoBehaviour) && type != typeof(ScriptableObject) && type != typeof(object); type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    Type fieldType = field.FieldType;
+                    if (field.IsInitOnly || !(field.IsPublic || field.IsDefined(typeof(SerializeField), false)) || typeof(Object).IsAssignableFrom(fieldType) || depth > 5)
+                    {
+                        continue;
+                    }
+
+                    object value = field.GetValue(target);
+                    if (value == null && fieldType.IsArray)
+                    {
+                        field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
+                    }
+                    else if (value == null && fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+                    {
+                        field.SetValue(target, Activator.CreateInstance(fieldType));
+                    }
+                    else if (fieldType.IsClass && fieldType != typeof(string) && fieldType.IsDefined(typeof(SerializableAttribute), false) && !fieldType.IsAbstract)
+                    {
+                        value = value ?? Activator.CreateInstance(fieldType, true);
+                        field.SetValue(target, value);
+                        Serializables(value, depth + 1);
+                    }
+                }
             }
         }
 

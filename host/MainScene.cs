@@ -55,7 +55,7 @@ namespace Host
             scene.TimeScaleController = services.AddComponent<TimeScaleController>();
             scene.ConfigService = Wire.Set(services.AddComponent<ConfigService>(), "config", scene.Config);
             scene.AudioManager = services.AddComponent<AudioManager>();
-            scene.GameDataController = Wire.Set(services.AddComponent<GameDataController>(), "gameData", scene.Assets.Load<GameData>("GameData.json"));
+            scene.GameDataController = services.AddComponent<GameDataController>();
             scene.LocalizationService = Wire.Set(services.AddComponent<LocalizationService>(), "localizationFile",
                 new TextAsset(File.ReadAllText(Path.Combine(Assets.Folder, "Localization.csv"))));
             scene.AchievementsController = Wire.Set(services.AddComponent<AchievementsController>(), "achievementsBalance",
