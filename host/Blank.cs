@@ -93,7 +93,10 @@ namespace Host
 
             if (typeof(ScriptableObject).IsAssignableFrom(type))
             {
-                return type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+                ScriptableObject blank = type.IsAbstract ? null : ScriptableObject.CreateInstance(type);
+                // A sound is a silent clip of a length.
+                return blank is Pelsara.Framework.Audio.AudioContext sound
+                    ? Wire.Set(sound, "clips", new[] { (AudioClip)Make(typeof(AudioClip), parent, name) }) : blank;
             }
 
             var asset = (Object)Activator.CreateInstance(type, true);

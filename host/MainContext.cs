@@ -49,5 +49,8 @@ namespace Host
         public GameObject Canvas;
         public GalagaUIManager UIManager;
         public MessageDisplayController MessageDisplayController;
+
+        // Gameplay part (Prefabs): every prefab by name, made by Prefabs.Register before the asset data is loaded.
+        public System.Collections.Generic.Dictionary<string, GameObject> Prefabs;
     }
 }

@@ -21,6 +21,7 @@ namespace Host
         public static void Build(Assets assets)
         {
             var scene = new MainContext(assets);
+            Prefabs.Register(scene);
             scene.Config = assets.Load<Config>("Config.json");
             BuildServices(scene);
             GameplayScene.Build(scene);

@@ -7,6 +7,7 @@ using Opencoding.CommandHandlerSystem;
 using StandIn;
 using UnityEngine;
 using UnityEngine.UI;
+using Object = UnityEngine.Object;
 
 namespace Host
 {
@@ -78,7 +79,9 @@ namespace Host
                 case "state":
                     return GameState.Describe();
                 case "console":
-                    return CommandHandlers.Run(argument) ? Frame() : "no console command " + argument;
+                    bool ran = false;
+                    Guard(() => ran = CommandHandlers.Run(argument));
+                    return ran ? Frame() : "no console command " + argument;
                 case "pause":
                     Engine.ApplicationPause(true);
                     return string.Empty;
@@ -90,6 +93,20 @@ namespace Host
                     return string.Empty;
                 default:
                     return "unknown command " + words[0];
+            }
+        }
+
+        /// <summary>As in Unity, an exception thrown by an input handler is logged and the game goes on.</summary>
+        private static void Guard(Action handler)
+        {
+            try
+            {
+                handler();
+            }
+            catch (Exception exception)
+            {
+                Engine.Errors.Add(exception);
+                Debug.LogException(exception);
             }
         }
 
@@ -131,7 +148,7 @@ namespace Host
                 return "no active, interactable button at " + path;
             }
 
-            button.onClick.Invoke();
+            Guard(button.onClick.Invoke);
             return Frame();
         }
 

@@ -24,9 +24,10 @@ namespace UnityEngine
         public override string ToString() => $"Keyframe(time: {m_Time}, value: {m_Value}, in: {m_InTangent}, out: {m_OutTangent})";
     }
 
+    [Serializable]
     public class AnimationCurve : IEquatable<AnimationCurve>
     {
-        private readonly List<Keyframe> m_Keys = new List<Keyframe>();
+        [SerializeField] private List<Keyframe> m_Keys = new List<Keyframe>();
 
         public AnimationCurve() { }
         public AnimationCurve(params Keyframe[] keys) { this.keys = keys; }

@@ -1,0 +1,105 @@
+using System;
+using System.IO;
+using System.Linq;
+using Host;
+using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Galaga.Gameplay;
+using Pelsara.Galaga.Gameplay.PlayerData;
+using Pelsara.Galaga.Gameplay.Score;
+using Pelsara.Galaga.Metagame.Currency;
+using Pelsara.Galaga.StateMachine.Game;
+using Pelsara.Galaga.StateMachine.Play;
+using Pelsara.Galaga.UI;
+using StandIn;
+using UnityEngine;
+using Xunit;
+using Object = UnityEngine.Object;
+
+namespace Game.Tests
+{
+    /// <summary>The jobs, played through the host's scenes and typed commands.</summary>
+    [Collection("Engine")]
+    public class HostTests : IDisposable
+    {
+        private readonly string folder = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
+        private readonly Session session;
+
+        public HostTests()
+        {
+            ServiceLocator.Instance.RemoveAll();
+            session = new Session(folder, 1);
+            session.Wait(8f);
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            ServiceLocator.Instance.RemoveAll();
+            Directory.Delete(folder, true);
+        }
+
+        private static T Service<T>() where T : class
+        {
+            return ServiceLocator.Instance.GetService<T>();
+        }
+
+        private void Play()
+        {
+            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/Menu/PlayButton"));
+            Assert.True(Service<UIManager>().IsScreenShown("Intro"));
+            session.Wait(8f);
+            Assert.True(Service<UIManager>().IsScreenShown("In Game"));
+        }
+
+        [Fact]
+        public void BootShowsTheMenuWithTheCoinDisplayAndMenuMusicAfterTheSplash()
+        {
+            Assert.IsType<MenuGameState>(Service<GameStateMachine>().CurrentState);
+            Assert.Equal("Menu" + Environment.NewLine + "MenuCoinDisplay", session.Run("screens"));
+            Assert.Null(Object.FindObjectOfType<SplashScreen>());
+            Assert.Contains(Object.FindObjectsOfType<AudioSource>(), source => source.isPlaying && source.loop);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void PlayingFromTheMenuSpawnsEnemiesThatAreShotAndScored()
+        {
+            Play();
+            GameplayController gameplay = Service<GameplayController>();
+            Assert.IsType<StagePlayState>(gameplay.PlayStateMachine.CurrentState);
+            session.Run("press 0.5 0.2");
+            session.Wait(2f);
+            Assert.True(gameplay.EnemyManager.AliveEnemiesCount > 0);
+            session.Wait(10f);
+            Assert.True(Service<ScoreController>().Score > 0);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void LosingTheLastShipShowsGameOverAndEndingTheGameBanksTheRunCoins()
+        {
+            Play();
+            session.Run("press 0.5 0.2");
+            session.Wait(12f);
+            foreach (var ship in Service<GameplayController>().Player.PlayerShips.ToList())
+            {
+                ship.Health.DepleteHealth(float.MaxValue);
+            }
+
+            session.Wait(12f);
+            Assert.IsType<EndGameState>(Service<GameStateMachine>().CurrentState);
+            Assert.True(Service<UIManager>().IsScreenShown("GameOverScreen"));
+            int runCoins = Service<InGameCoinsController>().Currency.Amount;
+            Assert.True(runCoins > 0);
+
+            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/EndGameButton"));
+            session.Wait(10f);
+            Assert.Equal(runCoins, Service<IPlayerSaveDataService>().GetPlayerSaveData().Coins.Amount);
+            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/MenuButton"));
+            session.Wait(2f);
+            Assert.IsType<MenuGameState>(Service<GameStateMachine>().CurrentState);
+            Assert.True(Service<UIManager>().IsScreenShown("Menu"));
+            Assert.Empty(Engine.Errors);
+        }
+    }
+}
