@@ -52,5 +52,9 @@ namespace Host
 
         // Gameplay part (Prefabs): every prefab by name, made by Prefabs.Register before the asset data is loaded.
         public System.Collections.Generic.Dictionary<string, GameObject> Prefabs;
+
+        // Services part (MainScene), shared with the UI part: the Facebook friends tracker that the achievements count
+        // and the HUD's friend-beaten display shows.
+        public Pelsara.Galaga.Gameplay.Friends.FriendsInteractionController FriendsInteractionController;
     }
 }

@@ -59,8 +59,9 @@ namespace Host
             scene.GameDataController = services.AddComponent<GameDataController>();
             scene.LocalizationService = Wire.Set(services.AddComponent<LocalizationService>(), "localizationFile",
                 new TextAsset(File.ReadAllText(Path.Combine(Assets.Folder, "Localization.csv"))));
-            scene.AchievementsController = Wire.Set(services.AddComponent<AchievementsController>(), "achievementsBalance",
-                scene.Assets.Load<AchievementsBalance>("AchievementsBalance.json"));
+            scene.FriendsInteractionController = services.AddComponent<Pelsara.Galaga.Gameplay.Friends.FriendsInteractionController>();
+            scene.AchievementsController = Wire.Set(Wire.Set(services.AddComponent<AchievementsController>(), "achievementsBalance",
+                scene.Assets.Load<AchievementsBalance>("AchievementsBalance.json")), "friendsInteractionController", scene.FriendsInteractionController);
             scene.ScoreController = Wire.Set(services.AddComponent<ScoreController>(), "enemyBalance", scene.Assets.Load<EnemyBalance>("EnemyBalance.json"));
             scene.MissionService = services.AddComponent<MissionService>();
         }

@@ -316,6 +316,7 @@ namespace Host
             {
                 GameObject ship = Obj("PlayerShip_" + type, layer: Layers.PLAYER);
                 GameObject model = Obj("Model", ship.transform);
+                Clips(model, ("PlayerShip_Shop", 1f)); // the ship select screen's swing
                 GameObject invulnerable = Obj("Invulnerability", ship.transform);
                 invulnerable.SetActive(false);
                 Add<PlayerShip>(ship, ("explosionPrefab", playerExplosion), ("playerShipModel", model),

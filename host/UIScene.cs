@@ -188,6 +188,10 @@ namespace Host
             var stageIntro = Make("StageIntro", hud).AddComponent<StageIntro>();
             Wire.Set(stageIntro, "shipOverlay", Make("ShipOverlay", stageIntro.transform).AddComponent<Image>());
             NewButton("CheatButton", hud, "CHEAT").gameObject.AddComponent<CheatButton>();
+            var friendBeaten = Make("FriendBeaten", hud).AddComponent<Pelsara.Galaga.Gameplay.Friends.FriendBeatenDisplay>();
+            Wire.Set(friendBeaten, "friendsInteractionController", scene.FriendsInteractionController);
+            TextLocalization beatenText = Set(friendBeaten, "line2Localization", Localized("Line2", friendBeaten.transform, "FriendBeatenText"));
+            Wire.Set(friendBeaten, "line2RectTransform", (RectTransform)beatenText.transform);
         }
 
         /// <summary>Messages live outside the screens, so they can show (and run their timers) over any screen.</summary>

@@ -1,8 +1,9 @@
 // Stand-in for the Facebook SDK for Unity's Facebook.Unity.FB: there is no network. Init succeeds at once, and so does
-// every login, for one local user (all permissions asked for are granted) who has no friends. The Graph API calls the
-// game makes are answered at once from local state: GET /me (id, name, gender, location, birthday; "fields" picks),
-// GET /me/friends (empty), POST /me/scores (needs publish_actions; keeps the score), DELETE /me/scores and
-// GET /app/scores (the local user's posted score, if any). Everything is forgotten on StandIn.Engine.Reset.
+// every login, for one local user (all permissions asked for are granted) who has no friends unless a test adds some
+// with FB.AddTestFriend. The Graph API calls the game makes are answered at once from local state: GET /me (id, name,
+// gender, location, birthday; "fields" picks), GET /me/friends, POST /me/scores (needs publish_actions; keeps the
+// score), DELETE /me/scores and GET /app/scores (the friends' scores and the local user's posted score, if any).
+// Everything is forgotten on StandIn.Engine.Reset.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +18,7 @@ namespace Facebook.Unity
 
         private static bool initialized;
         private static long? postedScore;
+        private static readonly List<Dictionary<string, object>> friends = new List<Dictionary<string, object>>();
 
         static FB()
         {
@@ -24,11 +26,18 @@ namespace Facebook.Unity
             {
                 initialized = false;
                 postedScore = null;
+                friends.Clear();
                 AccessToken.CurrentAccessToken = null;
             };
         }
 
         public static bool IsInitialized { get { return initialized; } }
+
+        /// <summary>For tests only: a friend of the local user who plays the game and posted the given score.</summary>
+        public static void AddTestFriend(string id, string name, long score)
+        {
+            friends.Add(new Dictionary<string, object> { { "id", id }, { "name", name }, { "score", score } });
+        }
 
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
@@ -123,11 +132,15 @@ namespace Facebook.Unity
                 case "GET /me/friends":
                     return new Dictionary<string, object>
                     {
-                        { "data", new List<object>() },
-                        { "summary", new Dictionary<string, object> { { "total_count", 0L } } },
+                        { "data", friends.Select(f => (object)new Dictionary<string, object> { { "id", f["id"] }, { "name", f["name"] } }).ToList() },
+                        { "summary", new Dictionary<string, object> { { "total_count", (long)friends.Count } } },
                     };
                 case "GET /app/scores":
-                    var scores = new List<object>();
+                    var scores = friends.Select(f => (object)new Dictionary<string, object>
+                    {
+                        { "user", new Dictionary<string, object> { { "id", f["id"] }, { "name", f["name"] } } },
+                        { "score", f["score"] },
+                    }).ToList();
                     if (postedScore.HasValue)
                     {
                         scores.Add(new Dictionary<string, object>

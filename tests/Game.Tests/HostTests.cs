@@ -1,8 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using Host;
-using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Gameplay;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Gameplay.Score;
@@ -19,38 +16,8 @@ namespace Game.Tests
 {
     /// <summary>The jobs, played through the host's scenes and typed commands.</summary>
     [Collection("Engine")]
-    public class HostTests : IDisposable
+    public class HostTests : HostSession
     {
-        private readonly string folder = Path.Combine(Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N"));
-        private readonly Session session;
-
-        public HostTests()
-        {
-            ServiceLocator.Instance.RemoveAll();
-            session = new Session(folder, 1);
-            session.Wait(8f);
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-            ServiceLocator.Instance.RemoveAll();
-            Directory.Delete(folder, true);
-        }
-
-        private static T Service<T>() where T : class
-        {
-            return ServiceLocator.Instance.GetService<T>();
-        }
-
-        private void Play()
-        {
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/Menu/PlayButton"));
-            Assert.True(Service<UIManager>().IsScreenShown("Intro"));
-            session.Wait(8f);
-            Assert.True(Service<UIManager>().IsScreenShown("In Game"));
-        }
-
         [Fact]
         public void BootShowsTheMenuWithTheCoinDisplayAndMenuMusicAfterTheSplash()
         {

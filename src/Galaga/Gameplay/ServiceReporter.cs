@@ -111,13 +111,6 @@ namespace Pelsara.Galaga.Gameplay
             // Every provider in the platform block uses its Android or Google Play implementation;
             // no other platform is selected here.
             RegisterPlatformSpecificServices();
-            
-            // One analytics object is registered under three keys, the base type, the DeltaDna
-            // type and its own type, so callers asking for any of them share one instance.
-            var deltaDnaGameAnalytic = new GalagaDeltaDnaGameAnalytic();
-            ServiceLocator.Instance.RegisterInstance<GameAnalytic>(deltaDnaGameAnalytic);
-            ServiceLocator.Instance.RegisterInstance<DeltaDnaGameAnalytic>(deltaDnaGameAnalytic);
-            ServiceLocator.Instance.RegisterInstance(deltaDnaGameAnalytic);
         }
 
         /// <summary>
@@ -140,6 +133,14 @@ namespace Pelsara.Galaga.Gameplay
             ServiceLocator.Instance.RegisterInstance<InAppPurchaseController>(new InAppPurchaseIosAndroidController());
             ServiceLocator.Instance.RegisterInstance<ISharePlugin>(new AndroidSharePlugin());
             ServiceLocator.Instance.RegisterInstance<GameActivitiesProvider>(new GooglePlayActivitiesProvider());
+            // One analytics object is registered under three keys, the base type, the DeltaDna
+            // type and its own type, so callers asking for any of them share one instance. It needs the
+            // in-app purchases, and comes before the ad provider, whose constructor first loads the
+            // save data, so that it hears of a new player.
+            var deltaDnaGameAnalytic = new GalagaDeltaDnaGameAnalytic();
+            ServiceLocator.Instance.RegisterInstance<GameAnalytic>(deltaDnaGameAnalytic);
+            ServiceLocator.Instance.RegisterInstance<DeltaDnaGameAnalytic>(deltaDnaGameAnalytic);
+            ServiceLocator.Instance.RegisterInstance(deltaDnaGameAnalytic);
             // One ad object is registered both as the generic interstitial provider and under its
             // concrete type.
             var galagaChartboostAdProvider = new GalagaChartboostAdProvider();

@@ -22,10 +22,11 @@ namespace Pelsara.Galaga.Gameplay.FreeRewardChest
         private FreeRewardChestData freeRewardChestData;
 
         private int randomCoinsReward;
+        private int warpCapsulesReward;
         private bool ready;
 
         /// <summary>
-        /// Rolls the random coin amount once per instance and again on Reset, so the shown and the
+        /// Rolls the random coin and capsule amounts once per instance and again on Reset, so the shown and the
         /// claimed reward stay the same.
         /// </summary>
         public FreeRewardChest()
@@ -67,7 +68,7 @@ namespace Pelsara.Galaga.Gameplay.FreeRewardChest
 
         public int GetWarpCapsulesReward()
         {
-            return freeRewardChestConfig.GetRandomWarpCapsulesReward();
+            return warpCapsulesReward;
         }
 
         /// <summary>
@@ -92,6 +93,7 @@ namespace Pelsara.Galaga.Gameplay.FreeRewardChest
         {
             // The int overload of Range excludes MaximumCoinReward.
             randomCoinsReward = UnityEngine.Random.Range(freeRewardChestConfig.MinimumCoinReward, freeRewardChestConfig.MaximumCoinReward);
+            warpCapsulesReward = freeRewardChestConfig.GetRandomWarpCapsulesReward();
         }
 
         public void Claim()
