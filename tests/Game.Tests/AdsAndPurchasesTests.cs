@@ -1,3 +1,4 @@
+using Host;
 using System.IO;
 using System.Reflection;
 using ChartboostSDK;
@@ -31,25 +32,11 @@ namespace Game.Tests
             ServiceLocator.Instance.RemoveAll();
 
             var config = ScriptableObject.CreateInstance<Config>();
-            Set(config, "warpSectorsConfig", Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0 }));
-            ServiceLocator.Instance.RegisterInstance(Set(new GameObject().AddComponent<ConfigService>(), "config", config));
+            Wire.Set(config, "warpSectorsConfig", Wire.Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0 }));
+            ServiceLocator.Instance.RegisterInstance(Wire.Set(new GameObject().AddComponent<ConfigService>(), "config", config));
             ServiceLocator.Instance.RegisterInstance<IPlayerSaveDataService>(new PlayerSaveDataPlayerPrefsService());
             ServiceLocator.Instance.RegisterInstance<InAppPurchaseController>(new InAppPurchaseIosAndroidController());
             saveData = ServiceLocator.Instance.GetService<IPlayerSaveDataService>().GetPlayerSaveData();
-        }
-
-        private static T Set<T>(T target, string fieldName, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return target;
-                }
-            }
-            throw new System.MissingFieldException(typeof(T).Name, fieldName);
         }
 
         private static T Add<T>(string name, Transform parent) where T : Component
@@ -117,20 +104,20 @@ namespace Game.Tests
             StandIn.Engine.RegisterScene("UI", () =>
             {
                 var localization = new GameObject("Localization").AddComponent<LocalizationService>();
-                Set(localization, "localizationFile", new TextAsset("key,english\nOverlayPopupTitleWait,Please wait\nOverlayPopupTitleBuyFailed,Purchase failed"));
+                Wire.Set(localization, "localizationFile", new TextAsset("key,english\nOverlayPopupTitleWait,Please wait\nOverlayPopupTitleBuyFailed,Purchase failed"));
                 ServiceLocator.Instance.RegisterInstance<ILocalizationService>(localization);
 
                 var root = new GameObject("UI").transform;
                 Add<UIBaseScreen>("Menu", root);
                 shop = Add<CoinDoublerShopScreen>("CoinDoublerShop", root);
-                Set(shop, "menuButton", Add<Button>("MenuButton", shop.transform));
+                Wire.Set(shop, "menuButton", Add<Button>("MenuButton", shop.transform));
                 var buyButton = Add<InAppPurchaseButton>("BuyButton", shop.transform);
-                Set(buyButton, "button", buyButton.gameObject.AddComponent<Button>());
-                Set(shop, "coinDoublerButton", buyButton);
+                Wire.Set(buyButton, "button", buyButton.gameObject.AddComponent<Button>());
+                Wire.Set(shop, "coinDoublerButton", buyButton);
                 popup = Add<OverlayPopupScreen>("OverlayPopupScreen", root);
-                Set(popup, "titleText", Add<Text>("Title", popup.transform));
-                Set(popup, "descriptionText", Add<Text>("Description", popup.transform));
-                Set(popup, "button", Add<Button>("Button", popup.transform));
+                Wire.Set(popup, "titleText", Add<Text>("Title", popup.transform));
+                Wire.Set(popup, "descriptionText", Add<Text>("Description", popup.transform));
+                Wire.Set(popup, "button", Add<Button>("Button", popup.transform));
                 root.gameObject.AddComponent<UIManager>();
             });
             StandIn.Engine.LoadScene("UI");

@@ -1,3 +1,4 @@
+using Host;
 using System;
 using System.IO;
 using System.Linq;
@@ -36,17 +37,11 @@ namespace Game.Tests
             return folder.FullName;
         }
 
-        private static T Set<T>(T target, string fieldName, object value)
-        {
-            target.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-            return target;
-        }
-
         private static AudioContext Context(float clipLength, AudioOption options = 0)
         {
             var context = ScriptableObject.CreateInstance<AudioContext>();
-            Set(context, "clips", new[] { new AudioClip { length = clipLength } });
-            return Set(context, "options", options);
+            Wire.Set(context, "clips", new[] { new AudioClip { length = clipLength } });
+            return Wire.Set(context, "options", options);
         }
 
         private static void Run(float seconds)
@@ -60,7 +55,7 @@ namespace Game.Tests
         private static LocalizationService NewLocalizationService()
         {
             var service = new GameObject("Localization").AddComponent<LocalizationService>();
-            Set(service, "localizationFile", new TextAsset(File.ReadAllText(Path.Combine(RepoRoot, "assets", "Localization.csv"))));
+            Wire.Set(service, "localizationFile", new TextAsset(File.ReadAllText(Path.Combine(RepoRoot, "assets", "Localization.csv"))));
             ServiceLocator.Instance.RegisterInstance<ILocalizationService>(service);
             return service;
         }
@@ -72,7 +67,7 @@ namespace Game.Tests
             ServiceLocator.Instance.RegisterInstance<IAudioService>(manager);
             var holder = new GameObject("StageAudio");
             holder.SetActive(false);
-            StageAudio stageAudio = Set(holder.AddComponent<StageAudio>(), "menuMusic", Context(2f, AudioOption.Looping));
+            StageAudio stageAudio = Wire.Set(holder.AddComponent<StageAudio>(), "menuMusic", Context(2f, AudioOption.Looping));
 
             stageAudio.PlayMenuMusic();
             AudioSource source = manager.GetComponentInChildren<AudioSource>();
@@ -151,7 +146,7 @@ namespace Game.Tests
             var textObject = new GameObject("Label");
             Text text = textObject.AddComponent<Text>();
             textObject.SetActive(false);
-            var localization = Set(textObject.AddComponent<TextLocalization>(), "key", "NextUpgrade");
+            var localization = Wire.Set(textObject.AddComponent<TextLocalization>(), "key", "NextUpgrade");
             textObject.SetActive(true);
 
             localization.SetParametersHandler(() => new[] { "X" });

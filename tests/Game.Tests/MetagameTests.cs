@@ -1,3 +1,4 @@
+using Host;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -30,36 +31,22 @@ namespace Game.Tests
             StandIn.Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             ServiceLocator.Instance.RemoveAll();
 
-            var killMission = Set(ScriptableObject.CreateInstance<KillMissionConfig>(), "missionID", "kill");
-            Set(killMission, "missionDataConfig", Set(Set(new KillMissionDataConfig(), "enemyType", Enemy.Type.Butterfly), "amountToKill", 2));
+            var killMission = Wire.Set(ScriptableObject.CreateInstance<KillMissionConfig>(), "missionID", "kill");
+            Wire.Set(killMission, "missionDataConfig", Wire.Set(Wire.Set(new KillMissionDataConfig(), "enemyType", Enemy.Type.Butterfly), "amountToKill", 2));
             var products = new List<ProductConfig>
             {
-                Set(Set(new ProductConfig(), "productID", Products.NonConsumables.coin_doubler), "gachaItems", new List<GachaItemType> { GachaItemType.CoinDoubler }),
-                Set(Set(new ProductConfig(), "productID", Products.NonConsumables.starter_pack), "gachaItems", StarterPackItems.ToList()),
+                Wire.Set(Wire.Set(new ProductConfig(), "productID", Products.NonConsumables.coin_doubler), "gachaItems", new List<GachaItemType> { GachaItemType.CoinDoubler }),
+                Wire.Set(Wire.Set(new ProductConfig(), "productID", Products.NonConsumables.starter_pack), "gachaItems", StarterPackItems.ToList()),
             };
             var config = ScriptableObject.CreateInstance<Config>();
-            Set(config, "warpSectorsConfig", Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0, 2, 6 }));
-            Set(config, "missionsConfig", Set(ScriptableObject.CreateInstance<MissionsConfig>(), "missionConfigs", new List<GenericMissionConfig> { killMission }));
-            Set(config, "productsConfig", Set(ScriptableObject.CreateInstance<ProductsConfig>(), "productConfigs", products));
-            Set(config, "welcomePackCoinAmount", 500);
+            Wire.Set(config, "warpSectorsConfig", Wire.Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0, 2, 6 }));
+            Wire.Set(config, "missionsConfig", Wire.Set(ScriptableObject.CreateInstance<MissionsConfig>(), "missionConfigs", new List<GenericMissionConfig> { killMission }));
+            Wire.Set(config, "productsConfig", Wire.Set(ScriptableObject.CreateInstance<ProductsConfig>(), "productConfigs", products));
+            Wire.Set(config, "welcomePackCoinAmount", 500);
             var configService = new GameObject().AddComponent<ConfigService>();
-            Set(configService, "config", config);
+            Wire.Set(configService, "config", config);
             ServiceLocator.Instance.RegisterInstance(configService);
             ServiceLocator.Instance.RegisterInstance<IPlayerSaveDataService>(new PlayerSaveDataPlayerPrefsService());
-        }
-
-        private static T Set<T>(T target, string fieldName, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(fieldName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return target;
-                }
-            }
-            throw new MissingFieldException(typeof(T).Name, fieldName);
         }
 
         private static PlayerSaveData SaveData(bool reload = false)
@@ -115,7 +102,7 @@ namespace Game.Tests
             {
                 var enemyObject = new GameObject();
                 enemyObject.SetActive(false);
-                var enemyShip = Set(enemyObject.AddComponent<EnemyShip>(), "type", type);
+                var enemyShip = Wire.Set(enemyObject.AddComponent<EnemyShip>(), "type", type);
                 ((Delegate)destroyedEvent.GetValue(gameplayController.EnemyManager))?.DynamicInvoke(enemyShip);
             }
 
@@ -129,10 +116,10 @@ namespace Game.Tests
         {
             var missions = new List<GenericMissionConfig>
             {
-                Set(ScriptableObject.CreateInstance<KillMissionConfig>(), "missionID", "a"),
-                Set(ScriptableObject.CreateInstance<RescueFriendMissionConfig>(), "missionID", "b"),
+                Wire.Set(ScriptableObject.CreateInstance<KillMissionConfig>(), "missionID", "a"),
+                Wire.Set(ScriptableObject.CreateInstance<RescueFriendMissionConfig>(), "missionID", "b"),
             };
-            var missionsConfig = Set(ScriptableObject.CreateInstance<MissionsConfig>(), "missionConfigs", missions);
+            var missionsConfig = Wire.Set(ScriptableObject.CreateInstance<MissionsConfig>(), "missionConfigs", missions);
 
             Assert.All(Enumerable.Range(0, 20), i => Assert.Equal("b", missionsConfig.GetRandomMissionID("a", 60)));
             Assert.Equal(Mission.Type.RescueFriend, missionsConfig.GetMissionConfig("b").GetMissionType());

@@ -1,3 +1,4 @@
+using Host;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
@@ -18,11 +19,6 @@ namespace Game.Tests
             public void OnDespawn() { Despawned++; }
         }
 
-        private static void SetField(object target, System.Type declaringType, string name, object value)
-        {
-            declaringType.GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-        }
-
         // A "Main" scene with an EffectPoolController that preloads one TransformSparkle prefab.
         private static void LoadSceneWithEffectPool()
         {
@@ -35,11 +31,11 @@ namespace Game.Tests
             StandIn.Engine.RegisterScene("Main", () =>
             {
                 var entry = new EffectPoolData();
-                SetField(entry, typeof(BasePoolData<EffectPoolType>), "prefab", prefab);
-                SetField(entry, typeof(BasePoolData<EffectPoolType>), "type", EffectPoolType.TransformSparkle);
-                SetField(entry, typeof(BasePoolData<EffectPoolType>), "preloadAmount", 1);
+                Wire.Set(entry, "prefab", prefab);
+                Wire.Set(entry, "type", EffectPoolType.TransformSparkle);
+                Wire.Set(entry, "preloadAmount", 1);
                 var controller = new GameObject("Pools").AddComponent<EffectPoolController>();
-                SetField(controller, typeof(BasePoolController<EffectPoolData, EffectPoolType>), "data", new List<EffectPoolData> { entry });
+                Wire.Set(controller, "data", new List<EffectPoolData> { entry });
             });
             StandIn.Engine.LoadScene("Main");
         }

@@ -1,3 +1,4 @@
+using Host;
 using System;
 using System.Collections;
 using System.IO;
@@ -20,11 +21,6 @@ namespace Game.Tests
             StandIn.Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), "routine-tests-" + Guid.NewGuid());
         }
 
-        private static void Set(object target, string field, object value)
-        {
-            target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).SetValue(target, value);
-        }
-
         private static void Run(float seconds, float dt = 0.125f)
         {
             for (float t = 0; t < seconds; t += dt)
@@ -41,7 +37,7 @@ namespace Game.Tests
             var music = root.AddComponent<AudioSource>();
             music.clip = new AudioClip { name = "SplashMusic", length = 100f };
             var splash = root.AddComponent<SplashScreen>();
-            Set(splash, "splashMusic", music);
+            Wire.Set(splash, "splashMusic", music);
             var child = new GameObject("Overlay");
             child.transform.SetParent(root.transform);
             overlay = child.AddComponent<Image>();
@@ -159,7 +155,7 @@ namespace Game.Tests
             var animation = box.AddComponent<Animation>();
             animation.AddClip(new AnimationClip { name = "Click", length = 0.5f }, "RewardBoxClick");
             var visual = box.AddComponent<RewardBoxVisual>();
-            Set(visual, "animation", animation);
+            Wire.Set(visual, "animation", animation);
             UnityEngine.Time.timeScale = 0f;
             int closed = 0;
 

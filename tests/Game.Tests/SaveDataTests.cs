@@ -1,3 +1,4 @@
+using Host;
 using System.IO;
 using System.Reflection;
 using Pelsara.Framework.Core.ServiceLocator;
@@ -15,11 +16,6 @@ namespace Game.Tests
     [Collection("Engine")]
     public class SaveDataTests
     {
-        private static T Set<T>(T target, string fieldName, object value)
-        {
-            target.GetType().GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-            return target;
-        }
 
         [Fact]
         public void ProfileSavedByOneServiceIsReadBackWholeByANewOne()
@@ -27,8 +23,8 @@ namespace Game.Tests
             StandIn.Engine.Reset();
             StandIn.Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             ServiceLocator.Instance.RemoveAll();
-            var config = Set(ScriptableObject.CreateInstance<Config>(), "warpSectorsConfig", Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0, 2, 5 }));
-            ServiceLocator.Instance.RegisterInstance(Set(new GameObject().AddComponent<ConfigService>(), "config", config));
+            var config = Wire.Set(ScriptableObject.CreateInstance<Config>(), "warpSectorsConfig", Wire.Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0, 2, 5 }));
+            ServiceLocator.Instance.RegisterInstance(Wire.Set(new GameObject().AddComponent<ConfigService>(), "config", config));
 
             var saving = new PlayerSaveDataPlayerPrefsService();
             PlayerSaveData saved = saving.GetPlayerSaveData();

@@ -1,3 +1,4 @@
+using Host;
 using System;
 using System.IO;
 using System.Reflection;
@@ -119,7 +120,7 @@ namespace Game.Tests
             EnemyBalance balance = ScriptableObject.CreateInstance<EnemyBalance>();
             balance.dataArray = new[] { Row(Enemy.Type.Bee, 0), Row(Enemy.Type.Butterfly, 2), Row(Enemy.Type.Bee, 3), Row(Enemy.Type.Bee, 6) };
             EnemyConfig config = ScriptableObject.CreateInstance<EnemyConfig>();
-            Set(config, "enemyBalanceFile", balance);
+            Wire.Set(config, "enemyBalanceFile", balance);
 
             Assert.Same(balance.dataArray[2], config.GetEnemyBalanceData(Enemy.Type.Bee, 5));
             Assert.Same(balance.dataArray[3], config.GetEnemyBalanceData(Enemy.Type.Bee, 6));
@@ -129,8 +130,8 @@ namespace Game.Tests
         private static EnemyBalanceData Row(Enemy.Type type, int tier)
         {
             var row = new EnemyBalanceData();
-            Set(row, "enemyType", type);
-            Set(row, "tier", tier);
+            Wire.Set(row, "enemyType", type);
+            Wire.Set(row, "tier", tier);
             return row;
         }
 
@@ -157,27 +158,27 @@ namespace Game.Tests
             locator.RegisterInstance(services.AddComponent<InputController>());
             locator.RegisterInstance<IPlayerSaveDataService>(new PlayerSaveDataPlayerPrefsService());
             var gameData = services.AddComponent<GameDataController>();
-            Set(gameData, "gameData", new GameData());
+            Wire.Set(gameData, "gameData", new GameData());
             locator.RegisterInstance(gameData);
 
             GameObject explosionObject = Prefab("Explosion");
             Child(explosionObject, "Fire").AddComponent<ParticleSystem>();
             var explosion = explosionObject.AddComponent<Explosion>();
-            Set(explosion, "explosionSounds", ScriptableObject.CreateInstance<AudioGroup>());
+            Wire.Set(explosion, "explosionSounds", ScriptableObject.CreateInstance<AudioGroup>());
 
             GameObject ship = Prefab("Ship");
             var playerShip = ship.AddComponent<PlayerShip>();
             ship.AddComponent<PlayerShipCannon>();
             ship.AddComponent<ShipSwing>();
-            Set(playerShip, "invulnerabilityVisuals", Child(ship, "Shield"));
-            Set(playerShip, "playerShipRenderer", Child(ship, "Model").AddComponent<MeshRenderer>());
-            Set(playerShip, "explosionPrefab", explosion);
+            Wire.Set(playerShip, "invulnerabilityVisuals", Child(ship, "Shield"));
+            Wire.Set(playerShip, "playerShipRenderer", Child(ship, "Model").AddComponent<MeshRenderer>());
+            Wire.Set(playerShip, "explosionPrefab", explosion);
             shipConfig = ScriptableObject.CreateInstance<PlayerShipConfig>();
-            Set(shipConfig, "prefab", ship);
+            Wire.Set(shipConfig, "prefab", ship);
             var ships = ScriptableObject.CreateInstance<PlayerShipsConfig>();
             ships.PlayerShipConfigs.Add(shipConfig);
             var twins = ScriptableObject.CreateInstance<TwinShipSpawnConfig>();
-            Set(twins, "secondsAfterDestroy", 1f);
+            Wire.Set(twins, "secondsAfterDestroy", 1f);
 
             GameObject enemyObject = Prefab("Enemy");
             var enemy = enemyObject.AddComponent<EnemyShip>();
@@ -185,22 +186,22 @@ namespace Game.Tests
             GameObject enemyMesh = Child(enemyObject, "mainGeoGrp");
             enemyMesh.AddComponent<MeshRenderer>();
             enemyMesh.AddComponent<RendererVisibilityChecker>();
-            Set(enemy, "explosionPrefab", explosion);
+            Wire.Set(enemy, "explosionPrefab", explosion);
             var enemies = ScriptableObject.CreateInstance<EnemyConfig>();
             enemies.EnemyConfigs.Add(new EnemyConfigEntry { EnemyShipPrefab = enemy, EnemyType = default(Enemy.Type) });
             var balance = ScriptableObject.CreateInstance<EnemyBalance>();
             balance.dataArray = new[] { new EnemyBalanceData() };
-            Set(enemies, "enemyBalanceFile", balance);
+            Wire.Set(enemies, "enemyBalanceFile", balance);
 
             var config = ScriptableObject.CreateInstance<Config>();
-            Set(config, "playerShipsConfig", ships);
-            Set(config, "twinShipSpawnConfig", twins);
-            Set(config, "enemyConfig", enemies);
+            Wire.Set(config, "playerShipsConfig", ships);
+            Wire.Set(config, "twinShipSpawnConfig", twins);
+            Wire.Set(config, "enemyConfig", enemies);
             var warpSectors = ScriptableObject.CreateInstance<WarpSectorsConfig>();
-            Set(warpSectors, "warpCapsulesRequiredToWarp", new int[1]);
-            Set(config, "warpSectorsConfig", warpSectors);
+            Wire.Set(warpSectors, "warpCapsulesRequiredToWarp", new int[1]);
+            Wire.Set(config, "warpSectorsConfig", warpSectors);
             var configService = services.AddComponent<ConfigService>();
-            Set(configService, "config", config);
+            Wire.Set(configService, "config", config);
             locator.RegisterInstance(configService);
 
             GameObject twinVisual = Prefab("TwinVisual");
@@ -211,14 +212,14 @@ namespace Game.Tests
             GameObject beam = Prefab("Beam");
             GameObject beamMesh = Child(beam, "Mesh");
             beamMesh.AddComponent<MeshRenderer>();
-            Set(beam.AddComponent<ElectricBeam>(), "meshFilters", new[] { beamMesh.AddComponent<MeshFilter>() });
+            Wire.Set(beam.AddComponent<ElectricBeam>(), "meshFilters", new[] { beamMesh.AddComponent<MeshFilter>() });
             var playerObject = new GameObject("Player");
             playerObject.AddComponent<PlayerShipMaterialControl>();
             player = playerObject.AddComponent<Player>();
-            Set(player, "electricBeamPrefab", beam.GetComponent<ElectricBeam>());
+            Wire.Set(player, "electricBeamPrefab", beam.GetComponent<ElectricBeam>());
             gameplay = services.AddComponent<GameplayController>();
-            Set(gameplay, "player", player);
-            Set(gameplay, "sectorController", services.AddComponent<SectorController>());
+            Wire.Set(gameplay, "player", player);
+            Wire.Set(gameplay, "sectorController", services.AddComponent<SectorController>());
             locator.RegisterInstance(gameplay);
 
             // Inactive, so it scores the default 100 per kill without its stage and milestone setup.
@@ -249,17 +250,6 @@ namespace Game.Tests
             {
                 StandIn.Engine.Tick(1 / 60f);
             }
-        }
-
-        private static void Set(object target, string field, object value)
-        {
-            FieldInfo info = null;
-            for (Type type = target.GetType(); info == null; type = type.BaseType)
-            {
-                info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-            }
-
-            info.SetValue(target, value);
         }
 
         private class OnePrefabPool : IPoolController

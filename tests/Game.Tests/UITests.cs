@@ -1,3 +1,4 @@
+using Host;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -32,27 +33,13 @@ namespace Game.Tests
             ServiceLocator.Instance.RemoveAll();
 
             var config = ScriptableObject.CreateInstance<Config>();
-            Set(config, "warpSectorsConfig", Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0 }));
-            Set(config, "scoreMilestoneConfig", ScriptableObject.CreateInstance<ScoreMilestoneConfig>());
-            ServiceLocator.Instance.RegisterInstance(Set(new GameObject().AddComponent<ConfigService>(), "config", config));
+            Wire.Set(config, "warpSectorsConfig", Wire.Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0 }));
+            Wire.Set(config, "scoreMilestoneConfig", ScriptableObject.CreateInstance<ScoreMilestoneConfig>());
+            ServiceLocator.Instance.RegisterInstance(Wire.Set(new GameObject().AddComponent<ConfigService>(), "config", config));
             ServiceLocator.Instance.RegisterInstance<IPlayerSaveDataService>(new PlayerSaveDataPlayerPrefsService());
             gameStateMachine.Start();
             gameStateMachine.DoTransition<InitializeGameTransition>();
             ServiceLocator.Instance.RegisterInstance(gameStateMachine);
-        }
-
-        private static T Set<T>(T target, string fieldName, object value)
-        {
-            for (var type = target.GetType(); type != null; type = type.BaseType)
-            {
-                var field = type.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-                if (field != null)
-                {
-                    field.SetValue(target, value);
-                    return target;
-                }
-            }
-            throw new System.MissingFieldException(typeof(T).Name, fieldName);
         }
 
         private static T Add<T>(string name, Transform parent) where T : Component
@@ -77,10 +64,10 @@ namespace Game.Tests
                     Add<UIBaseScreen>(name, root);
                 }
                 display = Add<MenuCurrencyDisplay>("CoinDisplay", root);
-                Set(display, "coinsText", Add<Text>("Coins", display.transform));
-                Set(display, "warpCapsulesText", Add<Text>("WarpCapsules", display.transform));
-                Set(display, "coinButton", new GameObject("CoinButton"));
-                Set(root.gameObject.AddComponent<GalagaUIManager>(), "menuCoinDisplay", display);
+                Wire.Set(display, "coinsText", Add<Text>("Coins", display.transform));
+                Wire.Set(display, "warpCapsulesText", Add<Text>("WarpCapsules", display.transform));
+                Wire.Set(display, "coinButton", new GameObject("CoinButton"));
+                Wire.Set(root.gameObject.AddComponent<GalagaUIManager>(), "menuCoinDisplay", display);
             });
             StandIn.Engine.LoadScene("UI");
             StandIn.Engine.Tick(0.1f);
@@ -147,22 +134,22 @@ namespace Game.Tests
             StandIn.Engine.RegisterScene("HUD", () =>
             {
                 var localization = new GameObject("Localization").AddComponent<LocalizationService>();
-                Set(localization, "localizationFile", new TextAsset("key,english\nNewHighscoreText,NEW HIGHSCORE!"));
+                Wire.Set(localization, "localizationFile", new TextAsset("key,english\nNewHighscoreText,NEW HIGHSCORE!"));
                 ServiceLocator.Instance.RegisterInstance<ILocalizationService>(localization);
                 ServiceLocator.Instance.RegisterInstance<IAudioService>(new GameObject("Audio").AddComponent<AudioManager>());
                 ServiceLocator.Instance.RegisterInstance(new StageEventBusService());
 
-                scoreController = Set(new GameObject("Score").AddComponent<ScoreController>(), "enemyBalance", ScriptableObject.CreateInstance<EnemyBalance>());
+                scoreController = Wire.Set(new GameObject("Score").AddComponent<ScoreController>(), "enemyBalance", ScriptableObject.CreateInstance<EnemyBalance>());
                 ServiceLocator.Instance.RegisterInstance(scoreController);
 
                 var messagePrefab = new GameObject("Message").AddComponent<InGameMessage>();
-                Set(messagePrefab, "lines", new[] { Add<Text>("Line", messagePrefab.transform) });
+                Wire.Set(messagePrefab, "lines", new[] { Add<Text>("Line", messagePrefab.transform) });
                 StandIn.Engine.MarkPrefab(messagePrefab.gameObject);
                 messages = new GameObject("Messages").AddComponent<MessageDisplayController>();
-                Set(messages, "messagePrefabs", Enumerable.Repeat(messagePrefab, 5).ToArray());
+                Wire.Set(messages, "messagePrefabs", Enumerable.Repeat(messagePrefab, 5).ToArray());
                 ServiceLocator.Instance.RegisterInstance(messages);
 
-                Set(new GameObject("HUD").AddComponent<ScoreDisplay>(), "ScoreValueLabel", new GameObject("ScoreValue").AddComponent<Text>());
+                Wire.Set(new GameObject("HUD").AddComponent<ScoreDisplay>(), "ScoreValueLabel", new GameObject("ScoreValue").AddComponent<Text>());
             });
             StandIn.Engine.LoadScene("HUD");
 
