@@ -59,7 +59,7 @@ namespace Host
             MenuCurrencyDisplay coins = NewScreen<MenuCurrencyDisplay>("MenuCoinDisplay", root);
             Wire.Set(coins, "coinsText", Label("Coins", coins.transform, "0"));
             Wire.Set(coins, "warpCapsulesText", Label("WarpCapsules", coins.transform, "0"));
-            Wire.Set(coins, "coinButton", Link(NewButton("CoinButton", coins.transform, "+"), ui, "ChangeScreenTo", "WelcomePackShop").gameObject);
+            Wire.Set(coins, "coinButton", Link(NewButton("CoinButton", coins.transform, null, "+"), ui, "ChangeScreenTo", "WelcomePackShop").gameObject);
             Wire.Set(ui, "menuCoinDisplay", coins);
 
             BuildMenu(scene, root, rewardBox);
@@ -71,10 +71,10 @@ namespace Host
             var highscores = NewScreen<HighscoresScreen>("Highscores", root);
             Wire.Set(highscores, "rowPrefab", HighscoreRowPrefab());
             Wire.Set(highscores, "rowsParent", Make("Rows", highscores.transform).transform);
-            Wire.Set(highscores, "closeButton", NewButton("CloseButton", highscores.transform, "BACK"));
-            NewButton("FacebookButton", highscores.transform, "FACEBOOK").gameObject.AddComponent<FacebookLoginButton>();
-            NewButton("LeaderboardButton", highscores.transform, "LEADERBOARD").gameObject.AddComponent<GameActivitiesLeaderboardButton>();
-            NewButton("AchievementsButton", highscores.transform, "ACHIEVEMENTS").gameObject.AddComponent<GameActivitiesAchievementsButton>();
+            Wire.Set(highscores, "closeButton", NewButton("CloseButton", highscores.transform, "ButtonBack"));
+            NewButton("FacebookButton", highscores.transform, "ButtonFacebook").gameObject.AddComponent<FacebookLoginButton>();
+            NewButton("LeaderboardButton", highscores.transform, "ButtonLeaderboard").gameObject.AddComponent<GameActivitiesLeaderboardButton>();
+            NewButton("AchievementsButton", highscores.transform, "ButtonAchievements").gameObject.AddComponent<GameActivitiesAchievementsButton>();
 
             BuildShipSelect(root, coins);
             BuildUpgrades(root, particles);
@@ -82,8 +82,8 @@ namespace Host
             BuildSettings(root, coins);
 
             var gacha = NewScreen<GachaScreen>("GachaScreen", root);
-            Wire.Set(gacha, "gachaButton", NewButton("GachaButton", gacha.transform, string.Empty));
-            Wire.Set(gacha, "tapToOpenText", Label("TapToOpen", gacha.transform, "TAP TO OPEN"));
+            Wire.Set(gacha, "gachaButton", NewButton("GachaButton", gacha.transform, null));
+            Wire.Set(gacha, "tapToOpenText", Localized("TapToOpen", gacha.transform, "LabelTapToOpen").GetComponent<Text>());
             Wire.Set(gacha, "gachaText", Label("Item", gacha.transform));
             Wire.Set(gacha, "gachaDescriptionText", Label("Description", gacha.transform));
             Wire.Set(gacha, "rewardChestTransform", Make("RewardChest", gacha.transform).transform);
@@ -91,7 +91,7 @@ namespace Host
 
             var welcomePack = NewScreen<WelcomePackShopScreen>("WelcomePackShop", root);
             Wire.Set(welcomePack, "menuCoinDisplay", coins);
-            Wire.Set(welcomePack, "menuButton", NewButton("MenuButton", welcomePack.transform, "BACK"));
+            Wire.Set(welcomePack, "menuButton", NewButton("MenuButton", welcomePack.transform, "ButtonBack"));
             Wire.Set(welcomePack, "welcomePackButton", PurchaseButton("BuyButton", welcomePack.transform));
             Wire.Set(welcomePack, "welcomePack3Localization", Localized("CoinsOffer", welcomePack.transform, "WelcomePackCoins"));
             Wire.Set(welcomePack, "shipVisual", Make("ShipVisual", welcomePack.transform));
@@ -99,38 +99,38 @@ namespace Host
 
             var coinDoubler = NewScreen<CoinDoublerShopScreen>("CoinDoublerShop", root);
             Wire.Set(coinDoubler, "menuCoinDisplay", coins);
-            Wire.Set(coinDoubler, "menuButton", NewButton("MenuButton", coinDoubler.transform, "BACK"));
+            Wire.Set(coinDoubler, "menuButton", NewButton("MenuButton", coinDoubler.transform, "ButtonBack"));
             Wire.Set(coinDoubler, "coinDoublerButton", PurchaseButton("BuyButton", coinDoubler.transform));
 
             // No code opens the game information screen: the menu button does, by name.
             var information = NewScreen<UIBaseScreen>("GameInformation", root).gameObject.AddComponent<GameInformationScreen>();
             Wire.Set(information, "achievementsController", scene.AchievementsController);
-            Wire.Set(information, "menuButton", NewButton("MenuButton", information.transform, "BACK"));
+            Wire.Set(information, "menuButton", NewButton("MenuButton", information.transform, "ButtonBack"));
             Wire.Set(information, "informationText", Label("Information", information.transform));
 
             var credits = NewScreen<Credits>("Credits", root);
-            Wire.Set(credits, "menuButton", NewButton("MenuButton", credits.transform, "BACK"));
-            Wire.Set(credits, "supportButton", NewButton("SupportButton", credits.transform, "SUPPORT"));
+            Wire.Set(credits, "menuButton", NewButton("MenuButton", credits.transform, "ButtonBack"));
+            Wire.Set(credits, "supportButton", NewButton("SupportButton", credits.transform, "ButtonSupport"));
             Wire.Set(credits, "scrollRect", Scroll("ScrollView", credits.transform, new Vector2(1080f, 4000f)));
 
             NewScreen<UIBaseScreen>("ScreenBlocker", root).gameObject.AddComponent<Image>();
             var popup = NewScreen<OverlayPopupScreen>("OverlayPopupScreen", root);
             Wire.Set(popup, "titleText", Label("Title", popup.transform));
             Wire.Set(popup, "descriptionText", Label("Description", popup.transform));
-            Wire.Set(popup, "button", NewButton("Button", popup.transform, "OK"));
+            Wire.Set(popup, "button", NewButton("Button", popup.transform, "ButtonOk"));
         }
 
         private static void BuildMenu(MainContext scene, Transform root, GameObject rewardBox)
         {
             // The menu starts inactive: the free chest throws if it is enabled before the screens are initialized.
             Transform menu = NewScreen<UIBaseScreen>("Menu", root).transform;
-            Link(NewButton("PlayButton", menu, "PLAY"), scene.GameplayController, "StartGameFromBegin");
+            Link(NewButton("PlayButton", menu, "ButtonPlay"), scene.GameplayController, "StartGameFromBegin");
             string[,] links =
             {
-                { "SectorMapButton", "SECTOR MAP", "SectorMap" }, { "UpgradesButton", "UPGRADES", "Upgrades" },
-                { "ShipSelectButton", "SHIPS", "PlayerShipSelectScreen" }, { "SettingsButton", "SETTINGS", "Settings" },
-                { "WelcomePackButton", "WELCOME PACK", "WelcomePackShop" }, { "CoinDoublerButton", "COIN DOUBLER", "CoinDoublerShop" },
-                { "GameInformationButton", "STATISTICS", "GameInformation" }, { "HighscoresButton", "HIGHSCORES", "Highscores" },
+                { "SectorMapButton", "ButtonSectorMap", "SectorMap" }, { "UpgradesButton", "ButtonUpgrades", "Upgrades" },
+                { "ShipSelectButton", "ButtonShips", "PlayerShipSelectScreen" }, { "SettingsButton", "ButtonSettings", "Settings" },
+                { "WelcomePackButton", "ButtonWelcomePack", "WelcomePackShop" }, { "CoinDoublerButton", "ButtonCoinDoubler", "CoinDoublerShop" },
+                { "GameInformationButton", "ButtonStatistics", "GameInformation" }, { "HighscoresButton", "ButtonHighscores", "Highscores" },
             };
             for (int i = 0; i < links.GetLength(0); i++)
             {
@@ -143,7 +143,7 @@ namespace Host
 
             var chest = Make("FreeRewardChest", menu).AddComponent<FreeRewardChestUI>();
             Wire.Set(chest, "timeDisplay", Label("Time", chest.transform));
-            Wire.Set(chest, "claimRewardButton", NewButton("ClaimButton", chest.transform, "OPEN"));
+            Wire.Set(chest, "claimRewardButton", NewButton("ClaimButton", chest.transform, "ButtonOpen"));
             Wire.Set(chest, "rewardChestTransform", Make("RewardChest", chest.transform).transform);
             Wire.Set(chest, "rewardBoxPrefab", rewardBox);
             Wire.Set(chest, "timer", Make("Timer", chest.transform));
@@ -172,7 +172,7 @@ namespace Host
             Wire.Set(grid, "abilityUISlots", slots);
 
             var score = Make("Score", hud).AddComponent<ScoreDisplay>();
-            Wire.Set(score, "ScoreLabel", Label("ScoreLabel", score.transform, "SCORE"));
+            Wire.Set(score, "ScoreLabel", Localized("ScoreLabel", score.transform, "LabelScore").GetComponent<Text>());
             Wire.Set(score, "ScoreValueLabel", Label("ScoreValue", score.transform, "0"));
             Wire.Set(score, "playerAbilityHUD", abilities);
             Wire.Set(score, "waveScoreAddedColor", new Color(1f, 0.9f, 0.34f));
@@ -180,14 +180,14 @@ namespace Host
 
             var pause = Make("Pause", hud).AddComponent<PauseController>();
             GameObject pauseRoot = Set(pause, "pauseRoot", Make("PauseRoot", pause.transform));
-            Label("Paused", pauseRoot.transform, "PAUSED");
+            Localized("Paused", pauseRoot.transform, "LabelPaused");
             Wire.Set(pause, "missionProgressDisplay", MissionProgress(pauseRoot.transform));
 
             var tutorial = Make("Tutorial", hud).AddComponent<Tutorial>();
             Wire.Set(tutorial, "hand", Make("Hand", tutorial.transform));
             var stageIntro = Make("StageIntro", hud).AddComponent<StageIntro>();
             Wire.Set(stageIntro, "shipOverlay", Make("ShipOverlay", stageIntro.transform).AddComponent<Image>());
-            NewButton("CheatButton", hud, "CHEAT").gameObject.AddComponent<CheatButton>();
+            NewButton("CheatButton", hud, "ButtonCheat").gameObject.AddComponent<CheatButton>();
             var friendBeaten = Make("FriendBeaten", hud).AddComponent<Pelsara.Galaga.Gameplay.Friends.FriendBeatenDisplay>();
             Wire.Set(friendBeaten, "friendsInteractionController", scene.FriendsInteractionController);
             TextLocalization beatenText = Set(friendBeaten, "line2Localization", Localized("Line2", friendBeaten.transform, "FriendBeatenText"));
@@ -228,7 +228,7 @@ namespace Host
             Transform t = gameOver.transform;
             foreach (string button in new[] { "Menu", "Highscores", "Share", "EndGame", "ContinueCoins", "ContinueVideo" })
             {
-                Wire.Set(gameOver, char.ToLower(button[0]) + button.Substring(1) + "Button", NewButton(button + "Button", t, Words(button)));
+                Wire.Set(gameOver, char.ToLower(button[0]) + button.Substring(1) + "Button", NewButton(button + "Button", t, "Button" + button));
             }
 
             Wire.Set(gameOver, "continueCoinsCostText", Label("Cost", t.Find("ContinueCoinsButton")));
@@ -261,10 +261,10 @@ namespace Host
             // Active in the scene: its initializer finds each ship's swing with GetComponentInChildren, which skips
             // inactive objects.
             var select = NewScreen<PlayerShipSelectScreen>("PlayerShipSelectScreen", root, true);
-            Wire.Set(select, "menuButton", NewButton("MenuButton", select.transform, "BACK"));
+            Wire.Set(select, "menuButton", NewButton("MenuButton", select.transform, "ButtonBack"));
             Wire.Set(select, "menuCoinDisplay", coins);
-            Wire.Set(select, "nextShipButton", NewButton("NextShipButton", select.transform, ">"));
-            Wire.Set(select, "previousShipButton", NewButton("PreviousShipButton", select.transform, "<"));
+            Wire.Set(select, "nextShipButton", NewButton("NextShipButton", select.transform, null, ">"));
+            Wire.Set(select, "previousShipButton", NewButton("PreviousShipButton", select.transform, null, "<"));
 
             // The template is ship 0 of the carousel; its parent is the row the screen slides.
             var data = Make("ShipSelectData", Make("Carousel", select.transform).transform).AddComponent<ShipSelectData>();
@@ -272,13 +272,13 @@ namespace Host
             Wire.Set(data, "shipName", Label("ShipName", data.transform));
             Wire.Set(data, "abilityName", Label("AbilityName", data.transform));
             Wire.Set(data, "abilityDescription", Label("AbilityDescription", data.transform));
-            Button entryButton = NewButton("Ability", Make("Abilities", data.transform).transform, string.Empty);
+            Button entryButton = NewButton("Ability", Make("Abilities", data.transform).transform, null);
             var entry = Wire.Set(entryButton.gameObject.AddComponent<ShipAbilityDataEntry>(), "abilityDataButton", entryButton);
             Wire.Set(entry, "abilityIcon", Make("Icon", entry.transform).AddComponent<Image>());
             Wire.Set(entry, "selectedIcon", Make("Selected", entry.transform).AddComponent<Image>());
             Wire.Set(data, "abilityDataEntry", entry);
             Wire.Set(data, "buyButton", PurchaseButton("BuyButton", data.transform));
-            Wire.Set(data, "selectButton", NewButton("SelectButton", data.transform, "SELECT"));
+            Wire.Set(data, "selectButton", NewButton("SelectButton", data.transform, "ButtonSelect"));
             Wire.Set(data, "shipPosition", Make("ShipPosition", data.transform).transform);
             Wire.Set(select, "shipSelectData", data);
         }
@@ -286,8 +286,8 @@ namespace Host
         private static void BuildUpgrades(Transform root, GameObject particles)
         {
             var upgrades = NewScreen<UpgradesPanelUI>("Upgrades", root);
-            Wire.Set(upgrades, "menuButton", NewButton("MenuButton", upgrades.transform, "BACK"));
-            Wire.Set(upgrades, "shipSelectionButton", NewButton("ShipSelectButton", upgrades.transform, "SHIPS"));
+            Wire.Set(upgrades, "menuButton", NewButton("MenuButton", upgrades.transform, "ButtonBack"));
+            Wire.Set(upgrades, "shipSelectionButton", NewButton("ShipSelectButton", upgrades.transform, "ButtonShips"));
             Wire.Set(upgrades, "shipNameLocalization", Localized("Title", upgrades.transform, "UpgradesPanelTitle"));
             Wire.Set(upgrades, "particleControllerPrefab", particles.GetComponent<ParticleController>());
 
@@ -302,12 +302,13 @@ namespace Host
             Wire.Set(entry, "upgradeTimeText", Localized("UpgradeTime", t, "UpgradeTimeRemaining"));
             foreach (string button in new[] { "upgrade", "ready" })
             {
-                Button made = Set(entry, button + "Button", NewButton(char.ToUpper(button[0]) + button.Substring(1) + "Button", t, button.ToUpper()));
+                string word = char.ToUpper(button[0]) + button.Substring(1);
+                Button made = Set(entry, button + "Button", NewButton(word + "Button", t, "Button" + word));
                 Wire.Set(entry, button + "ButtonText", made.GetComponentInChildren<Text>(true));
                 Wire.Set(entry, button + "ButtonCoinText", Label("Cost", made.transform));
             }
 
-            Wire.Set(entry, "completeNowText", Label("CompleteNow", t, "COMPLETE NOW"));
+            Wire.Set(entry, "completeNowText", Localized("CompleteNow", t, "LabelCompleteNow").GetComponent<Text>());
             Wire.Set(entry, "abilityIcon", Make("Icon", t).AddComponent<Image>());
             var progress = Set(entry, "progressDisplay", Make("Progress", t).AddComponent<UpgradeProgressDisplayUI>());
             Wire.Set(progress, "spriteObject", Make("Block", progress.transform, false).AddComponent<Image>().gameObject);
@@ -318,7 +319,7 @@ namespace Host
         private static void BuildSectorMap(MainContext scene, Transform canvas, Transform root, MenuCurrencyDisplay coins)
         {
             var map = NewScreen<SectorMapScreen>("SectorMap", root);
-            Wire.Set(map, "menuButton", NewButton("MenuButton", map.transform, "BACK"));
+            Wire.Set(map, "menuButton", NewButton("MenuButton", map.transform, "ButtonBack"));
             Wire.Set(map, "menuCoinDisplay", coins);
             Wire.Set(map, "cameraController", scene.CameraController);
 
@@ -331,7 +332,7 @@ namespace Host
 
             ScrollRect scroll = Scroll("ScrollView", mapCanvas.transform, new Vector2(1080f, 3000f));
             var content = Wire.Set(Wire.Set(scroll.gameObject.AddComponent<SectorMapContent>(), "scrollRect", scroll), "selectionMarker", Make("SelectionMarker", scroll.content));
-            Wire.Set(content, "sectorButtonTemplate", NewButton("SectorButton", scroll.content, string.Empty));
+            Wire.Set(content, "sectorButtonTemplate", NewButton("SectorButton", scroll.content, null));
             Wire.Set(map, "content", content);
 
             var tutorial = Make("Tutorial", mapCanvas.transform).AddComponent<SectorMapTutorial>();
@@ -346,13 +347,14 @@ namespace Host
             var settings = NewScreen<SettingsScreen>("Settings", root);
             foreach (string button in new[] { "menu", "language", "credits", "facebookDisconnect", "restorePurchases", "privacyPolicy", "termsOfService", "rateApp" })
             {
-                string name = char.ToUpper(button[0]) + button.Substring(1) + "Button";
-                Wire.Set(settings, button + "Button", NewButton(name, settings.transform, Words(button)));
+                string word = char.ToUpper(button[0]) + button.Substring(1);
+                Wire.Set(settings, button + "Button", NewButton(word + "Button", settings.transform, "Button" + word));
             }
 
             foreach (string toggle in new[] { "sound", "music", "notification" })
             {
-                Button button = NewButton(char.ToUpper(toggle[0]) + toggle.Substring(1) + "Toggle", settings.transform, toggle.ToUpper());
+                string word = char.ToUpper(toggle[0]) + toggle.Substring(1);
+                Button button = NewButton(word + "Toggle", settings.transform, "Toggle" + word);
                 var made = Wire.Set(button.gameObject.AddComponent<Toggle>(), "button", button);
                 Wire.Set(made, "onVisual", Make("On", button.transform));
                 Wire.Set(made, "offVisual", Make("Off", button.transform));
@@ -399,14 +401,14 @@ namespace Host
 
         private static T Option<T>(string name, Transform parent, string key) where T : ExtraOption
         {
-            Button button = NewButton(name, parent, string.Empty);
+            Button button = NewButton(name, parent, key);
             var option = Wire.Set(button.gameObject.AddComponent<T>(), "button", button);
-            return Wire.Set(option, "label", Localized(button.GetComponentInChildren<Text>(true), key));
+            return Wire.Set(option, "label", button.GetComponentInChildren<TextLocalization>(true));
         }
 
         private static InAppPurchaseButton PurchaseButton(string name, Transform parent)
         {
-            Button button = NewButton(name, parent, "BUY");
+            Button button = NewButton(name, parent, "ButtonBuy");
             var purchase = Wire.Set(button.gameObject.AddComponent<InAppPurchaseButton>(), "button", button);
             return Wire.Set(purchase, "priceText", Label("Price", button.transform));
         }
@@ -458,18 +460,18 @@ namespace Host
             return Wire.Set(text.gameObject.AddComponent<TextLocalization>(), "key", key);
         }
 
-        private static Button NewButton(string name, Transform parent, string label)
+        /// <summary>A button whose "Label" child shows the text of a key, or a symbol as it is (none without either).</summary>
+        private static Button NewButton(string name, Transform parent, string key, string symbol = "")
         {
             Button button = Make(name, parent).AddComponent<Button>();
             button.gameObject.AddComponent<Image>();
-            Label("Label", button.transform, label);
-            return button;
-        }
+            Text label = Label("Label", button.transform, symbol);
+            if (key != null)
+            {
+                Localized(label, key);
+            }
 
-        /// <summary>A label from a name: "endGame" gives "END GAME".</summary>
-        private static string Words(string name)
-        {
-            return System.Text.RegularExpressions.Regex.Replace(name, "(?<=.)([A-Z])", " $1").ToUpper();
+            return button;
         }
 
         /// <summary>A persistent listener, as the scene's button held it.</summary>

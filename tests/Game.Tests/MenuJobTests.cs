@@ -317,6 +317,7 @@ namespace Game.Tests
             Click("Canvas/UIManager/Settings/MenuButton");
             session.Wait(1f);
             Assert.Equal("NU OPENEN!", Shown(Menu + "FreeRewardChest/Time"));
+            Assert.Equal("SPELEN", Shown(Menu + "PlayButton/Label"));
             Click(Menu + "UpgradesButton");
             Assert.Equal("VOLGENDE: Langere duur", Shown(Entry + "NextUpgrade"));
             Assert.Empty(Engine.Errors);
