@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.Debug (the engine is not on these machines): writes to the console.
+// Stand-in for Unity's UnityEngine.Debug (the engine is not on these machines): writes to the console's error stream, as a
+// log apart from what the host shows.
 using System;
 
 namespace UnityEngine
@@ -7,10 +8,10 @@ namespace UnityEngine
     {
         public static bool isDebugBuild { get; set; } = true;
 
-        public static void Log(object message) { Console.WriteLine(message); }
-        public static void Log(object message, Object context) { Console.WriteLine(message); }
-        public static void LogFormat(string format, params object[] args) { Console.WriteLine(format, args); }
-        public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
+        public static void Log(object message) { Console.Error.WriteLine(message); }
+        public static void Log(object message, Object context) { Console.Error.WriteLine(message); }
+        public static void LogFormat(string format, params object[] args) { Console.Error.WriteLine(format, args); }
+        public static void LogWarning(object message) { Console.Error.WriteLine("Warning: " + message); }
         public static void LogWarning(object message, Object context) { LogWarning(message); }
         public static void LogWarningFormat(string format, params object[] args) { LogWarning(string.Format(format, args)); }
         public static void LogError(object message) { Console.Error.WriteLine("Error: " + message); }
