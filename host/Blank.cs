@@ -72,6 +72,14 @@ namespace Host
             }
         }
 
+        /// <summary>Makes a built object a prefab: its blanks filled, then kept out of the scene (only clones live).</summary>
+        public static GameObject Prefab(GameObject prefab)
+        {
+            Fill(prefab);
+            StandIn.Engine.MarkPrefab(prefab);
+            return prefab;
+        }
+
         /// <summary>A blank object of the given type: a child for components, an empty asset otherwise.</summary>
         public static Object Make(Type type, Transform parent, string name)
         {

@@ -160,9 +160,7 @@ namespace Host
 
         private static GameObject Prefab(MainContext scene, GameObject gameObject)
         {
-            Blank.Fill(gameObject);
-            StandIn.Engine.MarkPrefab(gameObject);
-            scene.Prefabs[gameObject.name] = gameObject;
+            scene.Prefabs[gameObject.name] = Blank.Prefab(gameObject);
             return gameObject;
         }
 

@@ -53,7 +53,7 @@ namespace Host
 
             GalagaUIManager ui = scene.UIManager = Make("UIManager", canvasObject.transform).AddComponent<GalagaUIManager>();
             Transform root = ui.transform;
-            GameObject particles = Prefab(new GameObject("UIParticles").AddComponent<ParticleController>().gameObject);
+            GameObject particles = Blank.Prefab(new GameObject("UIParticles").AddComponent<ParticleController>().gameObject);
             GameObject rewardBox = RewardBoxPrefab();
 
             MenuCurrencyDisplay coins = NewScreen<MenuCurrencyDisplay>("MenuCoinDisplay", root);
@@ -216,7 +216,7 @@ namespace Host
                 }
 
                 prefabs[type] = Wire.Set(Wire.Set(message.AddComponent<InGameMessage>(), "lines", texts), "timeOnScreen", times[type]);
-                Prefab(message);
+                Blank.Prefab(message);
             }
 
             Wire.Set(messages, "messagePrefabs", prefabs);
@@ -374,7 +374,7 @@ namespace Host
             }
 
             Wire.Set(box, "itemTransform", Make("Item", box.transform).transform);
-            return Prefab(box.gameObject);
+            return Blank.Prefab(box.gameObject);
         }
 
         private static HighscoreUserDisplay HighscoreRowPrefab()
@@ -386,7 +386,7 @@ namespace Host
                 Wire.Set(row, label + "Label", Label(char.ToUpper(label[0]) + label.Substring(1), row.transform));
             }
 
-            Prefab(row.gameObject);
+            Blank.Prefab(row.gameObject);
             return row;
         }
 
@@ -494,13 +494,6 @@ namespace Host
         {
             Wire.Set(target, field, value);
             return value;
-        }
-
-        private static GameObject Prefab(GameObject prefab)
-        {
-            Blank.Fill(prefab);
-            StandIn.Engine.MarkPrefab(prefab);
-            return prefab;
         }
     }
 }
