@@ -135,9 +135,9 @@ namespace Game.Tests
             List<string> flow = RecordFlow();
             Assert.NotNull(Session.Find("Gameplay/Background/Sector1"));
 
-            // Sector 1 is stage, stage, hyperspace; then sector 2 begins with its first stage.
+            // Sector 1 is stage, stage, hyperspace; then sector 2 begins, and its first stage is dealt after that.
             PlayUntil(() => Gameplay.SectorController.Sector == 1, 40f);
-            Assert.Equal(new[] { "stage done", "stage", "stage done", "hyperspace", "stage", "sector 1" }, flow);
+            Assert.Equal(new[] { "stage done", "stage", "stage done", "hyperspace", "sector 1", "stage" }, flow);
             Assert.IsType<StagePlayState>(Gameplay.PlayStateMachine.CurrentState);
             Assert.Null(Session.Find("Gameplay/Background/Sector1"));
             Assert.NotNull(Session.Find("Gameplay/Background/Sector2"));
@@ -257,7 +257,8 @@ namespace Game.Tests
             session.Wait(Session.FrameTime * 2f);
             Assert.All(near, pickup => Assert.IsType<MagnetMovement>(pickup.PickUpMovement));
             Assert.IsType<PickUpStageMovement>(far.PickUpMovement);
-            float fireRate = gameplay.Player.PlayerShips[0].Cannon.FireRateBoost;
+            // A fire-rate pickup caught earlier may still be boosting; the boosts do not stack.
+            float fireRate = gameplay.Player.PlayerShips[0].Cannon.FireRateBoost / gameplay.Player.BoostController.FireRateMultiplier;
             session.Wait(0.5f);
 
             Assert.All(near, pickup => Assert.False(pickup.Active));
@@ -345,16 +346,27 @@ namespace Game.Tests
             Assert.Equal(twinType, twin.PlayerShipConfig.PlayerShipType);
             Assert.NotNull(twin.GetComponent<PlayerTwinShip>());
 
-            // When the config's seconds are up, the twin leaves the formation and flies away.
+            // When the config's seconds are up, the twin leaves the formation and flies away; hyperspace
+            // freezes that countdown, and a twin still there leaves as hyperspace ends.
             float seconds = Service<ConfigService>().Config.TwinShipSpawnConfig.SecondsAfterDestroy;
-            float twinTime = 0f;
+            float twinTime = 0f, hyperspaceTime = 0f;
             for (; player.InTwinMode; twinTime += 0.1f)
             {
-                Assert.True(twinTime < seconds + 1f, "the twin stayed");
+                Assert.True(twinTime - hyperspaceTime < seconds + 1f, "the twin stayed");
+                hyperspaceTime += Gameplay.PlayStateMachine.CurrentState is HyperspacePlayState ? 0.1f : 0f;
                 session.Wait(0.1f);
             }
 
-            Assert.InRange(twinTime, seconds - 0.2f, seconds + 0.2f);
+            if (hyperspaceTime > 0f)
+            {
+                Assert.IsNotType<HyperspacePlayState>(Gameplay.PlayStateMachine.CurrentState);
+            }
+            else
+            {
+                Assert.InRange(twinTime, seconds - 0.2f, seconds + 0.2f);
+            }
+
+            session.Wait(Session.FrameTime);
             Assert.Single(player.PlayerShips);
             TwinShipVisual leaving = Object.FindObjectsOfType<TwinShipVisual>().Single();
             Assert.StartsWith("TwinShip_" + twinType + "(", leaving.name);
@@ -396,6 +408,7 @@ namespace Game.Tests
 
             // The ship's third ability lays mines; the first that an enemy sets off shakes the camera.
             Assert.Equal(string.Empty, session.Run("console SetActiveSlot2"));
+            session.Wait(Session.FrameTime);
             Mine[] mines = Object.FindObjectsOfType<Mine>();
             Assert.NotEmpty(mines);
             Transform lens = Camera.main.transform;

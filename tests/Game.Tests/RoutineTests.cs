@@ -53,7 +53,8 @@ namespace Game.Tests
             StandIn.Engine.RegisterScene("Main", () => UnityEngine.Time.timeScale = 0.5f);
             SplashScreen splash = CreateSplash(out Image overlay, out Collider blocker);
 
-            Run(1f);
+            // The splash's routine begins on the first tick, so its one-second wait ends a tick later.
+            Run(1.125f);
             Assert.Equal("Main", StandIn.Engine.ActiveScene);
             Assert.True(splash != null);
 
@@ -96,6 +97,8 @@ namespace Game.Tests
             bool linked = false, childCompleted = false;
             Routine child = Routine.WaitForSeconds(1f, () => childCompleted = true);
             Routine parent = Routine.Start(LinkThenWait(child, () => linked = true));
+            Assert.False(linked);
+            Run(0.125f);
             Assert.True(linked);
 
             parent.Stop();
@@ -162,7 +165,8 @@ namespace Game.Tests
             visual.Close(() => closed++);
             Run(0.375f);
             Assert.Equal(0, closed);
-            Run(0.125f);
+            // The routine's wait begins on the runner's next step, a tick after the clip started.
+            Run(0.25f);
             Assert.Equal(1, closed);
             Run(1f);
             Assert.Equal(1, closed);

@@ -173,6 +173,8 @@ namespace Game.Tests
             waveConfig.SetWaveTimeEvents(new List<WaveTimeEventConfig> { timeEvent });
             ServiceLocator.Instance.GetService<ScoreController>().OnWaveScoreAddedEvent += (score, position) => waveBonus = score;
             new Wave(waveConfig, waveDone);
+            // The wave's routine and then the spawner's begin on the runner's next steps.
+            StandIn.Engine.Tick(0.1f);
             StandIn.Engine.Tick(0.1f);
         }
 

@@ -10,9 +10,9 @@ namespace Pelsara.Framework.Routines
     /// A coroutine that needs no MonoBehaviour of its own: it runs on a hidden runner that survives
     /// scene loads. Started with an owner it stops, as a coroutine on that owner would, when the
     /// owner is destroyed or its GameObject is deactivated, and it does not start on an inactive
-    /// owner. The body runs up to its first yield inside Start. It may yield null, the engine's
-    /// yield instructions, a Coroutine, a Routine (waits for it), a nested IEnumerator (run as part
-    /// of this routine) or a LinkToStopRoutine. A Routine can itself be yielded by routines and
+    /// owner. The body begins on the runner's next step, after the caller of Start has gone on. It
+    /// may yield null, the engine's yield instructions, a Coroutine, a Routine (waits for it), a
+    /// nested IEnumerator (run as part of this routine) or a LinkToStopRoutine. A Routine can itself be yielded by routines and
     /// coroutines; it keeps them waiting until it finishes or is stopped.
     /// </summary>
     public class Routine : CustomYieldInstruction
@@ -114,7 +114,7 @@ namespace Pelsara.Framework.Routines
         }
 
         /// <summary>
-        /// Calls the action every frame, starting at once, until the routine is stopped.
+        /// Calls the action every frame, from the runner's next step, until the routine is stopped.
         /// </summary>
         public static Routine Update(Action action)
         {
@@ -122,7 +122,7 @@ namespace Pelsara.Framework.Routines
         }
 
         /// <summary>
-        /// Calls onUpdate every frame, starting at once, with a timer over the given scaled seconds,
+        /// Calls onUpdate every frame, from the runner's next step, with a timer over the given scaled seconds,
         /// then onComplete once the timer has finished.
         /// </summary>
         public static Routine UpdateSeconds(MonoBehaviour owner, float seconds, Action<Timer> onUpdate, Action onComplete)
@@ -203,6 +203,7 @@ namespace Pelsara.Framework.Routines
 
         private IEnumerator Run()
         {
+            yield return null;
             while (!done)
             {
                 if (OwnerLost)

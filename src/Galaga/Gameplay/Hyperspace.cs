@@ -51,9 +51,6 @@ namespace Pelsara.Galaga.Gameplay
 
         private IEnumerator HyperspaceEnumerator()
         {
-            // Starts on the next frame, after the caller has moved the play state to hyperspace, so
-            // an empty run cannot complete before that.
-            yield return null;
             PickUpController pickUpController = gameplayController.Reference.PickUpController;
             for (int i = 0; i < coinSplineEntries.Count; i++)
             {

@@ -27,8 +27,8 @@ namespace Pelsara.Galaga.Gameplay.Stage
         private ServiceReference<GameplayController> gameplayService;
 
         /// <summary>
-        /// The group is built and the spline placed here, and spawning starts on the next frame, so
-        /// the caller can subscribe before anything is reported.
+        /// The group is built and the spline placed here; spawning begins with the routine on the
+        /// next frame, so the caller can subscribe before anything is reported.
         /// </summary>
         public EnemySpawner(Data.WaveEventConfig waveEventConfig)
         {
@@ -71,8 +71,6 @@ namespace Pelsara.Galaga.Gameplay.Stage
 
         private IEnumerator SpawnEnumerator()
         {
-            yield return null;
-
             Enemy.Type[] enemyTypes = waveEventConfig.EnemyRotation;
             float timer = 0f;
             int index = 0;
