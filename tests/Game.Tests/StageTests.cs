@@ -234,6 +234,22 @@ namespace Game.Tests
             Assert.Equal(new[] { "sector 0", "next Stage", "sector 1" }, steps);
         }
         [Fact]
+        public void ASectorsFirstStageIsDealtForItsTierAndCountsTowardItsGridStage()
+        {
+            BuildScene(Sectors(1, new[] { GameplayEvent.Stage }, new[] { GameplayEvent.Stage, GameplayEvent.Stage }),
+                StageRow("A", Stage.Type.Clear, "1"), StageRow("B", Stage.Type.Clear, "0"), StageRow("G", Stage.Type.Grid, "0"));
+            gameplay.PlayStateMachine.Start();
+            gameplay.PlayStateMachine.DoTransition<IntroCompletePlayTransition>();
+            UnityEngine.Random.InitState(2); // a shuffle that offers the clear stage first
+
+            gameplay.SectorController.StartSector(1);
+            StandIn.Engine.Tick(0.05f);
+
+            Assert.Equal("B", stageFlow.CurrentStageConfig.Balance.Name);
+            Assert.Equal("G", stageFlow.StagesGenerator.GetNextStage().Balance.Name);
+        }
+
+        [Fact]
         public void BossEventCompletesOnceEveryHitPartIsDestroyed()
         {
             BuildScene(Sectors(1, new[] { GameplayEvent.Boss }));
