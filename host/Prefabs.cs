@@ -386,7 +386,7 @@ namespace Host
                 ("bulletType", GameplayPoolType.ExplosiveBullet), ("firePoints", Points(go, ahead)), ("laserMaxLength", 300f), ("collisionMask", Mask(Layers.ENEMY)),
                 ("laserAnimation", Clips(Obj("Laser", go.transform), ("ExplosiveBulletTargetingSlowPulse", 1f), ("ExplosiveBulletTargetingMidPulse", 1f), ("ExplosiveBulletTargetingFastPulse", 1f))),
             });
-            Ability<RicochetBulletAbility>(scene, AbilityType.RicochetBullets, go => new (string, object)[] { ("fireRate", 4f), ("firePoints", Points(go, ahead)) });
+            Ability<RicochetBulletAbility>(scene, AbilityType.RicochetBullets, go => new (string, object)[] { ("duration", 8f), ("fireRate", 4f), ("firePoints", Points(go, ahead)) });
             Ability<TwinZapperAbility>(scene, AbilityType.TwinZapper, go => new (string, object)[]
             {
                 ("firePoints", Points(go, new Vector3(-5f, 0f, 4f), new Vector3(5f, 0f, 4f))),
@@ -400,7 +400,7 @@ namespace Host
                 {
                     ("lasers", lasers.Select(l => l.gameObject).ToArray()), ("laserTips", lasers.Select(l => Obj("Tip", l)).ToArray()),
                     ("laserParticles", lasers.Select(l => l.gameObject.AddComponent<ParticleSystem>()).ToArray()),
-                    ("collisionMask", Mask(Layers.ENEMY)), ("targets", Targets(true)),
+                    ("damage", 1f), ("laserRadius", 5f), ("collisionMask", Mask(Layers.ENEMY)), ("targets", Targets(true)),
                 };
             });
             Ability<MissileBarrageAbility>(scene, AbilityType.MissileBarrage, go => new (string, object)[] { ("firePoints", Points(go, new Vector3(-5f, 0f, 0f), new Vector3(5f, 0f, 0f))) });
@@ -414,7 +414,8 @@ namespace Host
 
                 return new (string, object)[] { ("firePoints", points) };
             });
-            Ability<SpreadshotAbility>(scene, AbilityType.Spreadshot, go => new (string, object)[] { ("bulletType", GameplayPoolType.PlayerBullet), ("firerate", 5f), ("bulletAngle", 10f) });
+            Ability<SpreadshotAbility>(scene, AbilityType.Spreadshot, go => new (string, object)[]
+                { ("bulletType", GameplayPoolType.PlayerBullet), ("damage", 1f), ("firerate", 5f), ("bulletAngle", 10f) });
             Ability<TurretAbility>(scene, AbilityType.Turret, go =>
             {
                 GameObject rotation = Obj("RotationPoint", go.transform);

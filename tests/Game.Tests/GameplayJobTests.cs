@@ -262,8 +262,8 @@ namespace Game.Tests
 
             Assert.All(near, pickup => Assert.False(pickup.Active));
             Assert.Equal(1, Service<InGameWarpCapsulesController>().Currency.Amount);
-            Assert.Equal(2f, gameplay.Player.BoostController.FireRateMultiplier);
-            Assert.Equal(2f * fireRate, gameplay.Player.PlayerShips[0].Cannon.FireRateBoost);
+            Assert.Equal(1.5f, gameplay.Player.BoostController.FireRateMultiplier);
+            Assert.Equal(1.5f * fireRate, gameplay.Player.PlayerShips[0].Cannon.FireRateBoost);
             Assert.Contains(Enumerable.Range(0, 3), slot => gameplay.Player.PlayerAbilityController.GetSlot(slot).Active);
             Assert.Empty(Engine.Errors);
         }

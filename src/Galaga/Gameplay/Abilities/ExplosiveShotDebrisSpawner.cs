@@ -13,7 +13,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
     /// On each trigger entry, scatters numberOfPieces debris hazards evenly in a circle around the
     /// bullet.
     /// </summary>
-    public class ExplosiveShotDebrisSpawner : MonoBehaviour
+    public class ExplosiveShotDebrisSpawner : MonoBehaviour, IOnDespawn, IOnPool, IOnSpawn
     {
         private InFieldTriggerVolume inFieldTriggerVolume;
 

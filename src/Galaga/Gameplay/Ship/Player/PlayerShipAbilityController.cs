@@ -79,6 +79,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
         private void OnShipDestroyed(PlayerShip playerShip, PlayerShip.RemoveCause removeCause)
         {
             StopAbilities();
+            mainMagnetAbility.ForceDeactivate();
             // The sender is this ship, so the handler unhooks itself after the first removal.
             playerShip.OnShipRemovedEvent -= OnShipDestroyed;
         }
