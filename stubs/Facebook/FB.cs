@@ -1,12 +1,15 @@
 // Stand-in for the Facebook SDK for Unity's Facebook.Unity.FB: there is no network. Init succeeds at once, and so does
-// every login, for one local user (all permissions asked for are granted) who has no friends unless a test adds some
-// with FB.AddTestFriend. The Graph API calls the game makes are answered at once from local state: GET /me (id, name,
-// gender, location, birthday; "fields" picks), GET /me/friends, POST /me/scores (needs publish_actions; keeps the
-// score), DELETE /me/scores and GET /app/scores (the friends' scores and the local user's posted score, if any).
-// Everything is forgotten on StandIn.Engine.Reset.
+// every login, for one local user (all permissions asked for are granted). The Facebook side's data, the friends who
+// play (id, name, score) and the local user's posted score, lives in facebook.json in StandIn.Engine.PersistentDataPath,
+// read on Init and written when a score is posted or deleted; a user lists friends there. The Graph API calls the game
+// makes are answered at once from that data: GET /me (id, name, gender, location, birthday; "fields" picks),
+// GET /me/friends, POST /me/scores (needs publish_actions; keeps the score), DELETE /me/scores and GET /app/scores (the
+// friends' scores and the local user's posted score, if any). What is in memory is forgotten on StandIn.Engine.Reset.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text.Json;
 
 namespace Facebook.Unity
 {
@@ -16,33 +19,43 @@ namespace Facebook.Unity
         private const string LocalUserName = "Local Player";
         private const string PublishPermission = "publish_actions";
 
+        public const string FileName = "facebook.json";
+
+        // The file's shape.
+        private sealed class Data
+        {
+            public List<Friend> friends { get; set; } = new List<Friend>();
+            public long? score { get; set; }
+        }
+
+        private sealed class Friend
+        {
+            public string id { get; set; }
+            public string name { get; set; }
+            public long score { get; set; }
+        }
+
         private static bool initialized;
-        private static long? postedScore;
-        private static readonly List<Dictionary<string, object>> friends = new List<Dictionary<string, object>>();
+        private static Data data = new Data();
 
         static FB()
         {
             StandIn.Engine.Resetting += () =>
             {
                 initialized = false;
-                postedScore = null;
-                friends.Clear();
+                data = new Data();
                 AccessToken.CurrentAccessToken = null;
             };
         }
 
         public static bool IsInitialized { get { return initialized; } }
 
-        /// <summary>For tests only: a friend of the local user who plays the game and posted the given score.</summary>
-        public static void AddTestFriend(string id, string name, long score)
-        {
-            friends.Add(new Dictionary<string, object> { { "id", id }, { "name", name }, { "score", score } });
-        }
-
         public static bool IsLoggedIn { get { return AccessToken.CurrentAccessToken != null; } }
 
         public static void Init(InitDelegate onInitComplete = null)
         {
+            string path = Path.Combine(StandIn.Engine.PersistentDataPath, FileName);
+            data = File.Exists(path) ? JsonSerializer.Deserialize<Data>(File.ReadAllText(path)) : new Data();
             initialized = true;
             onInitComplete?.Invoke();
         }
@@ -132,21 +145,21 @@ namespace Facebook.Unity
                 case "GET /me/friends":
                     return new Dictionary<string, object>
                     {
-                        { "data", friends.Select(f => (object)new Dictionary<string, object> { { "id", f["id"] }, { "name", f["name"] } }).ToList() },
-                        { "summary", new Dictionary<string, object> { { "total_count", (long)friends.Count } } },
+                        { "data", data.friends.Select(f => (object)new Dictionary<string, object> { { "id", f.id }, { "name", f.name } }).ToList() },
+                        { "summary", new Dictionary<string, object> { { "total_count", (long)data.friends.Count } } },
                     };
                 case "GET /app/scores":
-                    var scores = friends.Select(f => (object)new Dictionary<string, object>
+                    var scores = data.friends.Select(f => (object)new Dictionary<string, object>
                     {
-                        { "user", new Dictionary<string, object> { { "id", f["id"] }, { "name", f["name"] } } },
-                        { "score", f["score"] },
+                        { "user", new Dictionary<string, object> { { "id", f.id }, { "name", f.name } } },
+                        { "score", f.score },
                     }).ToList();
-                    if (postedScore.HasValue)
+                    if (data.score.HasValue)
                     {
                         scores.Add(new Dictionary<string, object>
                         {
                             { "user", new Dictionary<string, object> { { "id", LocalUserId }, { "name", LocalUserName } } },
-                            { "score", postedScore.Value },
+                            { "score", data.score.Value },
                         });
                     }
                     return new Dictionary<string, object> { { "data", scores } };
@@ -164,7 +177,8 @@ namespace Facebook.Unity
                         error = "(#100) Param score must be an integer";
                         return null;
                     }
-                    postedScore = method == HttpMethod.POST ? score : (long?)null;
+                    data.score = method == HttpMethod.POST ? score : (long?)null;
+                    File.WriteAllText(Path.Combine(StandIn.Engine.PersistentDataPath, FileName), JsonSerializer.Serialize(data, new JsonSerializerOptions { WriteIndented = true }));
                     return new Dictionary<string, object> { { "success", true } };
             }
             error = "Unsupported " + method + " request: " + query + " (the stand-in answers /me, /me/friends, /me/scores and /app/scores)";

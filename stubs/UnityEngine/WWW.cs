@@ -1,4 +1,5 @@
-// Stand-in for Unity's UnityEngine.WWW: file:// URLs are read at once from disk; every other URL fails with `error`
+// Stand-in for Unity's UnityEngine.WWW: file:// URLs are read at once from disk; Facebook profile picture URLs
+// (https://graph.facebook.com/ID/picture) answer with a blank placeholder texture; every other URL fails with `error`
 // (there is no network). Yielding it in a coroutine resumes as soon as it is done.
 using System;
 using System.IO;
@@ -16,14 +17,18 @@ namespace UnityEngine
             this.url = url;
             try
             {
-                Uri uri;
+                Uri uri = null;
                 if (url != null && Uri.TryCreate(url, UriKind.Absolute, out uri) && uri.IsFile)
                 {
                     data = File.ReadAllBytes(uri.LocalPath);
                 }
+                else if (uri != null && uri.Host == "graph.facebook.com" && uri.AbsolutePath.EndsWith("/picture", StringComparison.Ordinal))
+                {
+                    data = new byte[0];
+                }
                 else
                 {
-                    error = "Cannot connect to destination host (the stand-in WWW serves file:// URLs only): " + url;
+                    error = "Cannot connect to destination host (the stand-in WWW serves file:// URLs and Facebook pictures only): " + url;
                 }
             }
             catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)

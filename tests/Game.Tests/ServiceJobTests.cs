@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using ChartboostSDK;
 using DeltaDNA;
@@ -187,8 +188,13 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void FacebookLoginGivesTheFirstLoginRewardFriendsScoresShowOnHighscoresAndBeatingAFriendIsDisplayed()
+        public void FacebookLoginGivesTheFirstLoginRewardFriendsInTheDataFileShowOnHighscoresInARunAndBesideACaptive()
         {
+            // Two friends and the player's posted score in the Facebook stand-in's file, read on the next start.
+            File.WriteAllText(Path.Combine(Engine.PersistentDataPath, FB.FileName),
+                "{ \"friends\": [ { \"id\": \"2\", \"name\": \"Ann\", \"score\": 500 }, { \"id\": \"3\", \"name\": \"Bob\", \"score\": 2000 } ], \"score\": 100 }");
+            ServiceLocator.Instance.RemoveAll();
+            new Session(Engine.PersistentDataPath, 1).Wait(8f);
             var saveData = Service<IPlayerSaveDataService>().GetPlayerSaveData();
             Click("Canvas/UIManager/Menu/HighscoresButton");
             Click("Canvas/UIManager/Highscores/FacebookButton");
@@ -206,38 +212,44 @@ namespace Game.Tests
             Assert.Equal(500, saveData.Coins.Amount);
             Assert.Equal(3, saveData.WarpCapsules.Amount);
             Assert.True(saveData.HasLoggedInOnSocialNetworkBefore());
-            Click("Canvas/UIManager/Highscores/CloseButton");
-
-            // Run 1 posts the player's first score; a friend has posted one point more.
-            Play();
-            session.Run("press 0.5 0.2");
-            session.Wait(3f);
-            Die();
-            int firstScore = Service<ScoreController>().Score;
-            Assert.True(firstScore > 0);
-            Click(GameOver + "EndGameButton");
-            session.Wait(3f);
-            FB.AddTestFriend("2000000000000002", "Rival", firstScore + 1);
-            Click(GameOver + "HighscoresButton");
+            Func<string, long, int, string> listed = (name, score, position) => "Name: " + name + Environment.NewLine + Row + "Score: " + score + Environment.NewLine + Row + "Position: " + position;
             string rows = session.Run("texts Canvas/UIManager/Highscores/Rows");
-            Assert.Contains("Name: Rival" + Environment.NewLine + Row + "Score: " + (firstScore + 1) + Environment.NewLine + Row + "Position: 1", rows);
-            Assert.Contains("Name: Local Player" + Environment.NewLine + Row + "Score: " + firstScore + Environment.NewLine + Row + "Position: 2", rows);
+            Assert.Contains(listed("Bob", 2000, 1), rows);
+            Assert.Contains(listed("Ann", 500, 2), rows);
+            Assert.Contains(listed("Local Player", 100, 3), rows);
             Click("Canvas/UIManager/Highscores/CloseButton");
-            session.Wait(1f);
 
-            // Run 2: passing the friend's score shows the friend-beaten display and counts toward the achievement.
+            // The run loads the scores itself: passing each friend's score shows the friend-beaten display.
             Play();
-            session.Run("press 0.5 0.2");
-            AchievementData statistics = Service<AchievementsController>().AchievementData;
-            for (int i = 0; i < 60 && statistics.FriendsScoreBeaten == 0; i++)
-            {
-                session.Wait(0.25f);
-            }
-
-            Assert.Equal(1, statistics.FriendsScoreBeaten);
+            session.Run("console PlayerInvulnerability");
             session.Wait(1f);
-            Assert.Equal(new Vector2(36f, 0f), ((RectTransform)Session.Find("Canvas/UIManager/In Game/FriendBeaten/line1RectTransform").transform).anchoredPosition);
+            AchievementData statistics = Service<AchievementsController>().AchievementData;
+            RectTransform line1 = (RectTransform)Session.Find("Canvas/UIManager/In Game/FriendBeaten/line1RectTransform").transform;
+            session.Run("console Add1000Score");
+            session.Wait(1f);
+            Assert.Equal(1, statistics.FriendsScoreBeaten);
+            Assert.Equal(new Vector2(36f, 0f), line1.anchoredPosition);
             Assert.Equal(100d, PlayGamesPlatform.Instance.Progress["achievement_beat_a_friend"]);
+            session.Wait(5f);
+            session.Run("console Add1000Score");
+            session.Run("console Add1000Score");
+            session.Wait(1f);
+            Assert.Equal(2, statistics.FriendsScoreBeaten);
+            Assert.Equal(new Vector2(36f, 0f), line1.anchoredPosition);
+
+            // A captive ship shows a friend's picture beside it.
+            session.Run("console SpawnTwin");
+            session.Wait(0.5f);
+            Assert.NotNull(Service<GameplayController>().DisplayRandomFriendImage.GetComponentInChildren<UnityEngine.UI.RawImage>()?.texture);
+
+            // The posted best is kept in the file: after a restart and a login, Highscores lists it.
+            Die();
+            int best = Service<ScoreController>().Score;
+            ServiceLocator.Instance.RemoveAll();
+            new Session(Engine.PersistentDataPath, 1).Wait(8f);
+            Click("Canvas/UIManager/Menu/HighscoresButton");
+            Click("Canvas/UIManager/Highscores/FacebookButton");
+            Assert.Contains(listed("Local Player", best, 1), session.Run("texts Canvas/UIManager/Highscores/Rows"));
             Assert.Empty(Engine.Errors);
         }
 

@@ -113,12 +113,13 @@ namespace Pelsara.Galaga.Gameplay.Friends
         }
 
         /// <summary>
-        /// Clears the flag first, then polls every 0.1 seconds until a score load reports success
-        /// after the game started.
+        /// Clears the flag first and asks for the scores, then polls every 0.1 seconds until a score
+        /// load reports success after the game started.
         /// </summary>
         private IEnumerator UpdateFacebookDataCoroutine()
         {
             this.scoresLoaded = false;
+            this.facebookService.Reference.LoadScores();
             do
             {
                 yield return new WaitForSeconds(.1f);
