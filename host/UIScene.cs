@@ -2,7 +2,8 @@
 // the HUD, the in-game messages and the UI prefabs. Main button paths for `click`:
 //   Menu:     Canvas/UIManager/Menu/PlayButton, .../Menu/SectorMapButton, UpgradesButton, ShipSelectButton,
 //             SettingsButton, WelcomePackButton, CoinDoublerButton, GameInformationButton, HighscoresButton,
-//             .../Menu/FreeRewardChest/ClaimButton; coin display: Canvas/UIManager/MenuCoinDisplay/CoinButton
+//             .../Menu/FreeRewardChest/ClaimButton, .../Menu/Mission/ClaimButton (while a completed mission is
+//             unclaimed); coin display: Canvas/UIManager/MenuCoinDisplay/CoinButton
 //   Back:     Canvas/UIManager/<screen>/MenuButton (Settings, Credits, Upgrades, PlayerShipSelectScreen, SectorMap,
 //             WelcomePackShop, CoinDoublerShop, GameInformation); Highscores/CloseButton
 //   Game over: Canvas/UIManager/GameOverScreen/EndGameButton, ContinueCoinsButton, ContinueVideoButton, MenuButton,
@@ -148,6 +149,10 @@ namespace Host
             Wire.Set(chest, "rewardBoxPrefab", rewardBox);
             Wire.Set(chest, "timer", Make("Timer", chest.transform));
             Wire.Set(chest, "buttonAnimator", chest.gameObject.AddComponent<ButtonAnimator>());
+
+            var mission = Make("Mission", menu).AddComponent<MissionRewardUI>();
+            Wire.Set(mission, "missionProgressDisplay", MissionProgress(mission.transform));
+            Wire.Set(mission, "claimRewardButton", NewButton("ClaimButton", mission.transform, "ButtonClaim"));
 
             Label("Version", menu).gameObject.AddComponent<DisplayVersionNumber>();
         }
