@@ -298,7 +298,8 @@ namespace Host
                 Hull(enemy, Layers.PLAYER, 6f);
                 Add<EnemyMaterialControl>(enemy, ("hitCurve", Fade()));
                 GameObject model = Obj("mainGeoGrp", enemy.transform);
-                model.AddComponent<MeshRenderer>();
+                // A blank placeholder material, so the hit flash, colour and rank have somewhere to go.
+                model.AddComponent<MeshRenderer>().sharedMaterial = (Material)Blank.Make(typeof(Material), model.transform, "EnemyMaterial");
                 model.AddComponent<RendererVisibilityChecker>();
                 model.AddComponent<Animator>();
                 if (type == Enemy.Type.SpecialCommander)

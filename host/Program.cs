@@ -25,7 +25,7 @@ namespace Host
                 }
             }
 
-            string saveFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "arcade-shooter");
+            string saveFolder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "arcade-shooter");
             var session = new Session(saveFolder, seed);
             TextReader input = script == null ? Console.In : File.OpenText(script);
             string line;
@@ -41,6 +41,12 @@ namespace Host
                 {
                     Console.WriteLine(shown);
                 }
+            }
+
+            // The end of the input quits the application too.
+            if (!session.Quit)
+            {
+                session.Run("quit");
             }
 
             return 0;

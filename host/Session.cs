@@ -89,6 +89,7 @@ namespace Host
                     Engine.ApplicationPause(false);
                     return string.Empty;
                 case "quit":
+                    Engine.ApplicationQuit();
                     Quit = true;
                     return string.Empty;
                 default:

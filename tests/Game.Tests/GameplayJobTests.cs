@@ -206,12 +206,16 @@ namespace Game.Tests
             session.Run("press 0.5 0.2");
             PlayUntil(() => Gameplay.PlayStateMachine.CurrentState is HyperspacePlayState, 20f);
 
-            // The stage clearer removed the leftover pickup before hyperspace began.
+            // The stage clearer removed the leftover pickup before hyperspace began; the camera moves into its stage transition.
             Assert.Equal(new[] { 0, 0 }, pickupsLeftAtHyperspace);
+            Animation clips = Object.FindObjectOfType<CameraController>().GetComponent<Animation>();
+            Assert.True(clips["StageTransitionIn"].enabled);
             int coinsBefore = Service<InGameCoinsController>().Currency.Amount;
             session.Wait(2f);
             Assert.True(Gameplay.PickUpController.GetNumberOfPickupsInTheField(PickUpType.HyperSpaceCoins) > 0);
-            PlayUntil(() => !(Gameplay.PlayStateMachine.CurrentState is HyperspacePlayState), 15f);
+            bool transitionOut = false;
+            PlayUntil(() => (transitionOut |= clips["StageTransitionOut"].enabled) & !(Gameplay.PlayStateMachine.CurrentState is HyperspacePlayState), 15f);
+            Assert.True(clips["GameplayPosition"].enabled);
             Assert.True(Service<InGameCoinsController>().Currency.Amount > coinsBefore);
             Assert.Equal(0, Gameplay.PickUpController.GetNumberOfPickupsInTheField(PickUpType.HyperSpaceCoins));
 

@@ -1,12 +1,16 @@
 using System;
 using System.Linq;
+using Host;
+using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Gameplay;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Gameplay.Score;
+using Pelsara.Galaga.Gameplay.Ship.Enemy;
 using Pelsara.Galaga.Metagame.Currency;
 using Pelsara.Galaga.StateMachine.Game;
 using Pelsara.Galaga.StateMachine.Play;
 using Pelsara.Galaga.UI;
+using Pelsara.Implementation.Achievements;
 using StandIn;
 using UnityEngine;
 using Xunit;
@@ -37,8 +41,28 @@ namespace Game.Tests
             session.Run("press 0.5 0.2");
             session.Wait(2f);
             Assert.True(gameplay.EnemyManager.AliveEnemiesCount > 0);
+
+            // A hit that leaves an enemy alive flashes its material.
+            EnemyShip enemy = Object.FindObjectsOfType<EnemyShip>().First();
+            enemy.Health.DepleteHealth(0.5f);
+            session.Wait(2f * Session.FrameTime);
+            Assert.True(enemy.GetComponentInChildren<MeshRenderer>().material.GetFloat("_Hit") > 0f);
             session.Wait(10f);
             Assert.True(Service<ScoreController>().Score > 0);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void QuitSavesTheStatisticsThatTheNextStartShows()
+        {
+            Play();
+            Assert.Equal(string.Empty, session.Run("quit"));
+            Assert.True(session.Quit);
+
+            ServiceLocator.Instance.RemoveAll();
+            var next = new Session(Engine.PersistentDataPath, 1);
+            next.Wait(8f);
+            Assert.Equal(1, Service<AchievementsController>().AchievementData.GamesPlayed);
             Assert.Empty(Engine.Errors);
         }
 

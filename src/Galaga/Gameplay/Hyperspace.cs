@@ -11,9 +11,10 @@ using UnityEngine;
 namespace Pelsara.Galaga.Gameplay
 {
     /// <summary>
-    /// The hyperspace run between stages: for each coin spline entry in turn, its coins are spawned
-    /// along the spline (placed at this object) over the entry's duration; the run completes once
-    /// the last coins have flown by or been picked up.
+    /// The hyperspace run between stages: the camera's stage transition in, then for each coin
+    /// spline entry in turn, its coins are spawned along the spline (placed at this object) over the
+    /// entry's duration; once the last coins have flown by or been picked up, the camera's stage
+    /// transition out plays and the run completes after it.
     /// </summary>
     public class Hyperspace : GameEvent
     {
@@ -28,6 +29,7 @@ namespace Pelsara.Galaga.Gameplay
         #endregion
 
         private ServiceReference<GameStateMachine> gameStateMachine;
+        private ServiceReference<CameraController> cameraController;
         private Routine hyperspaceRoutine;
 
         private void Start()
@@ -51,6 +53,13 @@ namespace Pelsara.Galaga.Gameplay
 
         private IEnumerator HyperspaceEnumerator()
         {
+            bool transitionDone = false;
+            cameraController.Reference.DoStageTransitionIn(() => transitionDone = true);
+            while (!transitionDone)
+            {
+                yield return null;
+            }
+
             PickUpController pickUpController = gameplayController.Reference.PickUpController;
             for (int i = 0; i < coinSplineEntries.Count; i++)
             {
@@ -75,6 +84,13 @@ namespace Pelsara.Galaga.Gameplay
             while (pickUpController.GetNumberOfPickupsInTheField(PickUpType.HyperSpaceCoins) > 0 && waited < maxCoinsFlightTime)
             {
                 waited += Time.deltaTime;
+                yield return null;
+            }
+
+            transitionDone = false;
+            cameraController.Reference.DoStageTransitionOut(() => transitionDone = true);
+            while (!transitionDone)
+            {
                 yield return null;
             }
 
