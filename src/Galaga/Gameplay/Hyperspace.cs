@@ -53,12 +53,7 @@ namespace Pelsara.Galaga.Gameplay
 
         private IEnumerator HyperspaceEnumerator()
         {
-            bool transitionDone = false;
-            cameraController.Reference.DoStageTransitionIn(() => transitionDone = true);
-            while (!transitionDone)
-            {
-                yield return null;
-            }
+            yield return CameraTransition(cameraController.Reference.DoStageTransitionIn);
 
             PickUpController pickUpController = gameplayController.Reference.PickUpController;
             for (int i = 0; i < coinSplineEntries.Count; i++)
@@ -87,15 +82,23 @@ namespace Pelsara.Galaga.Gameplay
                 yield return null;
             }
 
-            transitionDone = false;
-            cameraController.Reference.DoStageTransitionOut(() => transitionDone = true);
-            while (!transitionDone)
-            {
-                yield return null;
-            }
+            yield return CameraTransition(cameraController.Reference.DoStageTransitionOut);
 
             hyperspaceRoutine = null;
             Complete();
+        }
+
+        /// <summary>
+        /// Starts one of the camera's stage transitions and waits until it calls back.
+        /// </summary>
+        private static IEnumerator CameraTransition(System.Action<System.Action> transition)
+        {
+            bool done = false;
+            transition(() => done = true);
+            while (!done)
+            {
+                yield return null;
+            }
         }
 
         /// <summary>
