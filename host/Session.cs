@@ -127,13 +127,28 @@ namespace Host
             return new Vector2(Number(words, 1) * Screen.width, Number(words, 2) * Screen.height);
         }
 
-        /// <summary>An active object by its path from a scene root, e.g. "Canvas/Menu/PlayButton".</summary>
+        /// <summary>
+        /// An active object by its path from a scene root, e.g. "Canvas/Menu/PlayButton"; a part written NAME#N is
+        /// the N-th (from 1) of the same-named children, a part without #N the first.
+        /// </summary>
         public static GameObject Find(string path)
         {
-            string[] parts = path.Split(new[] { '/' }, 2);
-            Transform root = Object.FindObjectsOfType<Transform>().FirstOrDefault(t => t.parent == null && t.name == parts[0]);
-            Transform found = root == null || parts.Length == 1 ? root : root.Find(parts[1]);
-            return found != null && found.gameObject.activeInHierarchy ? found.gameObject : null;
+            Transform found = null;
+            foreach (string part in path.Split('/'))
+            {
+                string[] nameAndIndex = part.Split('#');
+                int index = nameAndIndex.Length == 2 && int.TryParse(nameAndIndex[1], out int number) ? number - 1 : 0;
+                var candidates = found == null
+                    ? Object.FindObjectsOfType<Transform>().Where(t => t.parent == null)
+                    : Enumerable.Range(0, found.childCount).Select(found.GetChild);
+                found = candidates.Where(t => t.name == nameAndIndex[0]).ElementAtOrDefault(index);
+                if (found == null)
+                {
+                    return null;
+                }
+            }
+
+            return found.gameObject.activeInHierarchy ? found.gameObject : null;
         }
 
         public static string PathOf(Transform transform)
