@@ -201,7 +201,7 @@ namespace Host
             GameObject bullet = Bullet<BaseBullet>(scene, "PlayerBullet", true, 300f);
             Bullet<BaseBullet>(scene, "RedPlayerBullet", true, 300f);
             Bullet<BaseBullet>(scene, "BarrageBullet", true, 200f);
-            Bullet<RicochetBullet>(scene, "RicochetBullet", true, 200f);
+            Bullet<RicochetBullet>(scene, "RicochetBullet", true, 200f, ("enemyDeflectionAngle", 90f), ("screenBoundsDeflectionAngle", 45f));
             Bullet<PiercingBullet>(scene, "PiercingBullet", true, 300f, ("pierceEffect", EffectPoolType.PiercingBulletHitEffect));
             Bullet<HomingBullet>(scene, "HomingBullet", true, 150f, ("explosionType", GameplayPoolType.ExplosionDamage), ("explosionRadius", 15f));
             Bullet<ExplosiveBullet>(scene, "ExplosiveBullet", true, 200f, ("explosionType", GameplayPoolType.ExplosionDamage), ("explosionRadius", 20f))
@@ -233,6 +233,7 @@ namespace Host
             var edge = Obj("Edge", node.transform).AddComponent<BoxCollider>();
             edge.isTrigger = true;
             Add<TrailNode>(node, ("edgeCollider", edge), ("beam", Beam(Obj("Beam", node.transform))));
+            AbilityVolume(node, DamageableType.Enemy);
             Prefab(scene, node);
 
             GameObject rocketTrail = Obj("RocketTrail");
@@ -270,6 +271,12 @@ namespace Host
         {
             GameObject bullet = Obj(name, layer: fromPlayer ? 0 : Layers.ENEMY);
             Volume<InFieldTriggerVolume>(bullet, fromPlayer ? Layers.ENEMY : Layers.PLAYER, 1.5f);
+            if (!fromPlayer)
+            {
+                // Hittable (by the plasma barrier) once on screen.
+                bullet.AddComponent<PointInFieldTriggerable>();
+            }
+
             Add<T>(bullet, new (string, object)[]
             {
                 ("speed", speed), ("targets", Targets(fromPlayer)),
@@ -354,10 +361,26 @@ namespace Host
             }
         }
 
+        /// <summary>
+        /// An ability's damage volume on the object: a kinematic body, so that the trigger messages of the colliders
+        /// below it reach it, and an AbilityDamageTrigger that sees ENEMY-layer objects and hits the target type.
+        /// </summary>
+        private static void AbilityVolume(GameObject gameObject, DamageableType target)
+        {
+            gameObject.AddComponent<Rigidbody>().isKinematic = true;
+            Add<AbilityDamageTrigger>(gameObject, ("targets", new List<DamageableType> { target }));
+            Add<InFieldTriggerVolume>(gameObject, ("collisionMask", Mask(Layers.ENEMY)));
+        }
+
         private static GameObject Ability<T>(MainContext scene, AbilityType type, Func<GameObject, (string, object)[]> fields = null) where T : BaseAbility
         {
             GameObject ability = Obj(type + "Ability");
-            ability.AddComponent<FollowTransform>();
+            // The turret and the plasma barrier are placed once, ahead of the ship; the others move with it.
+            if (type != AbilityType.Turret && type != AbilityType.PlasmaBarrier)
+            {
+                ability.AddComponent<FollowTransform>();
+            }
+
             Add<T>(ability, fields == null ? new (string, object)[0] : fields(ability));
             return Prefab(scene, ability);
         }
@@ -381,7 +404,21 @@ namespace Host
                 { ("abilityType", AbilityType.JumboShot), ("bulletType", GameplayPoolType.JumboBullet), ("fireRate", 2f), ("firePoints", Points(go, ahead)) });
             Ability<MineAbility>(scene, AbilityType.Mines);
             Ability<PiercingBulletAbility>(scene, AbilityType.PiercingBullets, go => new (string, object)[] { ("firePoints", Points(go, ahead)) });
-            Ability<PlasmaBarrierAbility>(scene, AbilityType.PlasmaBarrier);
+            Ability<PlasmaBarrierAbility>(scene, AbilityType.PlasmaBarrier, go =>
+            {
+                // The wall is 10 wide at scale 1, so scaleTransform's x of width / 10 makes it the slot's width.
+                GameObject scale = Obj("Scale", go.transform);
+                var wall = scale.AddComponent<BoxCollider>();
+                wall.isTrigger = true;
+                wall.size = new Vector3(10f, 4f, 4f);
+                AbilityVolume(go, DamageableType.EnemyBullet);
+                return new (string, object)[]
+                {
+                    ("flickerGameObject", Obj("Flicker", go.transform)), ("scaleTransform", scale.transform),
+                    ("leftParticle", Obj("LeftParticle", go.transform).AddComponent<ParticleSystem>().transform),
+                    ("rightParticle", Obj("RightParticle", go.transform).AddComponent<ParticleSystem>().transform),
+                };
+            });
             Ability<ExplosiveShotAbility>(scene, AbilityType.ExplosiveShot, go => new (string, object)[]
             {
                 ("bulletType", GameplayPoolType.ExplosiveBullet), ("firePoints", Points(go, ahead)), ("laserMaxLength", 300f), ("collisionMask", Mask(Layers.ENEMY)),
