@@ -11,8 +11,8 @@
 //   Sector map: Canvas/SectorMapWorld/SectorMapCanvas/ScrollView/Content/Sector 1 (2, ...)
 //   A part NAME#N is the N-th (from 1) of same-named children, e.g. the list clones below.
 //   Ship select: Canvas/UIManager/PlayerShipSelectScreen/NextShipButton, .../Carousel/ShipSelectData/SelectButton
-//             (Galaga), .../Carousel/ShipSelectData(Clone)#1 (#2, #3: Galaxian, Starblade, Xevius)/SelectButton, BuyButton
-//   Upgrades: Canvas/UIManager/Upgrades/Entries/UpgradeEntry(Clone)#1 (#2, #3: ability slots, #4: Rapid Fire)/
+//             (Galaga), .../Carousel/ShipSelectData(Clone)#1, #2, #3 (Galaxian, Starblade, Xevius)/SelectButton, BuyButton
+//   Upgrades: Canvas/UIManager/Upgrades/Entries/UpgradeEntry(Clone)#1, #2, #3 (ability slots), #4 (Rapid Fire)/
 //             UpgradeButton, ReadyButton; Canvas/UIManager/Upgrades/ShipSelectButton
 //   Settings: Canvas/UIManager/Settings/SoundToggle, MusicToggle, NotificationToggle, LanguageButton, CreditsButton
 //   Gacha:    Canvas/UIManager/GachaScreen/GachaButton; HUD cheat: Canvas/UIManager/In Game/CheatButton
