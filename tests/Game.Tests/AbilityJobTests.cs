@@ -32,11 +32,6 @@ namespace Game.Tests
             return Object.FindObjectsOfType<BaseAbility>().SingleOrDefault(ability => ability.AbilityType == type);
         }
 
-        private void Click(string path)
-        {
-            Assert.Equal(string.Empty, session.Run("click " + path));
-        }
-
         /// <summary>Owns every ship, selects this one through its carousel entry (the n-th clone after the first entry),
         /// then plays without pressing, so the main cannon stays off.</summary>
         private void PlayWith(PlayerShipType type)

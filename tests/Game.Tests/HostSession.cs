@@ -37,9 +37,15 @@ namespace Game.Tests
         }
 
         /// <summary>The menu's play button, then the intro, until the HUD shows.</summary>
+        /// <summary>Clicks the button at the path, which must answer nothing (it was there, active and interactable).</summary>
+        protected void Click(string path)
+        {
+            Assert.Equal(string.Empty, session.Run("click " + path));
+        }
+
         protected void Play()
         {
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/Menu/PlayButton"));
+            Click("Canvas/UIManager/Menu/PlayButton");
             Assert.True(Service<UIManager>().IsScreenShown("Intro"));
             session.Wait(8f);
             Assert.True(Service<UIManager>().IsScreenShown("In Game"));

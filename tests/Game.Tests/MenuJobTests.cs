@@ -38,11 +38,6 @@ namespace Game.Tests
 
         private static PlayerSaveData Profile => Service<IPlayerSaveDataService>().GetPlayerSaveData();
 
-        private void Click(string path)
-        {
-            Assert.Equal(string.Empty, session.Run("click " + path));
-        }
-
         /// <summary>The text of an active label, or null.</summary>
         private static string Shown(string path)
         {

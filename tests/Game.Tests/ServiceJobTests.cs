@@ -35,11 +35,6 @@ namespace Game.Tests
         private const string GameOver = "Canvas/UIManager/GameOverScreen/";
         private const string Row = "Canvas/UIManager/Highscores/Rows/HighscoreRow(Clone)/";
 
-        private void Click(string path)
-        {
-            Assert.Equal(string.Empty, session.Run("click " + path));
-        }
-
         private static bool Shown(string screen)
         {
             return Service<UIManager>().IsScreenShown(screen);
