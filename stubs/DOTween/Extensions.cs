@@ -28,6 +28,13 @@ namespace DG.Tweening
             return t;
         }
 
+        /// <summary>The object DOTween.Kill(target) finds the tween by.</summary>
+        public static T SetTarget<T>(this T t, object target) where T : Tween
+        {
+            if (t != null && t.active) t.target = target;
+            return t;
+        }
+
         public static T SetEase<T>(this T t, Ease ease) where T : Tween
         {
             if (t != null && t.active) t.ease = ease;

@@ -83,6 +83,9 @@ namespace Game.Tests
             int runCoins = Service<InGameCoinsController>().Currency.Amount;
             Assert.True(runCoins > 0);
 
+            // A quick second press while the coins count up changes nothing.
+            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/EndGameButton"));
+            session.Wait(0.2f);
             Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/EndGameButton"));
             session.Wait(10f);
             Assert.Equal(runCoins, Service<IPlayerSaveDataService>().GetPlayerSaveData().Coins.Amount);

@@ -322,6 +322,10 @@ namespace Game.Tests
         public void TheMenuShowsTheVersionCreditsScrollAndHighscoresListThePostedScore()
         {
             Assert.Equal("Version: 1.0.0", Shown(Menu + "Version"));
+            // With no game played yet, the statistics' averages read 0.
+            Click(Menu + "GameInformationButton");
+            Assert.DoesNotContain("NaN", session.Run("texts Canvas/UIManager/GameInformation"));
+            Click("Canvas/UIManager/GameInformation/MenuButton");
 
             Click(Menu + "SettingsButton");
             Click("Canvas/UIManager/Settings/CreditsButton");

@@ -112,6 +112,8 @@ namespace Game.Tests
             session.Run("press 0.5 0.2");
             Die();
             Assert.Null(Session.Find(GameOver + "ContinueVideoButton"));
+            // A double tap pays once.
+            Click(GameOver + "ContinueCoinsButton");
             Click(GameOver + "ContinueCoinsButton");
             Assert.Equal(runCoins, saveData.Coins.Amount);
             session.Wait(4f);

@@ -14,7 +14,9 @@ using Pelsara.Galaga.StateMachine.Game;
 using Pelsara.Galaga.UI;
 using Pelsara.Galaga.UI.InGame;
 using Pelsara.Galaga.UI.Screens;
+using Pelsara.Galaga.UI.Screens.Highscore;
 using Pelsara.Galaga.Warping;
+using Pelsara.Implementation.Social;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -123,6 +125,41 @@ namespace Game.Tests
             Assert.Equal(new[] { "Menu", "CoinDisplay" }, ShownScreens(manager));
             PressBack();
             Assert.Equal(new[] { "Menu>Settings", "Settings>Credits", "Credits>Settings", "Settings>Menu" }, changes);
+        }
+
+        private class HideCounter : MonoBehaviour, IOnScreenHide
+        {
+            public int Hides;
+
+            public void OnScreenHide()
+            {
+                Hides++;
+            }
+        }
+
+        [Fact]
+        public void HidingAScreenTellsItsActiveChildrenThatImplementTheHideHandler()
+        {
+            var manager = LoadMenuScene(out _);
+            var counter = Add<HideCounter>("Handler", manager.GetScreenByName("Menu").transform);
+            manager.ChangeScreenTo("Settings");
+            Assert.Equal(1, counter.Hides);
+        }
+
+        [Fact]
+        public void AReusedHighscoreRowKeepsItsNewUsersPictureWhenTheOldUsersArrivesLate()
+        {
+            var row = new GameObject("Row").AddComponent<HighscoreUserDisplay>();
+            foreach (var label in new[] { "nameLabel", "scoreLabel", "positionLabel" })
+            {
+                Wire.Set(row, label, Add<Text>(label, row.transform));
+            }
+            var picture = Add<RawImage>("Picture", row.transform);
+            Wire.Set(row, "profilePicture", picture);
+            row.UpdateData(new FacebookUser { Name = "Ann", PictureUrl = "https://graph.facebook.com/2/picture" }, 1);
+            row.UpdateData(new FacebookUser { Name = "Bob" }, 1);
+            StandIn.Engine.Tick(0.1f);
+            Assert.Null(picture.texture);
         }
 
         [Fact]

@@ -33,14 +33,14 @@ namespace Pelsara.Galaga.UI
       currentValue = 0;
       text.color = Color.white;
 
-      DOTween.Kill(currentValue);
+      DOTween.Kill(this);
       DOTween.Kill(transform);
       DOTween.Kill(text);
     }
 
     private void OnDisable()
     {
-      DOTween.Kill(currentValue);
+      DOTween.Kill(this);
       DOTween.Kill(rectTransform);
       DOTween.Kill(text);
     }
@@ -53,7 +53,7 @@ namespace Pelsara.Galaga.UI
         return;
 
       DOTween.To(() => currentValue, x => currentValue = x, value, 0.5f)
-        .OnUpdate(UpdateValueDisplay);
+        .SetTarget(this).OnUpdate(UpdateValueDisplay);
 
       transform.DOScale(new Vector3(1, 1, 1), 0.5f).SetEase(Ease.OutBounce);
       rectTransform.DOAnchorPosY(50, 0.5f).SetRelative().SetDelay(0.3f);

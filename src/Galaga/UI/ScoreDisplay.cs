@@ -148,11 +148,11 @@ namespace Pelsara.Galaga.UI
     {
       // Any count still running is killed before the new one starts, so the label always ends on
       // the latest score.
-      DOTween.Kill(currentScore);
+      DOTween.Kill(this);
       DOTween.Kill(ScoreValueLabel.transform);
 
       DOTween.To(() => currentScore, x => currentScore = x, score, 0.5f)
-        .OnUpdate(UpdateScore);
+        .SetTarget(this).OnUpdate(UpdateScore);
 
       // A saved best of zero never counts as beaten, so a first game with no record raises no
       // alert.

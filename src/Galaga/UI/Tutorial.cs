@@ -44,6 +44,7 @@ namespace Pelsara.Galaga.UI
     private void OnDestroy()
     {
       gameplayService.Reference.PlayStateMachine.GetTransition<IntroCompletePlayTransition>().OnStartTransitionEvent -= OnGameplayStart;
+      inputControllerService.CachedReference.OnPointerDownEvent -= OnPointerDown;
     }
   }
 }

@@ -36,8 +36,9 @@ namespace Pelsara.Galaga.UI
         /// <param name="dispatchEvents">If true will dispatch events</param>
         public virtual void Hide(bool dispatchEvents = true)
         {
-            // The show and hide lookups below skip inactive children, and after this line every
-            // child is inactive, so only the object's own components are found.
+            // The show and hide lookups skip inactive children, so the hide handlers are found
+            // before this object, and with it every child, is deactivated.
+            var hides = GetComponentsInChildren<IOnScreenHide>();
             gameObject.SetActive(false);
 
             if (dispatchEvents)
@@ -45,7 +46,6 @@ namespace Pelsara.Galaga.UI
                 DispathOnVisibilityChange(false);
             }
 
-            var hides = GetComponentsInChildren<IOnScreenHide>();
             foreach (var hide in hides)
             {
                 hide.OnScreenHide();

@@ -187,6 +187,9 @@ namespace Pelsara.Galaga.UI
             if (rectTransform == null)
                 rectTransform = GetComponent<RectTransform>();
 
+            if (cachedRenderers == null)
+                CacheRenderers();
+
             var cachedPosition = target.position + targetOffset;
 
             if (useBounds && HaveRenderers())

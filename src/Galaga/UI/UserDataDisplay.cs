@@ -47,20 +47,20 @@ namespace Pelsara.Galaga.UI
 
             // Stopping the earlier load stops a slow response for a previous user from replacing
             // this user's picture.
+            if (loadPictureRoutine != null)
+            {
+                loadPictureRoutine.Stop();
+            }
+
             if (!string.IsNullOrEmpty(userData.PictureUrl))
             {
-                if (loadPictureRoutine != null)
-                {
-                    loadPictureRoutine.Stop();
-                }
-
                 loadPictureRoutine = Routine.Start(LoadPictureRoutine(), this);
             }
         }
 
         System.Collections.IEnumerator LoadPictureRoutine()
         {
-            WWW www = new WWW(userData.PictureUrl);
+            using WWW www = new WWW(userData.PictureUrl);
             yield return www;
 
             // On error the picture stays hidden and the routine ends.

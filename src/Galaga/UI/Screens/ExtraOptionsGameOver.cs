@@ -50,12 +50,12 @@ namespace Pelsara.Galaga.UI.Screens
             }
             for (int i = 0; i < extraOptions.Length; i++)
             {
-                // If no option can be displayed, displayedOption is left as the last array entry
-                // while nothing is shown, and that entry is what gets reported.
+                // If no option can be displayed, displayedOption ends as null and none is reported.
                 displayedOption = extraOptions[i];
 
                 if (!displayedOption.CanBeDisplayed)
                 {
+                    displayedOption = null;
                     continue;
                 }
               

@@ -41,6 +41,8 @@ namespace Pelsara.Galaga.UI.Screens
 		private void OnDestroy()
 		{
 			button.onClick.RemoveAllListeners();
+			facebookService.CachedReference.OnLocalUserLoadedSuccessEvent -= OnUserInformationLoaded;
+			facebookService.CachedReference.OnLoginSuccessEvent -= OnLoginComplete;
 		}
 
 		private void OnClick()

@@ -95,14 +95,14 @@ namespace Pelsara.Galaga.UI.Screens
                 }
 
                 // The cast to float keeps the fractional part, so 3 pickups over 2 games shows
-                // 1.5; with zero games played the float division gives NaN rather than throwing.
-                informationText.text += string.Format("<color=#FFE556FF>{0}</color> TOTAL:<color=#FF0000>{1}</color> AVERAGE:<color=#FF0000>{2}</color>\n", pickupType.ToString().ToUpper(), achievementData.AmountOfCollectedPickUpsOfType(pickupType), (float)achievementData.AmountOfCollectedPickUpsOfType(pickupType) / achievementData.GamesPlayed);
+                // 1.5; with zero games played the average shows 0.
+                informationText.text += string.Format("<color=#FFE556FF>{0}</color> TOTAL:<color=#FF0000>{1}</color> AVERAGE:<color=#FF0000>{2}</color>\n", pickupType.ToString().ToUpper(), achievementData.AmountOfCollectedPickUpsOfType(pickupType), achievementData.GamesPlayed > 0 ? (float)achievementData.AmountOfCollectedPickUpsOfType(pickupType) / achievementData.GamesPlayed : 0f);
             }
             informationText.text += AddTitle("ENEMIES INFORMATION");
             // Every enemy type is listed, including ones never killed, which show a total of 0.
             foreach (Enemy.Type enemyTypeType in System.Enum.GetValues(typeof(Enemy.Type)))
             {
-                informationText.text += string.Format("<color=#FFE556FF>{0}</color> TOTAL:<color=#FF0000>{1}</color> AVERAGE:<color=#FF0000>{2}</color>\n", enemyTypeType.ToString().ToUpper(), achievementData.AmountOfKilledEnemiesOfType(enemyTypeType), (float)achievementData.AmountOfKilledEnemiesOfType(enemyTypeType) / achievementData.GamesPlayed);
+                informationText.text += string.Format("<color=#FFE556FF>{0}</color> TOTAL:<color=#FF0000>{1}</color> AVERAGE:<color=#FF0000>{2}</color>\n", enemyTypeType.ToString().ToUpper(), achievementData.AmountOfKilledEnemiesOfType(enemyTypeType), achievementData.GamesPlayed > 0 ? (float)achievementData.AmountOfKilledEnemiesOfType(enemyTypeType) / achievementData.GamesPlayed : 0f);
             }
         }
 

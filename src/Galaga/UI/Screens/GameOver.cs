@@ -236,7 +236,7 @@ namespace Pelsara.Galaga.UI.Screens
             menuCoinDisplay.ChangeVisibility(MenuCurrencyDisplay.VisibilityType.VisibleNoCoinButton);
             
             // Listeners are added only after the animations finish, so the buttons cannot be
-            // pressed mid-animation; Hide removes them.
+            // pressed mid-animation; the first choice taken, or Hide, removes them.
             endGameButton.onClick.AddListener(OnClickEndGameButton);
             continueCoinsButton.onClick.AddListener(OnClickContinue);
             continueVideoButton.onClick.AddListener(OnClickContinueVideoButton);
@@ -316,13 +316,16 @@ namespace Pelsara.Galaga.UI.Screens
         }
 
         /// <summary>
-        /// Shared by the end-game button and the back button; it restarts the menu sequence and
-        /// blocks back until that sequence allows it again.
+        /// Shared by the end-game button and the back button; it ends the continue offer, restarts
+        /// the menu sequence and blocks back until that sequence allows it again.
         /// </summary>
         void OnClickEndGameButton()
         {
             gameplayController.Reference.CanRevive = false;
             if (ShowMenuButtonsRoutine != null) ShowMenuButtonsRoutine.Stop();
+            endGameButton.onClick.RemoveAllListeners();
+            continueCoinsButton.onClick.RemoveAllListeners();
+            continueVideoButton.onClick.RemoveAllListeners();
             uiManagerService.Reference.ClearOnBackButtonPressedEvent();
             uiManagerService.Reference.BlockBackButton();
             ShowMenuButtonsRoutine = Routine.Start(ShowMenuButtonsEnumerator());
@@ -374,11 +377,14 @@ namespace Pelsara.Galaga.UI.Screens
         } 
 
         /// <summary>
-        /// Any running countdown is stopped first so a double trigger cannot start two continue
-        /// transitions.
+        /// Ends the continue offer, and any running countdown is stopped first so a double trigger
+        /// cannot start two continue transitions.
         /// </summary>
         void ContinueGame()
         {
+            endGameButton.onClick.RemoveAllListeners();
+            continueCoinsButton.onClick.RemoveAllListeners();
+            continueVideoButton.onClick.RemoveAllListeners();
             if (showContinueCountdownRoutine != null)
             {
                 showContinueCountdownRoutine.Stop();

@@ -242,13 +242,13 @@ namespace Pelsara.Galaga.UI.Screens
         }
 
         /// <summary>
-        /// Lets the back button work again straight away, then shows a failure popup if no restore
-        /// callback stops this first.
+        /// Lets the back button work again and shows a failure popup when the time is up, if no
+        /// restore callback stops this first.
         /// </summary>
         private IEnumerator RestorePurchasesTimeOutEnumerator()
         {
-            uiManagerService.Reference.AllowBackButton();
             yield return new WaitForSeconds(RESTORE_PURCHASES_TIME_OUT);
+            uiManagerService.Reference.AllowBackButton();
             OverlayPopupScreen.Hide();
             OverlayPopupScreen.ShowWithButton("OverlayPopupTitleBuyFailed", null);
         }

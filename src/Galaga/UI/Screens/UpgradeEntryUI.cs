@@ -174,7 +174,7 @@ namespace Pelsara.Galaga.UI.Screens
                 this.progressDisplay.ShowUpgradeEffect();
                 // Level is not increased for ready, because after ForceReady the current level
                 // already includes the finished step.
-                TrackUpgradeEvent( this.abilityUpgrade, instantCost, this.abilityUpgrade.GetReadyCost(), true );
+                TrackUpgradeEvent( this.abilityUpgrade, 0, instantCost, true );
             }
         }
 

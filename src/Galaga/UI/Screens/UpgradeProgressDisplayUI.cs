@@ -55,13 +55,15 @@ namespace Pelsara.Galaga.UI.Screens
 
             spriteObject.SetActive(false);
             
-            // Effects are created again on every rebuild, so each call to SetBlockAmount adds
-            // another pair of effect instances.
+            // Effects are created again on every rebuild; CreateEffects destroys the previous pair.
             CreateEffects();
         }
 
         private void CreateEffects()
         {
+            if (upgradeEffect != null) Destroy(upgradeEffect.gameObject);
+            if (readyEffect != null) Destroy(readyEffect.gameObject);
+
             upgradeEffect = Instantiate(upgradeEffectPrefab).GetComponent<ParticleController>();
             readyEffect = Instantiate(readyEffectPrefab).GetComponent<ParticleController>();
             

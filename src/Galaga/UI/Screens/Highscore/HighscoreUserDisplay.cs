@@ -35,11 +35,14 @@ namespace Pelsara.Galaga.UI.Screens.Highscore
                 scoreLabel.text = string.Empty;
             }
 
-            // The picture is hidden until the callback arrives, so a reused row never shows the
-            // previous user's image.
+            // The picture is hidden until the callback arrives, and a late callback for a previous
+            // user is ignored, so a reused row never shows the previous user's image.
             profilePicture.gameObject.SetActive(false);
             userData.GetUserProfilePicture((texture) =>
             {
+                if (userData != targetUserData)
+                    return;
+
                 profilePicture.texture = texture;
                 profilePicture.gameObject.SetActive(true);
             });

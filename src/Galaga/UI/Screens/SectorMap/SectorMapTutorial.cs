@@ -77,7 +77,7 @@ namespace Pelsara.Galaga.UI.Screens.SectorMap
 
         private void OnWarpButtonClick()
         {
-            sectorButton.onClick.RemoveListener(OnSectorButtonClick);
+            sectorButton.onClick.RemoveListener(OnWarpButtonClick);
             
             textParent.SetActive(false);
         }

@@ -219,6 +219,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
             selectionIndexUnclamped += indexChange;
             var unclampedScrollPosition = selectionIndexUnclamped * SHIP_GRID_SPACING;
 
+            carouselTween.Kill();
             // The wrap check runs on every tween frame, so items are moved to the far end while
             // the row slides.
             carouselTween = selectionItemsRoot
@@ -234,6 +235,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
         /// </summary>
         private void SetSelectionIndexInstant(int index)
         {
+            carouselTween.Kill();
             selectionIndexUnclamped = index;
             var unclampedScrollPosition = selectionIndexUnclamped * SHIP_GRID_SPACING;
             var rootPosition = selectionItemsRoot.localPosition;

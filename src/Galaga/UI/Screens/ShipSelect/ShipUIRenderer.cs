@@ -125,5 +125,17 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
                 this.renderCameraSetup.SetActive( false );
             }
         }
+
+        /// <summary>
+        ///     Destroys the rendering camera, with the ship under it, and its render texture
+        /// </summary>
+        private void OnDestroy()
+        {
+            if( null != this.renderCameraSetup )
+            {
+                Destroy( this.renderCameraSetup.GetComponent<Camera>().targetTexture );
+                Destroy( this.renderCameraSetup );
+            }
+        }
     }
 }
