@@ -158,7 +158,10 @@ namespace Game.Tests
             Wire.Set(row, "profilePicture", picture);
             row.UpdateData(new FacebookUser { Name = "Ann", PictureUrl = "https://graph.facebook.com/2/picture" }, 1);
             row.UpdateData(new FacebookUser { Name = "Bob" }, 1);
-            StandIn.Engine.Tick(0.1f);
+            for (int frame = 0; frame < 5; frame++)
+            {
+                StandIn.Engine.Tick(0.1f);
+            }
             Assert.Null(picture.texture);
         }
 
