@@ -139,7 +139,11 @@ namespace Game.Tests
         public void RewardedVideoIsOfferedOnceAnnouncedAndHandsTheRewardToTheCaller()
         {
             ServiceLocator.Instance.Register<ApplicationServices, ApplicationServices>();
+            // A release build too turns on the client-side reward callback that the reward comes through.
+            Debug.isDebugBuild = false;
             var provider = new SupersonicRewardedVideoAdProvider();
+            Debug.isDebugBuild = true;
+            Assert.True(SupersonicConfig.Instance.ClientSideCallbacks);
             Assert.False(provider.CanDisplayRewardedVideo());
             StandIn.Engine.Tick(1 / 60f);
             Assert.True(provider.CanDisplayRewardedVideo());

@@ -170,11 +170,12 @@ namespace Game.Tests
             Assert.Equal(bees, PlayGamesPlatform.Instance.Progress["achievement_kill_100_bees"]);
             Assert.Contains("achievement_collect_1000_coins", PlayGamesPlatform.Instance.Progress.Keys);
 
-            // Statistics are saved when the application pauses, and the next start shows them.
+            // Statistics are saved when the application pauses, and the next start shows them, also after a pause there.
             session.Run("pause");
             ServiceLocator.Instance.RemoveAll();
             var restarted = new Session(Engine.PersistentDataPath, 2);
             restarted.Wait(8f);
+            restarted.Run("pause");
             Assert.Equal(string.Empty, restarted.Run("click Canvas/UIManager/Menu/GameInformationButton"));
             string information = restarted.Run("texts Canvas/UIManager/GameInformation");
             Assert.Contains("TOTAL GAMES PLAYED: <color=#FF0000>1</color>", information);
@@ -325,6 +326,11 @@ namespace Game.Tests
             Click(GameOver + "MenuButton");
             Assert.Equal(Service<ScoreController>().Score, events.Single(e => e.Name == "missionCompleted").Parameters["userScore"]);
             Assert.Contains(events, e => e.Name == "uiInteraction" && (string)e.Parameters["UIName"] == "scoreScreenHome");
+
+            session.Wait(2f);
+            Click("Canvas/UIManager/Menu/HighscoresButton");
+            Click("Canvas/UIManager/Highscores/FacebookButton");
+            Assert.Equal("Facebook", events.Single(e => e.Name == "socialConnect").Parameters["socialPlatform"]);
             Assert.Empty(Engine.Errors);
         }
 

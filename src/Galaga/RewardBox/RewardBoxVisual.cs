@@ -47,6 +47,7 @@ namespace Pelsara.Galaga.RewardBox
 
         private MeshRenderer[] meshRenderers;
         private Vector2 textureOffset;
+        private bool materialsInstanced;
 
         /// <summary>
         /// Child renderers are found on first use and then cached, so renderers added later are not
@@ -103,14 +104,20 @@ namespace Pelsara.Galaga.RewardBox
         }
 
         /// <summary>
-        /// Sets sharedMaterial, so any other object using that material asset changes too.
+        /// Sets sharedMaterial, so any other object using that material asset changes too. The
+        /// per-renderer copies Update made are destroyed first.
         /// </summary>
         private void AssignMaterial(Material material)
         {
             for (int i = 0; i < MeshRenderers.Length; i++)
             {
+                if (this.materialsInstanced)
+                {
+                    Destroy(MeshRenderers[i].sharedMaterial);
+                }
                 MeshRenderers[i].sharedMaterial = material;
             }
+            this.materialsInstanced = false;
         }
 
         /// <summary>
@@ -126,10 +133,16 @@ namespace Pelsara.Galaga.RewardBox
             for (int i = 0; i < MeshRenderers.Length; i++)
             {
                 // Reading .material creates a per-renderer copy on first access, so this offset
-                // does not reach sharedMaterial, while later SetVisual calls replace the
-                // renderer's material.
+                // does not reach sharedMaterial, while later SetVisual calls destroy that copy and
+                // replace the renderer's material.
                 MeshRenderers[i].material.SetTextureOffset(REFLECTION_TEXTURE_NAME, textureOffset);
             }
+            this.materialsInstanced = true;
+        }
+
+        private void OnDestroy()
+        {
+            AssignMaterial(null);
         }
 
         /// <summary>

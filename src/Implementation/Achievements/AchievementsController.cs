@@ -111,6 +111,8 @@ namespace Pelsara.Implementation.Achievements
             friendsInteractionController.OnFriendScoreBeatenEvent -= OnFriendScoreBeatenEvent;
             gameplayControllerService.Reference.PlayStateMachine.GetTransition<IntroCompletePlayTransition>().OnStartTransitionEvent -= OnStartIntroCompletePlayTransition;
             gameplayControllerService.Reference.Player.PlayerAbilityController.OnAbilitiesActivatedEvent -= OnAbilitiesActivated;
+            gameplayControllerService.Reference.EnemyManager.EnemyDestroyedByPlayerEvent -= OnEnemyDestroyedByPlayer;
+            gameplayControllerService.Reference.Player.OnPlayerShipFormationChangeEvent -= OnPlayerShipFormationChange;
             gameplayControllerService.Reference.SectorController.OnSectorChangedEvent -= OnSectorChanged;
             
         }
@@ -356,7 +358,7 @@ namespace Pelsara.Implementation.Achievements
 
         public void Save()
         {
-            string json = JsonWrapper.ToJson(_data, true);
+            string json = JsonWrapper.ToJson(AchievementData, true);
             PlayerPrefs.SetString(ACHIEVEMENTS_PLAYER_PREF_KEY, json);
         }
         #endregion

@@ -24,10 +24,8 @@ namespace Pelsara.Implementation.Ads
             // initialized.
             Supersonic.Agent.start();
             Supersonic.Agent.reportAppStarted();
-            if (Debug.isDebugBuild) {
-                // Client-side reward callbacks are used only in debug builds.
-                SupersonicConfig.Instance.setClientSideCallbacks(true);
-            }
+            // The reward is granted from the client-side reward callback, so it is on in every build.
+            SupersonicConfig.Instance.setClientSideCallbacks(true);
             Supersonic.Agent.initRewardedVideo(APP_KEY, SystemInfo.deviceUniqueIdentifier);
             SupersonicEvents.onVideoAvailabilityChangedEvent += OnVideoAvailabilityChanged;
             SupersonicEvents.onRewardedVideoAdRewardedEvent += OnRewardedVideoAdRewarded;

@@ -61,6 +61,7 @@ namespace Pelsara.Implementation.GameAnalytic
             newEvent.AddParam("userCountry", facebookUser.Location);
             newEvent.AddParam("socialPlatform", "Facebook");
             newEvent.AddParam("birthYear", facebookUser.BirthYear);
+            this.RecordEvent(newEvent);
         }
 
         private void OnUIManagerReady(UIManager instance)
@@ -89,6 +90,7 @@ namespace Pelsara.Implementation.GameAnalytic
         private void OnGameplayStarted()
         {
             this.usedExtraOption = null;
+            this.displayedExtraOption = null;
 
             this.currentRunGuid = Guid.NewGuid();
 
@@ -217,8 +219,7 @@ namespace Pelsara.Implementation.GameAnalytic
             newEvent.AddParam("userScore", this.scoreService.Reference.Score);
 
             //  Score Multipliers
-            newEvent.AddParam("nbFireratePickup", this.achievementService.Reference.CurrentRunAchievementData.AmountOfCollectedPickUpsOfType(Galaga.Gameplay.Pickups.PickUpType.HyperSpaceCoins,
-                Galaga.Gameplay.Pickups.PickUpType.FireRate));
+            newEvent.AddParam("nbFireratePickup", this.achievementService.Reference.CurrentRunAchievementData.AmountOfCollectedPickUpsOfType(Galaga.Gameplay.Pickups.PickUpType.FireRate));
             newEvent.AddParam("coinsHyperspace", this.achievementService.Reference.CurrentRunAchievementData.AmountOfCollectedPickUpsOfType(Galaga.Gameplay.Pickups.PickUpType.HyperSpaceCoins));
             newEvent.AddParam("coinsEnemies", this.achievementService.Reference.CurrentRunAchievementData.AmountOfCollectedPickUpsOfType(Galaga.Gameplay.Pickups.PickUpType.Coins));
 
