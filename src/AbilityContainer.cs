@@ -56,11 +56,14 @@ public class AbilityContainer
     
     /// <summary>
     /// Unsubscribing lets the pooled ability be reused later without calling back into this
-    /// container.
+    /// container. An earlier ability that ends after being replaced leaves the live one held.
     /// </summary>
     private void AbilityDeactivated(BaseAbility baseAbility)
     {
-        ability = null;
+        if (ability == baseAbility)
+        {
+            ability = null;
+        }
         baseAbility.OnDeactivatedEvent -= new BaseAbility.DeactivatedDelegate(this.AbilityDeactivated);
     }
 }

@@ -203,6 +203,22 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AShipLostAfterItsFirstAbilityEndedStopsTheSecondStillRunning()
+        {
+            PlayWith(PlayerShipType.Galaga);
+            session.Run("console SetActiveSlot1");
+            session.Wait(1f);
+            session.Run("console SetActiveSlot1");
+            session.Wait(5.5f);
+            Assert.NotNull(Running(AbilityType.TwinLaser));
+            session.Run("console PlayerVulnerability");
+            Gameplay.Player.PlayerShips.Single().Health.DepleteHealth(float.MaxValue);
+            session.Wait(Session.FrameTime);
+            Assert.Null(Running(AbilityType.TwinLaser));
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void ALostShipsMagnetStopsSoTheMenuHasNoneAndTheNextRunOne()
         {
             Play();

@@ -193,6 +193,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void ABurstCannonStartedAgainSweepsForTheNewSequenceAloneAndStopsWhenTold()
+        {
+            BossComponent boss = Gameplay.BossPlayController.Boss;
+            boss.Introduce();
+            BurstCannon cannon = boss.GetComponentsInChildren<BurstCannon>().First();
+            var sweep = new BurstSequence { burstSequence = new[] { new Burst(new BurstBalanceData()) { length = 3f, endRotation = 90f, fireRate = 1f } } };
+            cannon.StartBurst(sweep);
+            session.Wait(1f);
+            cannon.StartBurst(sweep);
+            session.Wait(1f);
+            cannon.StopBurst();
+            Quaternion stopped = cannon.transform.rotation;
+            session.Wait(1f);
+            Assert.Equal(stopped, cannon.transform.rotation);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
         public void HyperspaceClearsTheFieldRunsItsCoinRunAndTheSectorGoesOn()
         {
             Warp(3);

@@ -34,8 +34,8 @@ namespace Pelsara.Galaga.Gameplay.Damage
 
         public void StartBurst(BurstSequence burstSequence)
         {
-            // A second call without StopBurst leaves the earlier routine running alongside the new
-            // one.
+            // A burst still running is stopped first, so only one routine turns the cannon.
+            StopBurst();
             burstRoutine = Routine.Start(BurstEnumerator(burstSequence.burstSequence), this);
         }
 
