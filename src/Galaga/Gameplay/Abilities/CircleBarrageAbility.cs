@@ -10,7 +10,8 @@ using Pelsara.Galaga.Gameplay.Damage;
 namespace Pelsara.Galaga.Gameplay.Abilities
 {
     /// <summary>
-    /// Fires one radial wave per second; Duration is sized from the wave count.
+    /// Fires one radial wave per second, faster with the fire rate boost; Duration is sized from the
+    /// wave count.
     /// </summary>
     public class CircleBarrageAbility : CannonAbility<CircleBarrageSlotConfig>
     {
@@ -27,10 +28,10 @@ namespace Pelsara.Galaga.Gameplay.Abilities
         protected override GameplayPoolType BulletType { get { return GameplayPoolType.BarrageBullet; } }
         protected override float Damage { get { return damage; } }
         /// <summary>
-        /// Example: 5 waves at FireRate 1 gives 4 * 1 + 0.3 = 4.3 s, the last wave firing just
-        /// before the timer ends.
+        /// Example: 5 waves 1 s apart give 4 * 1 + 0.3 = 4.3 s, the last wave firing just before
+        /// the timer ends.
         /// </summary>
-        protected override float Duration { get { return (AbilitySlotConfig.waves-1) * FireRate + 0.3f; } }
+        protected override float Duration { get { return (AbilitySlotConfig.waves-1) * TimeBetweenShots + 0.3f; } }
 
         protected override void OnActivate()
         {

@@ -48,7 +48,14 @@ namespace Pelsara.Galaga.Gameplay.Abilities
             // and 15.
             float startAngle = (bulletAmount - 1) * bulletAngle * -0.5f;
             // Fire points are rebuilt on every activation from the slot config, so the bullet
-            // count can differ between pickups.
+            // count can differ between pickups; the previous ones are destroyed first.
+            if (firePoints != null)
+            {
+                for (int i = 0; i < firePoints.Length; i++)
+                {
+                    Destroy(firePoints[i].gameObject);
+                }
+            }
             firePoints = new Transform[bulletAmount];
 
             for (int i = 0; i < FirePoints.Length; i++)

@@ -101,7 +101,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
                     // The beam's z scale equals the hit distance, so its model is expected to be
                     // one unit long.
                     lasers[i].transform.localScale = new Vector3(1.0f, 1.0f, hit.distance);
-                    laserTips[i].transform.position = lasers[i].transform.position + (Vector3.forward * hit.distance);
+                    laserTips[i].transform.position = lasers[i].transform.position + (lasers[i].transform.forward * hit.distance);
 
                     ParticleSystem.EmissionModule emission = laserParticles[i].emission;
                     // Emission grows with beam length, e.g. 2 per unit over 40 units gives 80.
@@ -123,7 +123,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
                 else
                 {
                     lasers[i].transform.localScale = new Vector3(1.0f, 1.0f, LaserLength);
-                    laserTips[i].transform.position = lasers[i].transform.position + (Vector3.forward * LaserLength);
+                    laserTips[i].transform.position = lasers[i].transform.position + (lasers[i].transform.forward * LaserLength);
 
                     ParticleSystem.EmissionModule emission = laserParticles[i].emission;
                     emission.rate = new ParticleSystem.MinMaxCurve(particlesPerUnit * LaserLength);
@@ -133,12 +133,12 @@ namespace Pelsara.Galaga.Gameplay.Abilities
 
         protected override void OnFlickerShow()
         {
-            flickerParent.SetActive(false);
+            flickerParent.SetActive(true);
         }
 
         protected override void OnFlickerHide()
         {
-            flickerParent.SetActive(true);
+            flickerParent.SetActive(false);
         }
 
         protected override void OnDeactivate()

@@ -35,20 +35,33 @@ namespace Pelsara.Galaga.Gameplay.Damage
 
         private float speedMultiplier = 1.0f;
 
+        private float defaultDamage;
+
+        private float defaultMaxLife;
+
         public float Cooldown { get { return cooldown; } }
 
         public float Speed { get { return speed; } }
 
         public DamageableType DamageableType { get { return damageableType; } }
 
+        public override void OnPool()
+        {
+            base.OnPool();
+            defaultDamage = damage;
+            defaultMaxLife = maxLife;
+        }
+
         public override void OnSpawn()
         {
             base.OnSpawn();
 
-            // Life and the speed multiplier are reset on spawn; damage and maxLife overrides are
-            // not, so they carry over.
+            // Life, the speed multiplier and the damage and maxLife overrides are reset on spawn,
+            // so nothing carries over from the last use.
             life = 0.0f;
             speedMultiplier = 1.0f;
+            damage = defaultDamage;
+            maxLife = defaultMaxLife;
         }
 
         public virtual void OnReceiveDamage(float damage)

@@ -45,6 +45,7 @@ namespace Pelsara.Galaga.Gameplay.Damage
             {
                 burstRoutine.Stop();
             }
+            cannon.StopBurst();
         }
 
         private IEnumerator BurstEnumerator(Burst[] burstSequence)

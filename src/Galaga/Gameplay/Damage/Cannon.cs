@@ -34,6 +34,14 @@ namespace Pelsara.Galaga.Gameplay.Damage
                 shootPoints, fireRate, bulletType, OnCreateBulletCallback));
         }
 
+        public void StopBurst()
+        {
+            if (fireRoutine != null)
+            {
+                fireRoutine.Stop();
+            }
+        }
+
         private System.Collections.IEnumerator FireEnumerator(int amountOfShots, CannonShootPoint[] shootPoints, float fireRate, GameplayPoolType bulletType,
             Action<BaseBullet> OnCreateBulletCallback)
         {
@@ -49,12 +57,10 @@ namespace Pelsara.Galaga.Gameplay.Damage
                 float timePerShot = timeBetweenShots;
                 // Several shots can fire in one frame when deltaTime is long, keeping the average
                 // rate steady; each shot fires from every shoot point.
-                while (timer > timePerShot)
+                while (timer > timePerShot && amountOfShots > 0)
                 {
                     timer -= timePerShot;
                     Shoot(shootPoints,bulletType, OnCreateBulletCallback);
-                    // The count can drop below zero within a frame, so the burst may fire a few
-                    // shots more than asked.
                     amountOfShots--;
                 }
 

@@ -27,6 +27,7 @@ namespace Pelsara.Galaga.Gameplay.Friends
         #endregion
 
         private RectTransform holderRectTransform;
+        private EnemyShip targetEnemyShip;
         #region References
         private ServiceReference<IFacebookService> facebookService;
         private ServiceReference<StageEventBusService> stageBusService;
@@ -75,16 +76,22 @@ namespace Pelsara.Galaga.Gameplay.Friends
 
             // The handler removes itself when the ship is destroyed, so it fires once per call.
             targetEnemyShip.OnShipDestroyedEvent += this.OnShipDestroyed;
+            this.targetEnemyShip = targetEnemyShip;
 
             FacebookUser user = facebookService.Reference.CachedFriends[UnityEngine.Random.Range(0, facebookService.Reference.CachedFriends.Count)];
             user.GetUserProfilePicture(this.OnFriendImageLoaded);
         }
 
 		/// <summary>
-		/// Runs whenever the picture finishes loading, which may be after the ship is already gone.
+		/// Runs whenever the picture finishes loading; once the ship is gone it shows nothing.
 		/// </summary>
 		private void OnFriendImageLoaded(Texture obj)
 		{
+            if (this.targetEnemyShip == null)
+            {
+                return;
+            }
+
             this.rawImage.texture = obj;
             holder.SetActive(true);
             this.holderRectTransform.DOAnchorPos(SHOW_POSITION, 0.7f).SetEase(Ease.OutBounce);
@@ -93,6 +100,7 @@ namespace Pelsara.Galaga.Gameplay.Friends
 		private void OnShipDestroyed(EnemyShip targetEnemyShip, Enemy.RemoveCause removeCause)
 		{
 			targetEnemyShip.OnShipDestroyedEvent -= this.OnShipDestroyed;
+            this.targetEnemyShip = null;
             // The holder is deactivated only after the slide-out ends, so the tween stays visible.
             this.holderRectTransform.DOAnchorPos(HIDE_POSITION, 0.7f).SetEase(Ease.InBounce).OnComplete(()=> 
             {

@@ -94,6 +94,9 @@ namespace Pelsara.Galaga.Gameplay.Friends
 
         private void OnGameStart()
         {
+            // The last run's target is dropped, so it can't be reported as beaten in this one.
+            this.nextFriendToBeat = null;
+
             if (!facebookService.Reference.IsLoggedIn())
             {
                 return;

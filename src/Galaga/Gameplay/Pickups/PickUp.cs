@@ -75,6 +75,8 @@ namespace Pelsara.Galaga.Gameplay.Pickups
         {
             active = true;
             lifeTime = 0;
+            isHidden = false;
+            flickPickUpWait = 0;
             OnFlickerShow();
             if (type == PickUpType.HyperSpaceCoins)
             {

@@ -166,7 +166,7 @@ namespace Pelsara.Galaga.Gameplay.Pickups
 
 				float random = Random.Range(0, 100);
 
-                if (random <= pickupConfig.chancePerDeadEnemy || hasOverwriteProbability)
+                if (random < pickupConfig.chancePerDeadEnemy || hasOverwriteProbability)
                 {
 
                     if (!pickupCooldown.ContainsKey(pickupType))
