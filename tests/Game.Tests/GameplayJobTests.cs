@@ -11,6 +11,7 @@ using Pelsara.Galaga.Gameplay.GridSystem;
 using Pelsara.Galaga.Gameplay.Pickups;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
+using Pelsara.Galaga.Gameplay.Ship.Enemy.Actions;
 using Pelsara.Galaga.Gameplay.Ship.Player;
 using Pelsara.Galaga.Gameplay.Stage;
 using Pelsara.Galaga.Metagame.Currency;
@@ -124,6 +125,29 @@ namespace Game.Tests
             session.Wait(0.5f);
             Assert.NotSame(firstWave, Gameplay.StageFlow.CurrentStage.CurrentWave);
             Assert.Equal("G_SideL_Commander", Gameplay.StageFlow.CurrentStage.CurrentWave.WaveData.WaveTimeEvents[0].WaveEventConfig.Key);
+            Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void AShipJoiningAFullGridWithNoneOfItsTypeSeatedTakesTheSlotOfAnother()
+        {
+            UnityEngine.Random.InitState(10); // a run whose first stage is a grid stage
+            Play();
+            Pelsara.Galaga.Gameplay.GridSystem.Grid grid = Gameplay.GridController.CurrentGrid;
+            Func<Enemy.Type, EnemyShip> join = type =>
+            {
+                EnemyShip ship = Gameplay.EnemyManager.SpawnEnemy(type);
+                ship.ActionController.OverwriteCurrentActionQueue(new AttachToTheGridAction(grid, 90f));
+                return ship;
+            };
+            foreach (GridSlot slot in grid.Slots.Where(slot => slot.IsFree()).ToArray())
+            {
+                join(Enemy.Type.Bee);
+            }
+
+            EnemyShip scorpion = join(Enemy.Type.Scorpion);
+            session.Wait(0.5f);
+            Assert.Contains(grid.Slots, slot => slot.CurrentShip == scorpion);
             Assert.Empty(Engine.Errors);
         }
 

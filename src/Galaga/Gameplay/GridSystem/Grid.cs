@@ -2,6 +2,7 @@ using Pelsara.Framework.Routines;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
 using Pelsara.Galaga.Gameplay.Splines;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using System;
 using Pelsara.Galaga.Data;
@@ -88,8 +89,8 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
                 return GetSlot(targetEnemyShip, targetGridTypeInt, true);
             }
 
-            // Every slot is full here: a ship of the same type is sent to attack and its slot is
-            // handed over.
+            // Every slot is full here: a ship of the same type, or else any ship holding a slot, is
+            // sent to attack and its slot is handed over.
             GridSlot makedRootForAttack = MakeRoomForEnemy(targetEnemyShip.Type);
 
             return makedRootForAttack;
@@ -106,11 +107,10 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
         }
 
         /// <summary>
-        /// GetSlotUsedByType can return null if no ship of this type holds a slot, and that null is
-        /// not handled here.
+        /// When no ship of this type holds a slot, the slot of any ship holding one is taken.
         /// </summary>
         private GridSlot MakeRoomForEnemy(Enemy.Type type) {
-            GridSlot slot = GetSlotUsedByType(type);
+            GridSlot slot = GetSlotUsedByType(type) ?? enemiesUsingGrid.Values.First();
             if (!slot.IsFree()) {
                 attackController.MakeEnemyAttack(slot.CurrentShip);
                 RemoveEnemyFromSlot(slot);
