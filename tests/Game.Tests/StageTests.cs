@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -7,6 +8,7 @@ using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Data;
 using Pelsara.Galaga.Gameplay;
 using Pelsara.Galaga.Gameplay.Boss;
+using Pelsara.Galaga.Gameplay.GridSystem;
 using Pelsara.Galaga.Gameplay.Score;
 using Pelsara.Galaga.Gameplay.Sector;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
@@ -233,6 +235,23 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "sector 0", "next Stage", "sector 1" }, steps);
         }
+        [Fact]
+        public void GridShooterIntervalsReadDotDecimalsOnACommaDecimalDevice()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                var difficulty = new GridDifficultyConfig();
+                difficulty.SetIntervalBetweenShooter("0.5,1.5");
+                Assert.InRange(difficulty.GetIntervalBetweenShooters(), 0.5f, 1.5f);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void ASectorsFirstStageIsDealtForItsTierAndCountsTowardItsGridStage()
         {

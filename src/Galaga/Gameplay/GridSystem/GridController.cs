@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
 using Pelsara.Galaga.Metagame;
 using Pelsara.Galaga.Pooling;
@@ -225,8 +226,8 @@ namespace Pelsara.Galaga.Gameplay.GridSystem
         }
         
         /// <summary>
-        /// "0.5,1.5" gives min 0.5 and max 1.5. Any other count of values falls back to 1 and 2.
-        /// float.Parse uses the current culture.
+        /// "0.5,1.5" gives min 0.5 and max 1.5, in any culture. Any other count of values falls back
+        /// to 1 and 2.
         /// </summary>
         public void SetIntervalBetweenShooter(string minMaxIntervalBetweenShooters)
         {
@@ -239,8 +240,8 @@ namespace Pelsara.Galaga.Gameplay.GridSystem
                 maxIntervalBetween = 2;
                 return;
             }
-            this.minIntervalBetween = float.Parse(split[0]);
-            this.maxIntervalBetween = float.Parse(split[1]);            
+            this.minIntervalBetween = float.Parse(split[0], CultureInfo.InvariantCulture);
+            this.maxIntervalBetween = float.Parse(split[1], CultureInfo.InvariantCulture);            
             
         }
 
