@@ -16,16 +16,20 @@ namespace Game.Tests
     [Collection("Engine")]
     public class SaveDataTests
     {
-
-        [Fact]
-        public void ProfileSavedByOneServiceIsReadBackWholeByANewOne()
+        /// <summary>A fresh profile folder and the config a new profile reads.</summary>
+        private static void FreshProfile()
         {
             StandIn.Engine.Reset();
             StandIn.Engine.PersistentDataPath = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
             ServiceLocator.Instance.RemoveAll();
             var config = Wire.Set(ScriptableObject.CreateInstance<Config>(), "warpSectorsConfig", Wire.Set(ScriptableObject.CreateInstance<WarpSectorsConfig>(), "warpCapsulesRequiredToWarp", new[] { 0, 2, 5 }));
             ServiceLocator.Instance.RegisterInstance(Wire.Set(new GameObject().AddComponent<ConfigService>(), "config", config));
+        }
 
+        [Fact]
+        public void ProfileSavedByOneServiceIsReadBackWholeByANewOne()
+        {
+            FreshProfile();
             var saving = new PlayerSaveDataPlayerPrefsService();
             PlayerSaveData saved = saving.GetPlayerSaveData();
             saved.Coins.AddAmount(1234);
@@ -44,6 +48,22 @@ namespace Game.Tests
             Assert.Equal(7, loaded.WarpCapsules.Amount);
             Assert.True(loaded.InAppPurchases[Products.NonConsumables.coin_doubler]);
             Assert.Equal(3, loaded.GetShipUpgradeData(PlayerShipType.Starblade).UpgradeSlots[2].Level);
+        }
+
+        [Fact]
+        public void ProfileOfAnOlderVersionIsReplacedAsNewPlayerData()
+        {
+            FreshProfile();
+            var saving = new PlayerSaveDataPlayerPrefsService();
+            Wire.Set(saving.GetPlayerSaveData(), "versionNumber", "0.0.0.15").Coins.AddAmount(1234);
+            saving.Save();
+
+            var loading = new PlayerSaveDataPlayerPrefsService();
+            bool createdNew = false;
+            loading.OnNewPlayerDataCreatedEvent += () => createdNew = true;
+
+            Assert.Equal(0, loading.GetPlayerSaveData().Coins.Amount);
+            Assert.True(createdNew);
         }
     }
 }

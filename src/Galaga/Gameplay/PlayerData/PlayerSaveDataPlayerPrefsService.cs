@@ -62,10 +62,11 @@ namespace Pelsara.Galaga.Gameplay.PlayerData
                 playerSaveData = CreateNewPlayerSaveData();
             }
             // Any saved version other than the current one is discarded, so progress is lost on
-            // every version bump. This reset does not raise the new-data event.
+            // every version bump. This reset raises the new-data event too.
             if (playerSaveData.VersionNumber != "0.0.0.16")
             {
                 Debug.LogFormat("PlayerSaveData version changed from {0} to {1}, resetting PlayerSaveData", playerSaveData.VersionNumber, "0.0.0.16");
+                isNewPlayerData = true;
                 playerSaveData = CreateNewPlayerSaveData();
             }
             if (isNewPlayerData)
