@@ -45,11 +45,12 @@ public class Upgradeable
     /// </summary>
     public long GetTimeRemaining()
     {
-        // BoughtTime is in DateTime ticks. ForceReady sets it to 0, which makes the elapsed span
+        // BoughtTime is in UTC DateTime ticks. ForceReady sets it to 0, which makes the elapsed span
         // huge and the remaining time negative.
-        var span = new System.TimeSpan(System.DateTime.Now.Ticks - upgradeableData.BoughtTime);
+        var span = new System.TimeSpan(System.DateTime.UtcNow.Ticks - upgradeableData.BoughtTime);
 
-        var entry = upgradeableConfig.GetUpgradeableEntryForLevel(GetNextLevel());
+        // Level already counts the bought level, so its entry holds the duration.
+        var entry = upgradeableConfig.GetUpgradeableEntryForLevel(upgradeableData.Level);
         // A 5 minute entry bought 90 seconds ago gives 300 - 90 = 210 seconds. After the timer
         // ends the result goes negative rather than stopping at zero.
         var seconds = entry.TimeInMinutes * 60 - (int) span.TotalSeconds;
@@ -76,7 +77,7 @@ public class Upgradeable
     {
         // The level goes up immediately. GetCurrentLevel hides the new level until the timer runs
         // out.
-        upgradeableData.BoughtTime = System.DateTime.Now.Ticks;
+        upgradeableData.BoughtTime = System.DateTime.UtcNow.Ticks;
         upgradeableData.Level += 1;
     }
 

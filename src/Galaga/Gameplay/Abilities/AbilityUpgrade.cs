@@ -51,9 +51,9 @@ namespace Pelsara.Galaga.Gameplay.Abilities
                 return 0;
             }
         
-            // BoughtTime holds DateTime.Now ticks; ForceReady sets it to 0, which makes elapsed
+            // BoughtTime holds DateTime.UtcNow ticks; ForceReady sets it to 0, which makes elapsed
             // time huge and the upgrade read as finished.
-            var elapsedTime = new TimeSpan(DateTime.Now.Ticks - slotUpgradeData.BoughtTime);
+            var elapsedTime = new TimeSpan(DateTime.UtcNow.Ticks - slotUpgradeData.BoughtTime);
 
             var slotEntry = GetSlotEntry(slotUpgradeData.Level);
             
@@ -105,7 +105,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
         public void Buy()
         {
             slotUpgradeData.Notification = true;
-            slotUpgradeData.BoughtTime =  DateTime.Now.Ticks;
+            slotUpgradeData.BoughtTime =  DateTime.UtcNow.Ticks;
             slotUpgradeData.Level += 1;
         }
 
