@@ -13,6 +13,7 @@ using Pelsara.Galaga.Gameplay.Score;
 using Pelsara.Galaga.Gameplay.Sector;
 using Pelsara.Galaga.Gameplay.Ship;
 using Pelsara.Galaga.Gameplay.Ship.Enemy;
+using Pelsara.Galaga.Gameplay.Ship.Enemy.Actions;
 using Pelsara.Galaga.Gameplay.Ship.Player;
 using Pelsara.Galaga.Gameplay.Splines;
 using Pelsara.Galaga.Pooling;
@@ -115,6 +116,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void AnEnemyWhoseDiveEndedOnScreenFliesItsNextPathOutAndBackWhole()
+        {
+            LoadScene();
+            EnemyShip enemy = gameplay.EnemyManager.SpawnEnemy(default(Enemy.Type));
+            enemy.transform.position = new Vector3(0, 0, 50);
+            Tick(1 / 60f);
+            Func<Vector3[], Spline> spline = points =>
+            {
+                var path = new GameObject("Path").AddComponent<Spline>();
+                foreach (Vector3 point in points)
+                {
+                    Child(path.gameObject, "Point").transform.position = point;
+                }
+                return path;
+            };
+
+            enemy.ActionController.OverwriteCurrentActionQueue(new DiveAction(spline(new[] { new Vector3(0, 0, 40) }), 100));
+            Tick(0.5f);
+            enemy.ActionController.OverwriteCurrentActionQueue(new FollowSplineAction(spline(new[] { new Vector3(0, 0, -50), new Vector3(0, 0, 60) }), 100));
+            Tick(3f);
+
+            Assert.True(enemy.isActiveAndEnabled);
+            Assert.Equal(new Vector3(0, 0, 60), enemy.transform.position);
+        }
+
+        [Fact]
         public void EnemyBalanceTakesTheSectorsTierOrTheHighestBelowIt()
         {
             EnemyBalance balance = ScriptableObject.CreateInstance<EnemyBalance>();
@@ -186,7 +213,9 @@ namespace Game.Tests
             GameObject enemyMesh = Child(enemyObject, "mainGeoGrp");
             enemyMesh.AddComponent<MeshRenderer>();
             enemyMesh.AddComponent<RendererVisibilityChecker>();
+            enemyMesh.AddComponent<Animator>();
             Wire.Set(enemy, "explosionPrefab", explosion);
+            Wire.Set(enemy, "diveSounds", ScriptableObject.CreateInstance<AudioGroup>());
             var enemies = ScriptableObject.CreateInstance<EnemyConfig>();
             enemies.EnemyConfigs.Add(new EnemyConfigEntry { EnemyShipPrefab = enemy, EnemyType = default(Enemy.Type) });
             var balance = ScriptableObject.CreateInstance<EnemyBalance>();

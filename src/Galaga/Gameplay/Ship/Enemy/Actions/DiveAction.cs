@@ -30,6 +30,16 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy.Actions
             OnComplete();
         }
 
+        /// <summary>
+        /// A dive that ends on screen unsubscribes too, so a later exit does not end the ship's
+        /// next action.
+        /// </summary>
+        protected override void OnComplete()
+        {
+            enemyShip.RendererVisibilityChecker.OnBecomeInvisibleEvent -= OnBecomeInvisible;
+            base.OnComplete();
+        }
+
         public override void Stop()
         {
             // Unsubscribes on every stop so a reused action never adds a second handler.
