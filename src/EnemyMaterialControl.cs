@@ -92,8 +92,12 @@ public class EnemyMaterialControl : MonoBehaviour, IOnDespawn, IOnPool, IOnSpawn
 
 	public void Hit()
 	{
-		// The previous routine is not stopped. Both routines write the same time field, so a new
-		// hit restarts the flash from 0.
+		// The previous flash is stopped, so a new hit restarts it from 0.
+		if ( this.hitRoutine != null )
+		{
+			this.hitRoutine.Stop();
+		}
+
 		hitRoutine		   = Routine.Start( UpdateHit(), this );
 	}
 

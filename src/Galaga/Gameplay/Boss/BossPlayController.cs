@@ -162,6 +162,7 @@ namespace Pelsara.Galaga.Gameplay.Boss
             gameplayService.Reference.Player.OnPlayerRevivedEvent -= OnRevive;
             gameplayService.Reference.Player.OnPlayerDiedEvent -= OnPlayerDied;
             gameplayService.Reference.SectorController.OnStartNextGameplayEvent -= OnStartNextGameplayEvent;
+            gameplayService.Reference.PlayStateMachine.GetState<BossPlayState>().OnExitEvent -= OnBossPlayStateExit;
         }
 
         private void ParseBurstBalanceData()

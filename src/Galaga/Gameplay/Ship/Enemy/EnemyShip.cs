@@ -62,7 +62,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy
 
 		public void ShowListeners()
 		{
-			Debug.Log( this.OnShipDestroyedEvent.GetInvocationList().Length );
+			Debug.Log( this.OnShipDestroyedEvent != null ? this.OnShipDestroyedEvent.GetInvocationList().Length : 0 );
 		}
 
 		public float DiveChance
