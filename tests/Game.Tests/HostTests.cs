@@ -2,6 +2,8 @@ using System;
 using System.Linq;
 using Host;
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.Time;
+using Pelsara.Galaga;
 using Pelsara.Galaga.Gameplay;
 using Pelsara.Galaga.Gameplay.PlayerData;
 using Pelsara.Galaga.Gameplay.Score;
@@ -64,6 +66,19 @@ namespace Game.Tests
             next.Wait(8f);
             Assert.Equal(1, Service<AchievementsController>().AchievementData.GamesPlayed);
             Assert.Empty(Engine.Errors);
+        }
+
+        [Fact]
+        public void UnloadingTheMainSceneRemovesTheServicesItRegisteredAndTheSplashStartsItAgain()
+        {
+            Engine.LoadScene("Splash");
+            Assert.Null(Service<GameStateMachine>());
+            Assert.Null(Service<ITimeScaleController>());
+            Assert.Null(Object.FindObjectOfType<ApplicationServices>());
+
+            session.Wait(8f);
+            Assert.IsType<MenuGameState>(Service<GameStateMachine>().CurrentState);
+            Assert.Equal("Menu" + Environment.NewLine + "MenuCoinDisplay", session.Run("screens"));
         }
 
         [Fact]

@@ -154,9 +154,9 @@ namespace Pelsara.Galaga.Gameplay
         /// </summary>
         protected override void RemoveServices(ServiceLocator locator)
         {
+            ServiceLocator.Instance.Remove<ApplicationServices>();
             ServiceLocator.Instance.Remove<ConfigService>();
-            // Registered above under ITimeScaleController, not under this concrete type.
-            ServiceLocator.Instance.Remove<TimeScaleController>();
+            ServiceLocator.Instance.Remove<ITimeScaleController>();
             ServiceLocator.Instance.Remove<InputController>();
             ServiceLocator.Instance.Remove<FieldController>();
             ServiceLocator.Instance.Remove<CameraController>();
@@ -165,8 +165,7 @@ namespace Pelsara.Galaga.Gameplay
             ServiceLocator.Instance.Remove<GameplayController>();
             ServiceLocator.Instance.Remove<MessageDisplayController>();
             ServiceLocator.Instance.Remove<BackgroundController>();
-            // Registered above under RewardedVideoAdProvider, not under this concrete type.
-            ServiceLocator.Instance.Remove<SupersonicRewardedVideoAdProvider>();
+            ServiceLocator.Instance.Remove<RewardedVideoAdProvider>();
             ServiceLocator.Instance.Remove<NotificationController>();
             ServiceLocator.Instance.Remove<ILocalizationService>();
             ServiceLocator.Instance.Remove<IFacebookService>();
@@ -178,11 +177,18 @@ namespace Pelsara.Galaga.Gameplay
             ServiceLocator.Instance.Remove<AbilityUpgradeFactory>();
             ServiceLocator.Instance.Remove<FreeRewardChestService>();
             ServiceLocator.Instance.Remove<WarpSectorService>();
-            // Only this one of the three analytics keys is removed here.
+            ServiceLocator.Instance.Remove<GameAnalytic>();
             ServiceLocator.Instance.Remove<DeltaDnaGameAnalytic>();
+            ServiceLocator.Instance.Remove<GalagaDeltaDnaGameAnalytic>();
             ServiceLocator.Instance.Remove<GameActivitiesProvider>();
+            ServiceLocator.Instance.Remove<InterstitialAdProvider>();
             ServiceLocator.Instance.Remove<GalagaChartboostAdProvider>();
             ServiceLocator.Instance.Remove<AchievementsController>();
+            ServiceLocator.Instance.Remove<MissionService>();
+            ServiceLocator.Instance.Remove<GameStateMachine>();
+            ServiceLocator.Instance.Remove<AppFlyerProvider>();
+            ServiceLocator.Instance.Remove<InAppPurchaseController>();
+            ServiceLocator.Instance.Remove<ISharePlugin>();
         }
     }
 }
