@@ -113,7 +113,7 @@ namespace Game.Tests
             stageFlow = flowObject.AddComponent<StageFlow>();
             Set(flowObject.AddComponent<StagesGenerator>(),
                 "stagesBalance", Table<StagesBalance>(stages),
-                "wavesBalance", Table<WavesBalance>(new[] { Row<WavesBalanceData>("key", "W1", "waves", "E1", "intervalbetweenwaves", "0") }),
+                "wavesBalance", Table<WavesBalance>(new[] { Row<WavesBalanceData>("key", "W1", "waves", "E1", "intervalbetweenwaves", "0"), Row<WavesBalanceData>("key", "W2", "waves", "E1,", "intervalbetweenwaves", "0") }),
                 "waveEventsBalance", Table<WaveEventBalance>(new[] { Row<WaveEventBalanceData>("key", "E1", "spline", "Enter", "enemiestype", "Bee", "position", "Top") }));
             Set(gameplay, "sectorController", sectorController, "splineController", splines, "fieldController", field, "stageFlow", stageFlow, "player", player);
             ServiceLocator.Instance.RegisterInstance(gameplay);
@@ -121,9 +121,9 @@ namespace Game.Tests
             StandIn.Engine.Tick(0.05f);
         }
 
-        private static StagesBalanceData StageRow(string name, Stage.Type type, string exclude = "")
+        private static StagesBalanceData StageRow(string name, Stage.Type type, string exclude = "", string waves = "W1")
         {
-            return Row<StagesBalanceData>("name", name, "type", type, "waves", "W1", "exclude", exclude, "attackphasestartdelay", 2f);
+            return Row<StagesBalanceData>("name", name, "type", type, "waves", waves, "exclude", exclude, "attackphasestartdelay", 2f);
         }
 
         private static List<SectorData> Sectors(int oneGridStageEach, params GameplayEvent[][] events)
@@ -142,11 +142,12 @@ namespace Game.Tests
         public void GeneratorDealsTheTiersStagesAndAGridStageAfterTwoClearOnes()
         {
             BuildScene(Sectors(2, new[] { GameplayEvent.Stage }),
-                StageRow("A", Stage.Type.Clear, "1"), StageRow("B", Stage.Type.Clear), StageRow("G", Stage.Type.Grid), StageRow("C", Stage.Type.Clear, "0"));
+                StageRow("A", Stage.Type.Clear, "1"), StageRow("B", Stage.Type.Clear), StageRow("G", Stage.Type.Grid), StageRow("C", Stage.Type.Clear, "0"), StageRow("X", Stage.Type.Boss));
 
             List<StageConfig> dealt = Enumerable.Range(0, 12).Select(i => stageFlow.StagesGenerator.GetNextStage()).ToList();
 
-            Assert.DoesNotContain(dealt, s => s.Balance.Name == "C");
+            // Boss stages stay in the pool but are never dealt.
+            Assert.DoesNotContain(dealt, s => s.Balance.Name == "C" || s.Balance.Name == "X");
             Assert.All(dealt, s => Assert.Equal(s.Balance.TYPE == Stage.Type.Grid, s is GridStageConfig));
             Assert.Equal(2f, dealt.OfType<GridStageConfig>().First().AttackPhaseDelay);
             for (int i = 2; i < dealt.Count; i++)
@@ -156,6 +157,17 @@ namespace Game.Tests
             WaveEventConfig waveEvent = dealt[0].Waves[0].WaveTimeEvents[0].WaveEventConfig;
             Assert.Equal(new[] { Enemy.Type.Bee }, waveEvent.EnemyRotation);
             Assert.Equal(new Vector2(0.5f, 1f), waveEvent.PathInitialPosition);
+        }
+
+        [Fact]
+        public void GeneratorSkipsWaveAndEventKeysMissingFromTheTables()
+        {
+            // A trailing comma leaves an empty key in the stage's waves and in W2's events.
+            BuildScene(Sectors(1, new[] { GameplayEvent.Stage }), StageRow("A", Stage.Type.Clear, "", "W2,"));
+
+            StageConfig stage = stageFlow.StagesGenerator.GetNextStage();
+            Assert.Single(stage.Waves);
+            Assert.Single(stage.Waves[0].WaveTimeEvents);
         }
 
         /// <summary>Starts a wave of one event: two Bees entering the given seconds apart.</summary>

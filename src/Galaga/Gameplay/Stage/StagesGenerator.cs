@@ -68,8 +68,9 @@ namespace Pelsara.Galaga.Gameplay.Stage
         }
 
         /// <summary>
-        /// Refills the pool with every stage not excluded from the current tier, then shuffles it,
-        /// so picking the first match gives a random stage of that type.
+        /// Refills the pool with every clear and grid stage not excluded from the current tier, then
+        /// shuffles it, so picking the first match gives a random stage of that type. Boss stages
+        /// are never dealt from it, and would keep it from emptying.
         /// </summary>
         private void GeneratePossibleStagesForCurrentTier()
         {
@@ -80,7 +81,7 @@ namespace Pelsara.Galaga.Gameplay.Stage
                 for (int i = 0; i < allStages.Length; i++)
                 {
                     Data.StageConfig stage = allStages[i];
-                    if (stage.Excluded.Contains(currentTier)) { continue; }
+                    if (stage.Excluded.Contains(currentTier) || stage.Balance.TYPE == Stage.Type.Boss) { continue; }
                     possibleStages.Add(stage);
                 }
             }
@@ -239,8 +240,8 @@ namespace Pelsara.Galaga.Gameplay.Stage
             foreach (var waveKey in waveStrings)
             {
                 WavesBalanceData waveData = GetWaveBalanceDataByKey(waveKey);
-                // A missing key is only logged; the config is still built from the null data.
-                if (waveData == null) { Debug.Log("Can't found WaveBalanceData with name " + waveKey + " for stage " + stagesBalanceData.Name); }
+                // A missing key, such as the empty one after a trailing comma, is logged and skipped.
+                if (waveData == null) { Debug.Log("Can't found WaveBalanceData with name " + waveKey + " for stage " + stagesBalanceData.Name); continue; }
 
                 Data.WaveConfig waveConfig = new Data.WaveConfig();
                 waveConfig.SetData(waveData);
@@ -267,7 +268,7 @@ namespace Pelsara.Galaga.Gameplay.Stage
             for (int i = 0; i < waveEvents.Length; i++)
             {
                 WaveEventBalanceData waveEventBalance = GetWaveEventBalanceDataByKey(waveEvents[i]);
-                if (waveEventBalance == null) { Debug.LogError("Can't found WaveEventBalance by key: " + waveEvents[i]); }
+                if (waveEventBalance == null) { Debug.LogError("Can't found WaveEventBalance by key: " + waveEvents[i]); continue; }
                 Data.WaveEventConfig waveEventConfig = CreateWaveEventConfig(waveEventBalance);
                 if (waveEventConfig == null) { Debug.Log("Wave " + waveEvents[i] + " is null"); }
 
