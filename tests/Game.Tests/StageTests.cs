@@ -226,6 +226,24 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void StoppingTheFlowDuringTheOutroKeepsTheStageFromCompleting()
+        {
+            BuildScene(Sectors(1, new[] { GameplayEvent.Stage }), StageRow("A", Stage.Type.Clear));
+            bool done = false;
+            stageFlow.StartGameEvent(() => done = true);
+            // The stage's waves are done once its current wave is cleared.
+            for (int i = 0; i < 50 && (stageFlow.CurrentStage == null || stageFlow.CurrentStage.CurrentWave != null); i++)
+            {
+                StandIn.Engine.Tick(0.05f);
+                foreach (EnemyShip ship in UnityEngine.Object.FindObjectsOfType<EnemyShip>()) { Shoot(ship); }
+            }
+
+            stageFlow.Stop();
+            for (int i = 0; i < 10; i++) { StandIn.Engine.Tick(0.1f); }
+            Assert.False(done);
+        }
+
+        [Fact]
         public void SectorControllerPlaysTheSectorsEventsThenTheNextSector()
         {
             BuildScene(Sectors(9, new[] { GameplayEvent.Stage, GameplayEvent.Stage }, new[] { GameplayEvent.Stage }), StageRow("A", Stage.Type.Clear));

@@ -38,6 +38,7 @@ namespace Pelsara.Galaga.Gameplay.Stage
         public Stage CurrentStage { get { return currentStage; } }
 
         Routine stageIntroRoutine;
+        Routine stageOutroRoutine;
         Routine waitForPlayerAliveRoutine;
 
         private void Awake()
@@ -80,9 +81,8 @@ namespace Pelsara.Galaga.Gameplay.Stage
 
         private void WaitStageComplete()
         {
-            // This wait is not stored, so Stop cannot cancel it; after it fires, the player check
-            // still starts.
-            Routine.WaitForSeconds(outroStageWaitTime, StageCompleteCheckPlayer);
+            // Stored so Stop can cancel it before the player check starts.
+            stageOutroRoutine = Routine.WaitForSeconds(outroStageWaitTime, StageCompleteCheckPlayer);
         }
 
         private void StageCompleteCheckPlayer()
@@ -109,8 +109,8 @@ namespace Pelsara.Galaga.Gameplay.Stage
         }
 
         /// <summary>
-        /// Stops the intro, the running stage and the wait for the player, and drops the references
-        /// so a later stop call does nothing.
+        /// Stops the intro, the running stage, the outro and the wait for the player, and drops the
+        /// references so a later stop call does nothing.
         /// </summary>
         public void Stop()
         {
@@ -118,6 +118,8 @@ namespace Pelsara.Galaga.Gameplay.Stage
             stageIntroRoutine = null;
             if (currentStage != null) { currentStage.Stop(); }
             currentStage = null;
+            if (stageOutroRoutine != null) { stageOutroRoutine.Stop(); }
+            stageOutroRoutine = null;
 
             if (waitForPlayerAliveRoutine != null) { waitForPlayerAliveRoutine.Stop(); }
             waitForPlayerAliveRoutine = null;
