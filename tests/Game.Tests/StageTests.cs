@@ -15,6 +15,7 @@ using Pelsara.Galaga.Gameplay.Splines;
 using Pelsara.Galaga.Gameplay.Stage;
 using Pelsara.Galaga.StateMachine.Game;
 using Pelsara.Galaga.StateMachine.Play;
+using Pelsara.Galaga.UI.InGame;
 using UnityEngine;
 using Xunit;
 
@@ -208,6 +209,38 @@ namespace Game.Tests
             Assert.Equal(100, waveBonus);
             // 200 group bonus and 100 wave bonus; the shots here skip the ships' own score.
             Assert.Equal(300, ServiceLocator.Instance.GetService<ScoreController>().Score);
+        }
+
+        [Fact]
+        public void BorderWarningsShowAtTheirEventsStartTimesSummedFromTheDelays()
+        {
+            BuildScene(Sectors(1, new[] { GameplayEvent.Stage }));
+            var warning = new GameObject("RightWarning");
+            warning.SetActive(false);
+            ServiceLocator.Instance.RegisterInstance(Set(new GameObject("Messages").AddComponent<MessageDisplayController>(), "rightBorderWarning", warning, "borderWarningTime", 0.05f));
+            var waveEvent = new WaveEventConfig();
+            waveEvent.SetSpline("Enter");
+            waveEvent.SetInitialPosition(new Vector2(1f, 0.5f), "Right");
+            waveEvent.SetEnemyRotation(new[] { Enemy.Type.Bee });
+            // Delays 0, 3 and 0.5 start the events at 0, 3 and 3.5 s, each pushed 0.5 s behind its warning.
+            var waveConfig = new WaveConfig();
+            waveConfig.SetWaveTimeEvents(new[] { 0f, 3f, 0.5f }.Select(delay =>
+            {
+                var timeEvent = new WaveTimeEventConfig();
+                timeEvent.SetTime(delay);
+                timeEvent.SetWaveEventConfig(waveEvent);
+                return timeEvent;
+            }).ToList());
+            new Wave(waveConfig, () => { });
+
+            var shownAtTicks = new List<int>();
+            for (int tick = 0; tick < 40; tick++)
+            {
+                bool shown = warning.activeSelf;
+                StandIn.Engine.Tick(0.125f);
+                if (!shown && warning.activeSelf) { shownAtTicks.Add(tick); }
+            }
+            Assert.Equal(new[] { 0, 24, 28 }, shownAtTicks);
         }
 
         [Fact]

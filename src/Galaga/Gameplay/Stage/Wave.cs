@@ -73,15 +73,19 @@ namespace Pelsara.Galaga.Gameplay.Stage
                     StartWaveTimeEvent(nextWaveTimeEvent);
 
                     waveTimeEventIndex++;
-                    if (waveTimeEventIndex == waveData.WaveTimeEvents.Count) { break; }
+                    if (waveTimeEventIndex == waveData.WaveTimeEvents.Count)
+                    {
+                        // A warning due with the last event is shown before the loop ends.
+                        if (warningLeft) { SendWaveWarning(warningLocation); }
+                        break;
+                    }
                     nextWaveTimeEvent = waveData.WaveTimeEvents[waveTimeEventIndex];
                     // Event times are delays from the previous event, not from the wave start:
                     // times 1, 2, 0 fire at 1, 3 and 3 seconds.
                     nextEventTime += nextWaveTimeEvent.Time;
                 }
 
-                // Warning times are compared to the timer without summing, so they use the event's
-                // own delay value as an absolute time.
+                // Warning times are the events' start times from the wave start, before the shift.
                 if (warningLeft && timer >= nextWarningTime)
                 {
                     SendWaveWarning(warningLocation);
@@ -114,8 +118,9 @@ namespace Pelsara.Galaga.Gameplay.Stage
         }
 
         /// <summary>
-        /// Finds the first event from index whose path starts with z below 10 and reports its time,
-        /// start position and the index to search from next.
+        /// Finds the first event from index whose path starts with z below 10 and reports its start
+        /// time (its delay summed with those before it), start position and the index to search from
+        /// next.
         /// </summary>
         private bool GetNextWarning(int index, out int warningIndex, out float time, out Vector3 location)
         {
@@ -136,7 +141,7 @@ namespace Pelsara.Galaga.Gameplay.Stage
                 Vector3 initialPos = spline.GetInitialPosition();
                 if (initialPos.z < 10f)
                 {
-                    time = waveTimeEvent.Time;
+                    for (int j = 0; j <= i; j++) { time += waveData.WaveTimeEvents[j].Time; }
                     location = initialPos;
                     warningIndex = i + 1;
                     return true;
