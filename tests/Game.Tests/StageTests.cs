@@ -17,6 +17,7 @@ using Pelsara.Galaga.Gameplay.Splines;
 using Pelsara.Galaga.Gameplay.Stage;
 using Pelsara.Galaga.StateMachine.Game;
 using Pelsara.Galaga.StateMachine.Play;
+using Pelsara.Galaga.UI.InGame;
 using UnityEngine;
 using Xunit;
 
@@ -115,7 +116,7 @@ namespace Game.Tests
             stageFlow = flowObject.AddComponent<StageFlow>();
             Set(flowObject.AddComponent<StagesGenerator>(),
                 "stagesBalance", Table<StagesBalance>(stages),
-                "wavesBalance", Table<WavesBalance>(new[] { Row<WavesBalanceData>("key", "W1", "waves", "E1", "intervalbetweenwaves", "0") }),
+                "wavesBalance", Table<WavesBalance>(new[] { Row<WavesBalanceData>("key", "W1", "waves", "E1", "intervalbetweenwaves", "0"), Row<WavesBalanceData>("key", "W2", "waves", "E1,", "intervalbetweenwaves", "0") }),
                 "waveEventsBalance", Table<WaveEventBalance>(new[] { Row<WaveEventBalanceData>("key", "E1", "spline", "Enter", "enemiestype", "Bee", "position", "Top") }));
             Set(gameplay, "sectorController", sectorController, "splineController", splines, "fieldController", field, "stageFlow", stageFlow, "player", player);
             ServiceLocator.Instance.RegisterInstance(gameplay);
@@ -123,9 +124,9 @@ namespace Game.Tests
             StandIn.Engine.Tick(0.05f);
         }
 
-        private static StagesBalanceData StageRow(string name, Stage.Type type, string exclude = "")
+        private static StagesBalanceData StageRow(string name, Stage.Type type, string exclude = "", string waves = "W1")
         {
-            return Row<StagesBalanceData>("name", name, "type", type, "waves", "W1", "exclude", exclude, "attackphasestartdelay", 2f);
+            return Row<StagesBalanceData>("name", name, "type", type, "waves", waves, "exclude", exclude, "attackphasestartdelay", 2f);
         }
 
         private static List<SectorData> Sectors(int oneGridStageEach, params GameplayEvent[][] events)
@@ -144,11 +145,12 @@ namespace Game.Tests
         public void GeneratorDealsTheTiersStagesAndAGridStageAfterTwoClearOnes()
         {
             BuildScene(Sectors(2, new[] { GameplayEvent.Stage }),
-                StageRow("A", Stage.Type.Clear, "1"), StageRow("B", Stage.Type.Clear), StageRow("G", Stage.Type.Grid), StageRow("C", Stage.Type.Clear, "0"));
+                StageRow("A", Stage.Type.Clear, "1"), StageRow("B", Stage.Type.Clear), StageRow("G", Stage.Type.Grid), StageRow("C", Stage.Type.Clear, "0"), StageRow("X", Stage.Type.Boss));
 
             List<StageConfig> dealt = Enumerable.Range(0, 12).Select(i => stageFlow.StagesGenerator.GetNextStage()).ToList();
 
-            Assert.DoesNotContain(dealt, s => s.Balance.Name == "C");
+            // Boss stages stay in the pool but are never dealt.
+            Assert.DoesNotContain(dealt, s => s.Balance.Name == "C" || s.Balance.Name == "X");
             Assert.All(dealt, s => Assert.Equal(s.Balance.TYPE == Stage.Type.Grid, s is GridStageConfig));
             Assert.Equal(2f, dealt.OfType<GridStageConfig>().First().AttackPhaseDelay);
             for (int i = 2; i < dealt.Count; i++)
@@ -158,6 +160,17 @@ namespace Game.Tests
             WaveEventConfig waveEvent = dealt[0].Waves[0].WaveTimeEvents[0].WaveEventConfig;
             Assert.Equal(new[] { Enemy.Type.Bee }, waveEvent.EnemyRotation);
             Assert.Equal(new Vector2(0.5f, 1f), waveEvent.PathInitialPosition);
+        }
+
+        [Fact]
+        public void GeneratorSkipsWaveAndEventKeysMissingFromTheTables()
+        {
+            // A trailing comma leaves an empty key in the stage's waves and in W2's events.
+            BuildScene(Sectors(1, new[] { GameplayEvent.Stage }), StageRow("A", Stage.Type.Clear, "", "W2,"));
+
+            StageConfig stage = stageFlow.StagesGenerator.GetNextStage();
+            Assert.Single(stage.Waves);
+            Assert.Single(stage.Waves[0].WaveTimeEvents);
         }
 
         /// <summary>Starts a wave of one event: two Bees entering the given seconds apart.</summary>
@@ -201,6 +214,38 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void BorderWarningsShowAtTheirEventsStartTimesSummedFromTheDelays()
+        {
+            BuildScene(Sectors(1, new[] { GameplayEvent.Stage }));
+            var warning = new GameObject("RightWarning");
+            warning.SetActive(false);
+            ServiceLocator.Instance.RegisterInstance(Set(new GameObject("Messages").AddComponent<MessageDisplayController>(), "rightBorderWarning", warning, "borderWarningTime", 0.05f));
+            var waveEvent = new WaveEventConfig();
+            waveEvent.SetSpline("Enter");
+            waveEvent.SetInitialPosition(new Vector2(1f, 0.5f), "Right");
+            waveEvent.SetEnemyRotation(new[] { Enemy.Type.Bee });
+            // Delays 0, 3 and 0.5 start the events at 0, 3 and 3.5 s, each pushed 0.5 s behind its warning.
+            var waveConfig = new WaveConfig();
+            waveConfig.SetWaveTimeEvents(new[] { 0f, 3f, 0.5f }.Select(delay =>
+            {
+                var timeEvent = new WaveTimeEventConfig();
+                timeEvent.SetTime(delay);
+                timeEvent.SetWaveEventConfig(waveEvent);
+                return timeEvent;
+            }).ToList());
+            new Wave(waveConfig, () => { });
+
+            var shownAtTicks = new List<int>();
+            for (int tick = 0; tick < 40; tick++)
+            {
+                bool shown = warning.activeSelf;
+                StandIn.Engine.Tick(0.125f);
+                if (!shown && warning.activeSelf) { shownAtTicks.Add(tick); }
+            }
+            Assert.Equal(new[] { 0, 24, 28 }, shownAtTicks);
+        }
+
+        [Fact]
         public void AShipLeavingTheFieldEndsTheWaveWithoutBonus()
         {
             bool done = false;
@@ -213,6 +258,24 @@ namespace Game.Tests
             Assert.True(done);
             Assert.Equal(-1, waveBonus);
             Assert.Equal(0, ServiceLocator.Instance.GetService<ScoreController>().Score);
+        }
+
+        [Fact]
+        public void StoppingTheFlowDuringTheOutroKeepsTheStageFromCompleting()
+        {
+            BuildScene(Sectors(1, new[] { GameplayEvent.Stage }), StageRow("A", Stage.Type.Clear));
+            bool done = false;
+            stageFlow.StartGameEvent(() => done = true);
+            // The stage's waves are done once its current wave is cleared.
+            for (int i = 0; i < 50 && (stageFlow.CurrentStage == null || stageFlow.CurrentStage.CurrentWave != null); i++)
+            {
+                StandIn.Engine.Tick(0.05f);
+                foreach (EnemyShip ship in UnityEngine.Object.FindObjectsOfType<EnemyShip>()) { Shoot(ship); }
+            }
+
+            stageFlow.Stop();
+            for (int i = 0; i < 10; i++) { StandIn.Engine.Tick(0.1f); }
+            Assert.False(done);
         }
 
         [Fact]
