@@ -72,7 +72,6 @@ namespace Game.Tests
         public void UnloadingTheMainSceneRemovesTheServicesItRegisteredAndTheSplashStartsItAgain()
         {
             Engine.LoadScene("Splash");
-            Assert.Null(Service<GameStateMachine>());
             Assert.Null(Service<ITimeScaleController>());
             Assert.Null(Object.FindObjectOfType<ApplicationServices>());
 

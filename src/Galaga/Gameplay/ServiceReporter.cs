@@ -185,7 +185,6 @@ namespace Pelsara.Galaga.Gameplay
             ServiceLocator.Instance.Remove<GalagaChartboostAdProvider>();
             ServiceLocator.Instance.Remove<AchievementsController>();
             ServiceLocator.Instance.Remove<MissionService>();
-            ServiceLocator.Instance.Remove<GameStateMachine>();
             ServiceLocator.Instance.Remove<AppFlyerProvider>();
             ServiceLocator.Instance.Remove<InAppPurchaseController>();
             ServiceLocator.Instance.Remove<ISharePlugin>();
