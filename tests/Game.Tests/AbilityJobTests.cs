@@ -224,9 +224,9 @@ namespace Game.Tests
             Play();
             Gameplay.Player.PlayerShips.Single().Health.DepleteHealth(float.MaxValue);
             session.Wait(12f);
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/EndGameButton"));
+            Click("Canvas/UIManager/GameOverScreen/EndGameButton");
             session.Wait(10f);
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/MenuButton"));
+            Click("Canvas/UIManager/GameOverScreen/MenuButton");
             session.Wait(2f);
             Assert.Null(Running(AbilityType.MainMagnet));
             Play();

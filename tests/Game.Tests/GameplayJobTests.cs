@@ -42,10 +42,10 @@ namespace Game.Tests
         {
             session.Run("console UnlockAllSectors");
             session.Run("console AddWarpCapsules");
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/Menu/SectorMapButton"));
+            Click("Canvas/UIManager/Menu/SectorMapButton");
             session.Wait(2f);
-            Assert.Equal(string.Empty, session.Run("click " + SectorMap + "Sector " + sectorNumber));
-            Assert.Equal(string.Empty, session.Run("click " + SectorMap + "Sector " + sectorNumber));
+            Click(SectorMap + "Sector " + sectorNumber);
+            Click(SectorMap + "Sector " + sectorNumber);
             session.Wait(8f);
             Assert.True(Service<UIManager>().IsScreenShown("In Game"));
             Assert.Equal(sectorNumber - 1, Gameplay.SectorController.Sector);
@@ -425,7 +425,7 @@ namespace Game.Tests
         {
             CameraController camera = Object.FindObjectOfType<CameraController>();
             Animation clips = camera.GetComponent<Animation>();
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/Menu/PlayButton"));
+            Click("Canvas/UIManager/Menu/PlayButton");
             // The intro clip plays for its length, then the camera holds the gameplay position and play begins.
             session.Wait(0.5f);
             Assert.True(clips["Intro"].enabled);

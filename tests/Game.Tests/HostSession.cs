@@ -36,13 +36,13 @@ namespace Game.Tests
             return ServiceLocator.Instance.GetService<T>();
         }
 
-        /// <summary>The menu's play button, then the intro, until the HUD shows.</summary>
         /// <summary>Clicks the button at the path, which must answer nothing (it was there, active and interactable).</summary>
         protected void Click(string path)
         {
             Assert.Equal(string.Empty, session.Run("click " + path));
         }
 
+        /// <summary>The menu's play button, then the intro, until the HUD shows.</summary>
         protected void Play()
         {
             Click("Canvas/UIManager/Menu/PlayButton");

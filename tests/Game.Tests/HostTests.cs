@@ -98,12 +98,12 @@ namespace Game.Tests
             Assert.True(runCoins > 0);
 
             // A quick second press while the coins count up changes nothing.
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/EndGameButton"));
+            Click("Canvas/UIManager/GameOverScreen/EndGameButton");
             session.Wait(0.2f);
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/EndGameButton"));
+            Click("Canvas/UIManager/GameOverScreen/EndGameButton");
             session.Wait(10f);
             Assert.Equal(runCoins, Service<IPlayerSaveDataService>().GetPlayerSaveData().Coins.Amount);
-            Assert.Equal(string.Empty, session.Run("click Canvas/UIManager/GameOverScreen/MenuButton"));
+            Click("Canvas/UIManager/GameOverScreen/MenuButton");
             session.Wait(2f);
             Assert.IsType<MenuGameState>(Service<GameStateMachine>().CurrentState);
             Assert.True(Service<UIManager>().IsScreenShown("Menu"));

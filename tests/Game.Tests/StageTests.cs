@@ -149,7 +149,7 @@ namespace Game.Tests
 
             List<StageConfig> dealt = Enumerable.Range(0, 12).Select(i => stageFlow.StagesGenerator.GetNextStage()).ToList();
 
-            // Boss stages stay in the pool but are never dealt.
+            // Boss stages are never dealt.
             Assert.DoesNotContain(dealt, s => s.Balance.Name == "C" || s.Balance.Name == "X");
             Assert.All(dealt, s => Assert.Equal(s.Balance.TYPE == Stage.Type.Grid, s is GridStageConfig));
             Assert.Equal(2f, dealt.OfType<GridStageConfig>().First().AttackPhaseDelay);
@@ -298,6 +298,7 @@ namespace Game.Tests
 
             Assert.Equal(new[] { "sector 0", "next Stage", "sector 1" }, steps);
         }
+
         [Fact]
         public void GridShooterIntervalsReadDotDecimalsOnACommaDecimalDevice()
         {

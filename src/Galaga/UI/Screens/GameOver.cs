@@ -323,12 +323,21 @@ namespace Pelsara.Galaga.UI.Screens
         {
             gameplayController.Reference.CanRevive = false;
             if (ShowMenuButtonsRoutine != null) ShowMenuButtonsRoutine.Stop();
-            endGameButton.onClick.RemoveAllListeners();
-            continueCoinsButton.onClick.RemoveAllListeners();
-            continueVideoButton.onClick.RemoveAllListeners();
+            EndContinueOffer();
             uiManagerService.Reference.ClearOnBackButtonPressedEvent();
             uiManagerService.Reference.BlockBackButton();
             ShowMenuButtonsRoutine = Routine.Start(ShowMenuButtonsEnumerator());
+        }
+
+        /// <summary>
+        /// The first choice taken, ending the game or continuing it, takes the three buttons'
+        /// listeners away, so no second press pays or ends the game again.
+        /// </summary>
+        void EndContinueOffer()
+        {
+            endGameButton.onClick.RemoveAllListeners();
+            continueCoinsButton.onClick.RemoveAllListeners();
+            continueVideoButton.onClick.RemoveAllListeners();
         }
 
         void OnClickNativeShare()
@@ -382,9 +391,7 @@ namespace Pelsara.Galaga.UI.Screens
         /// </summary>
         void ContinueGame()
         {
-            endGameButton.onClick.RemoveAllListeners();
-            continueCoinsButton.onClick.RemoveAllListeners();
-            continueVideoButton.onClick.RemoveAllListeners();
+            EndContinueOffer();
             if (showContinueCountdownRoutine != null)
             {
                 showContinueCountdownRoutine.Stop();
