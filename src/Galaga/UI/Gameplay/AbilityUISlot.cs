@@ -6,8 +6,8 @@ using UnityEngine.UI;
 namespace Pelsara.Galaga.UI.Gameplay
 {
     /// <summary>
-    /// Mirrors one ability slot in the interface; call ResetAbilitySlot before reassigning, or the
-    /// handlers of the old slot stay subscribed.
+    /// Mirrors one ability slot in the interface; reassigning first unsubscribes the handlers of
+    /// the old slot.
     /// </summary>
     public class AbilityUISlot : MonoBehaviour
     {
@@ -18,6 +18,11 @@ namespace Pelsara.Galaga.UI.Gameplay
 
         public void SetAbilitySlot(AbilitySlot abilitySlot)
         {
+            if (this.abilitySlot != null)
+            {
+                ResetAbilitySlot();
+            }
+
             this.abilitySlot = abilitySlot;
 
             // The lights are set once before subscribing, so the first frame already reflects the

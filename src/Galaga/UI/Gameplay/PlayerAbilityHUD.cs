@@ -23,7 +23,6 @@ namespace Pelsara.Galaga.UI.Gameplay
     private readonly ServiceReference<ConfigService> configService = new ServiceReference<ConfigService>();
 
     private Player player;
-    private bool slotsLinked;
 
     /// <summary>
     /// The subscriptions are made when the screen initialises, not in Awake, so the services and
@@ -45,16 +44,12 @@ namespace Pelsara.Galaga.UI.Gameplay
     }
 
     /// <summary>
-    /// The event's list is not used; the player's current ships are read instead. Slots linked
-    /// before are unlinked first, so their handlers are not subscribed twice.
+    /// The event's list is not used; the player's current ships are read instead.
     /// </summary>
     private void OnPlayerShipFormationChange(List<PlayerShip> playerShips)
     {
       playerAbilityGrid.SetAbilitySlotIcons(player.PlayerShips);
-      if (slotsLinked)
-        playerAbilityGrid.UnlinkPlayerDataToSlots();
       playerAbilityGrid.LinkPlayerDataToSlots(player);
-      slotsLinked = true;
     }
 
     private void ResetGrid()
