@@ -290,7 +290,7 @@ namespace Game.Tests
                 this.prefab = prefab;
             }
 
-            public int Lenght
+            public int Length
             {
                 get { return 1; }
             }

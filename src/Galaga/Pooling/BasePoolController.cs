@@ -16,7 +16,7 @@ namespace Pelsara.Galaga.Pooling
         /// <summary>
         /// Counts only mapped types, so "none" entries and duplicates are excluded.
         /// </summary>
-        public int Lenght { get { return dataDictionary.Count; } }
+        public int Length { get { return dataDictionary.Count; } }
 
         [SerializeField]
         private List<TData> data;
@@ -57,7 +57,7 @@ namespace Pelsara.Galaga.Pooling
 
         public GameObject GetPrefab(int index)
         {
-            // The index follows the dictionary's enumeration order. An index outside 0 to Lenght -
+            // The index follows the dictionary's enumeration order. An index outside 0 to Length -
             // 1 throws.
             var element = dataDictionary.ElementAt(index);
 

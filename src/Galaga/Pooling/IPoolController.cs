@@ -10,6 +10,6 @@ namespace Pelsara.Galaga.Pooling
         /// </summary>
         GameObject GetPrefab<T>(T type) where T : struct, IConvertible;
         GameObject GetPrefab(int index);
-        int Lenght { get; }
+        int Length { get; }
     }
 }

@@ -1,5 +1,3 @@
-using Pelsara.Galaga.StateMachine.Game;
-
 namespace Pelsara.Galaga.StateMachine.Game
 {
     /// <summary>
