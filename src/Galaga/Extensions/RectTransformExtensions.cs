@@ -11,7 +11,7 @@ namespace Pelsara.Galaga.Extensions
         /// The anchored position, relative to the centre of this canvas rect, at which a UI element
         /// anchored to the centre covers the world position as the camera sees it.
         /// </summary>
-        public static Vector2 ConverToUIPosition(this RectTransform canvasRect, Camera camera, Vector3 worldPosition)
+        public static Vector2 ConvertToUIPosition(this RectTransform canvasRect, Camera camera, Vector3 worldPosition)
         {
             Vector3 viewport = camera.WorldToViewportPoint(worldPosition);
             Vector2 size = canvasRect.sizeDelta;

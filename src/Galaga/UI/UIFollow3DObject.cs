@@ -195,7 +195,7 @@ namespace Pelsara.Galaga.UI
             if (useBounds && HaveRenderers())
                 cachedPosition = CalculateCenterOfBounds();
 
-            Vector2 finalPosition = canvasRect.ConverToUIPosition(targetCamera, cachedPosition);
+            Vector2 finalPosition = canvasRect.ConvertToUIPosition(targetCamera, cachedPosition);
             finalPosition += offset;
             finalPosition += overlapOffset;
 
