@@ -53,8 +53,8 @@ namespace Pelsara.Galaga.StateMachine
                     {
                         // Throws for an abstract subclass, since it cannot be instantiated.
                         Object stateObject = Activator.CreateInstance(types[i]);
-                        TState focusObject = stateObject as TState;
-                        this.stateObjects.Add(types[i], focusObject);
+                        TState state = stateObject as TState;
+                        this.stateObjects.Add(types[i], state);
                     }
                 }
             }
@@ -73,8 +73,8 @@ namespace Pelsara.Galaga.StateMachine
                     if (typeof(TTransition) != types[i])
                     {
                         Object transitionObject = Activator.CreateInstance(types[i]);
-                        TTransition transitionObjectf = transitionObject as TTransition;
-                        this.transitionObjects.Add(types[i], transitionObjectf);
+                        TTransition transition = transitionObject as TTransition;
+                        this.transitionObjects.Add(types[i], transition);
                     }
                 }
             }
@@ -127,7 +127,7 @@ namespace Pelsara.Galaga.StateMachine
             where V : TState
         {
             T oldState = this.GetState<T>();
-            U transitionState = this.GetTransition<U>();
+            U transition = this.GetTransition<U>();
             V newState = this.GetState<V>();
 
             if (!this.transitions.ContainsKey(oldState))
@@ -137,7 +137,7 @@ namespace Pelsara.Galaga.StateMachine
 
             Dictionary<TTransition, TState> transitionsDictionary = this.transitions[oldState];
             // Registering the same transition twice from one state throws.
-            transitionsDictionary.Add(transitionState, newState);
+            transitionsDictionary.Add(transition, newState);
         }
 
         /// <summary>
