@@ -42,8 +42,8 @@ namespace Pelsara.Galaga.Notifications
 
         private void ScheduleFreeChestNotification()
         {
-            string notificationTitleAbilityUpgrade = localizationService.Reference.GetString(NOTIFICATION_GACHA_READY_KEY);
-            string notificationMessageAbilityUpgrade = localizationService.Reference.GetString(NOTIFICATION_GACHA_READY_MESSAGE);
+            string notificationTitleFreeChest = localizationService.Reference.GetString(NOTIFICATION_GACHA_READY_KEY);
+            string notificationMessageFreeChest = localizationService.Reference.GetString(NOTIFICATION_GACHA_READY_MESSAGE);
 
             var freeChest = freeRewardChestService.Reference.FreeRewardChest;
 
@@ -55,7 +55,7 @@ namespace Pelsara.Galaga.Notifications
             }
 
             // The chest reminder uses ID 2, apart from the ID 1 shared by every upgrade reminder.
-            ScheduleLocalNotificationWithID(freeChest.GetTimeRemaining(), notificationTitleAbilityUpgrade, notificationMessageAbilityUpgrade, 2);
+            ScheduleLocalNotificationWithID(freeChest.GetTimeRemaining(), notificationTitleFreeChest, notificationMessageFreeChest, BaseNotificationProvider.FREE_GACHA_NOTIFICATION_ID);
         }
 
         private void ScheduleNotifications()
@@ -75,9 +75,9 @@ namespace Pelsara.Galaga.Notifications
 
             var upgradesRunning = GetRunningUpgrades(PlayerShipType.Galaga, PlayerShipType.Galaxian, PlayerShipType.Starblade, PlayerShipType.Xevius);
 
-            foreach (var playerShipType in upgradesRunning)
+            foreach (var shipUpgrades in upgradesRunning)
             {
-                foreach (var abilityUpgrade in playerShipType.Value)
+                foreach (var abilityUpgrade in shipUpgrades.Value)
                 {
                     var upgradeName = abilityUpgrade.AbilityConfig.AbilityName;
                     var translatedAbilityName = localizationService.Reference.GetString(upgradeName);
@@ -91,7 +91,7 @@ namespace Pelsara.Galaga.Notifications
 
                     // The cast drops fractional seconds, so 3725.9 seconds remaining becomes a
                     // delay of 1 h 2 min 5 s.
-                    ScheduleLocalNotificationWithID(new TimeSpan(0, 0, (int)abilityUpgrade.GetSecondsRemaining()), notificationTitleAbilityUpgrade, notificationMessageAbilityUpgrade, 1);
+                    ScheduleLocalNotificationWithID(new TimeSpan(0, 0, (int)abilityUpgrade.GetSecondsRemaining()), notificationTitleAbilityUpgrade, notificationMessageAbilityUpgrade, BaseNotificationProvider.UPGRADE_NOTIFICATION_ID);
                 }
             }
 
@@ -120,13 +120,13 @@ namespace Pelsara.Galaga.Notifications
 
             var upgradesRunning = GetRunningUpgrades(targetPlayerShipTypes);
 
-            foreach (var playerShips in upgradesRunning)
+            foreach (var shipUpgrades in upgradesRunning)
             {
-                for (int i = 0; i < playerShips.Value.Count; i++)
+                for (int i = 0; i < shipUpgrades.Value.Count; i++)
                 {
-                    var ability = playerShips.Value[i];
+                    var ability = shipUpgrades.Value[i];
 
-                    idList.Add(GetNotificationID(playerShips.Key, ability.AbilityConfig.GetAbilityType()));
+                    idList.Add(GetNotificationID(shipUpgrades.Key, ability.AbilityConfig.GetAbilityType()));
                 }
             }
 
@@ -163,9 +163,9 @@ namespace Pelsara.Galaga.Notifications
                         runningUpgrades[playerShipType].Add(abilityUpgrade);
                     }
 
-                    var abilityGeneralUpdateType = playerShipConfig.GeneralUpgradeAbility;
+                    var abilityGeneralUpgradeType = playerShipConfig.GeneralUpgradeAbility;
 
-                    var abilityGeneralUpgrade = abilityUpgradeFactory.Reference.GetAbility(playerShipConfig.PlayerShipType, abilityGeneralUpdateType);
+                    var abilityGeneralUpgrade = abilityUpgradeFactory.Reference.GetAbility(playerShipConfig.PlayerShipType, abilityGeneralUpgradeType);
 
                     if (abilityGeneralUpgrade.IsUpgrading() && !runningUpgrades[playerShipType].Contains(abilityGeneralUpgrade))
                     {
