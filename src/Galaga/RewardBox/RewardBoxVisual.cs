@@ -66,10 +66,10 @@ namespace Pelsara.Galaga.RewardBox
             }
         }
 
-        public static RewardBoxVisual CreateInstance(GameObject rewardBoxPrefab, Transform parentTranform)
+        public static RewardBoxVisual CreateInstance(GameObject rewardBoxPrefab, Transform parentTransform)
         {
             RewardBoxVisual instance = Instantiate(rewardBoxPrefab).GetComponent<RewardBoxVisual>();
-            instance.transform.SetParent(parentTranform);
+            instance.transform.SetParent(parentTransform);
             instance.transform.localPosition = Vector3.zero;
             instance.transform.localRotation = Quaternion.identity;
             instance.transform.localScale = Vector3.one;
@@ -152,12 +152,12 @@ namespace Pelsara.Galaga.RewardBox
         {
             this.animation.Play(CLOSED_IDLE_CLIP_NAME);
             this.animation.Sample();
-            AnimationExtensions.Play(this.animation, OPEN_IDLE_CLIP_NAME, false, null);
+            this.animation.Play(OPEN_IDLE_CLIP_NAME, false, null);
         }
 
         public void CloseInstantly()
         {
-            AnimationExtensions.Play(this.animation, CLOSED_IDLE_CLIP_NAME, false, null);
+            this.animation.Play(CLOSED_IDLE_CLIP_NAME, false, null);
         }
 
         /// <summary>
@@ -211,17 +211,17 @@ namespace Pelsara.Galaga.RewardBox
 
         private void OpenAnimationFinished()
         {
-            Routine.Start(AnimationExtensions.Play(this.animation, OPEN_IDLE_CLIP_NAME, false, null));
+            Routine.Start(this.animation.Play(OPEN_IDLE_CLIP_NAME, false, null));
         }
 
         /// <summary>
-        /// Hides the item and effect before the click clip; OnClosed runs when that clip finishes.
+        /// Hides the item and effect before the click clip; onClosed runs when that clip finishes.
         /// </summary>
-        public void Close(Action OnClosed)
+        public void Close(Action onClosed)
         {
             ResetItems();
 
-            Routine.Start(this.animation.Play(CLOSE_CLICK_ANIMATION, false, OnClosed));
+            Routine.Start(this.animation.Play(CLOSE_CLICK_ANIMATION, false, onClosed));
         }
     }
 }
