@@ -43,8 +43,7 @@ namespace Pelsara.Galaga.Data
         #region Getters
         public EnemyConfigEntry GetEnemyConfig(Enemy.Type enemyType)
         {
-            var config = EnemyConfigs.Find(entry => entry.EnemyType == enemyType);
-            return config;
+            return EnemyConfigs.Find(entry => entry.EnemyType == enemyType);
         }
 
         /// <summary>
