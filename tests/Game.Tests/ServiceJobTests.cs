@@ -126,7 +126,7 @@ namespace Game.Tests
             Assert.Null(Session.Find(GameOver + "ExtraOptions/UpgradeShipOption"));
             int banked = saveData.Coins.Amount;
             Click(GameOver + "ExtraOptions/MoreCoinsOption");
-            Assert.Equal(banked + Service<ConfigService>().Config.WatchAddCoinAmount, saveData.Coins.Amount);
+            Assert.Equal(banked + Service<ConfigService>().Config.WatchAdCoinAmount, saveData.Coins.Amount);
             Assert.True(Shown("GachaScreen"));
             Assert.Empty(Engine.Errors);
         }

@@ -113,7 +113,7 @@ namespace Pelsara.Galaga.Data
             get { return facebookLoginWarpCapsuleAmount; }
         }
 
-        public int WatchAddCoinAmount
+        public int WatchAdCoinAmount
         {
             get { return watchAddCoinAmount; }
         }

@@ -53,7 +53,7 @@ namespace Pelsara.Galaga.UI.Screens
                 return;
             }
 
-            int coins = configService.Reference.Config.WatchAddCoinAmount;
+            int coins = configService.Reference.Config.WatchAdCoinAmount;
             achievementsService.Reference.OnBonusCoinsAdWatched();
             playerSaveDataService.Reference.GetPlayerSaveData().Coins.AddAmount(coins);
             playerSaveDataService.Reference.Save();
