@@ -37,7 +37,7 @@ namespace Pelsara.Galaga
 
             if(maxValue > 1000)
             {
-                Debug.LogWarning("PesudoRandomizer is not optimized for using big range of values");
+                Debug.LogWarning("PseudoRandomizer is not optimized for using big range of values");
             }
         }
 
