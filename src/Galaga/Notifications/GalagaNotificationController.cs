@@ -89,8 +89,6 @@ namespace Pelsara.Galaga.Notifications
                     // ability name.
                     notificationMessageAbilityUpgrade = string.Format(notificationMessageAbilityUpgrade, translatedAbilityName);
 
-                    // The cast drops fractional seconds, so 3725.9 seconds remaining becomes a
-                    // delay of 1 h 2 min 5 s.
                     ScheduleLocalNotificationWithID(new TimeSpan(0, 0, (int)abilityUpgrade.GetSecondsRemaining()), notificationTitleAbilityUpgrade, notificationMessageAbilityUpgrade, BaseNotificationProvider.UPGRADE_NOTIFICATION_ID);
                 }
             }
