@@ -8,9 +8,9 @@ namespace Pelsara.Implementation.Ads
     /// </summary>
     public class ChartboostAdProvider : InterstitialAdProvider
     {
-        private VoideDelegate interstitialClosed;
+        private VoidDelegate interstitialClosed;
 
-        public override event VoideDelegate OnInterstitialCloseEvent
+        public override event VoidDelegate OnInterstitialCloseEvent
         {
             add { this.interstitialClosed += value; }
             remove { this.interstitialClosed -= value; }

@@ -5,9 +5,9 @@ namespace Pelsara.Implementation.Ads
     /// </summary>
     public abstract class InterstitialAdProvider
     {
-        public delegate void VoideDelegate();
+        public delegate void VoidDelegate();
 
-        public abstract event VoideDelegate OnInterstitialCloseEvent;
+        public abstract event VoidDelegate OnInterstitialCloseEvent;
 
         public abstract void Initialize();
 

@@ -2,8 +2,8 @@ namespace Pelsara.Implementation.Ads
 {
     public class NonSupportedAdProvider : InterstitialAdProvider
     {
-        private VoideDelegate interstitialClosed;
-        public override event VoideDelegate OnInterstitialCloseEvent
+        private VoidDelegate interstitialClosed;
+        public override event VoidDelegate OnInterstitialCloseEvent
         {
             add { this.interstitialClosed += value; }
             remove { this.interstitialClosed -= value; }

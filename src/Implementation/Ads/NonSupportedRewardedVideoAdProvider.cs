@@ -10,7 +10,7 @@ namespace Pelsara.Implementation.Ads {
         protected override void OnRewardedVideoAdClosed() {
         }
 
-        protected override void OnRewardedVideoAdRewarded(SupersonicPlacement obj) {
+        protected override void OnRewardedVideoAdRewarded(SupersonicPlacement placement) {
         }
 
         public override bool CanDisplayRewardedVideo() {

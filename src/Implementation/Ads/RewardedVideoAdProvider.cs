@@ -7,7 +7,7 @@ namespace Pelsara.Implementation.Ads {
     public abstract class RewardedVideoAdProvider {
         protected abstract void OnRewardedVideoAdClosed();
 
-        protected abstract void OnRewardedVideoAdRewarded(SupersonicPlacement obj);
+        protected abstract void OnRewardedVideoAdRewarded(SupersonicPlacement placement);
 
         public abstract bool CanDisplayRewardedVideo();
 

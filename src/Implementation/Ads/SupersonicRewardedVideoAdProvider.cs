@@ -58,7 +58,7 @@ namespace Pelsara.Implementation.Ads
             }
         }
 
-        protected override void OnRewardedVideoAdRewarded(SupersonicPlacement obj) {
+        protected override void OnRewardedVideoAdRewarded(SupersonicPlacement placement) {
             earnedReward = true;
         }
 
