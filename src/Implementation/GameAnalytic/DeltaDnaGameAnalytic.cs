@@ -31,8 +31,8 @@ namespace Pelsara.Implementation.GameAnalytic {
             DDNA.Instance.RecordEvent(targetEventBuilder);
         }
 
-        public override void RecordEvent(string targetEventBuilder) {
-            DDNA.Instance.RecordEvent(targetEventBuilder);
+        public override void RecordEvent(string eventName) {
+            DDNA.Instance.RecordEvent(eventName);
         }
 
         public void RecordUIEvent(string targetEventName) {

@@ -160,9 +160,9 @@ namespace Pelsara.Implementation.GameAnalytic
                 string currencyAmount = targetProduct.price;
                 var regex = new System.Text.RegularExpressions.Regex(@"\D");
                 currencyAmount = regex.Replace(currencyAmount, string.Empty);
-                int currencyAmoutInCents = int.Parse(currencyAmount);
+                int currencyAmountInCents = int.Parse(currencyAmount);
                 realCurrency.Add("realCurrencyType", targetProduct.currencyCode);
-                realCurrency.Add("realCurrencyAmount", currencyAmoutInCents);
+                realCurrency.Add("realCurrencyAmount", currencyAmountInCents);
             }
 
             Dictionary<string, object> productsSpent = new Dictionary<string, object>() 

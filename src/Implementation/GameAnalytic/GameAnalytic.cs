@@ -8,6 +8,6 @@ namespace Pelsara.Implementation.GameAnalytic
     public abstract class GameAnalytic
     {
         public abstract void RecordEvent(GameEvent targetEventBuilder = null);
-        public abstract void RecordEvent(string uiClickOptionsSupport);
+        public abstract void RecordEvent(string eventName);
     }
 }

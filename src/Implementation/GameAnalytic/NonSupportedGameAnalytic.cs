@@ -11,7 +11,7 @@ namespace Pelsara.Implementation.GameAnalytic
         {
         }
 
-        public override void RecordEvent(string uiClickOptionsSupport)
+        public override void RecordEvent(string eventName)
         {
         }
     }
