@@ -291,17 +291,17 @@ namespace Pelsara.Implementation.Achievements
 
         private void CheckPickupAchievement(AchievementsBalanceData achievement, bool forcePushToServer)
         {
-            var totalProgress = new[] {achievement.PICKUPTYPE};
+            var pickUpTypes = new[] {achievement.PICKUPTYPE};
             
             if (achievement.PICKUPTYPE == PickUpType.Coins)
             {
-                totalProgress = new[] {PickUpType.Coins, PickUpType.HyperSpaceCoins};
+                pickUpTypes = new[] {PickUpType.Coins, PickUpType.HyperSpaceCoins};
             }
 
             int value = 0;
-            for (int i = 0; i < totalProgress.Length; i++)
+            for (int i = 0; i < pickUpTypes.Length; i++)
             {
-                value += AchievementData.AmountOfCollectedPickUpsOfType(totalProgress[i]);
+                value += AchievementData.AmountOfCollectedPickUpsOfType(pickUpTypes[i]);
             }
 
             var progress = (float) value /achievement.Amount;
