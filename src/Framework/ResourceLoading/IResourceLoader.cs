@@ -60,7 +60,7 @@ namespace Pelsara.Framework.ResourceLoading
         ///    Returns a resource found on the given game resource GUID.
         /// </summary>
         /// <param name="guid"> </param>
-        /// <returns> The referency by GUID. </returns>
-        IResourceReference ReferencyByGUID(string guid);
+        /// <returns> The reference by GUID. </returns>
+        IResourceReference ReferenceByGUID(string guid);
     }
 }

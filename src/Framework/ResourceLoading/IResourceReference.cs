@@ -4,7 +4,7 @@ namespace Pelsara.Framework.ResourceLoading
 
     /// <summary>
     /// Each reference is keyed twice, by UnityGUID and by LoadID. These match the two
-    /// IResourceLoader lookups, ReferenceByLoadId and ReferencyByGUID.
+    /// IResourceLoader lookups, ReferenceByLoadId and ReferenceByGUID.
     /// </summary>
     public interface IResourceReference
     {
