@@ -42,24 +42,24 @@ namespace Pelsara.Galaga.UI
     private int GetNotificationCount()
     {   
       PlayerShipConfig playerShip = gameDataController.Reference.GameData.SelectedPlayerShip;
-      var notificationCont = 0;
+      var count = 0;
 
       for (int i = 0; i < playerShip.AbilityTypes.Length; i++)
       {
         AbilityUpgrade ability = abilityUpgradeFactory.Reference.GetAbility(playerShip.PlayerShipType, playerShip.AbilityTypes[i]);
         if (ability.HasNotification())
         {
-          notificationCont++;
+          count++;
         }
       }
 
       AbilityUpgrade generalAbility = abilityUpgradeFactory.Reference.GetAbility(playerShip.PlayerShipType, playerShip.GeneralUpgradeAbility);
       if (generalAbility.HasNotification())
       {
-        notificationCont++;
+        count++;
       }
 
-      return notificationCont;
+      return count;
     }
   }
 }

@@ -24,9 +24,9 @@ namespace Pelsara.Galaga.UI
             // Passing true includes inactive children, so screens that start disabled still get
             // initialized.
             var initializers = GetComponentsInChildren<IOnScreenInitialize>(true);
-            foreach (var intitializer in initializers)
+            foreach (var initializer in initializers)
             {
-                intitializer.OnScreenInitialize(this);
+                initializer.OnScreenInitialize(this);
             }
         }
 
@@ -43,7 +43,7 @@ namespace Pelsara.Galaga.UI
 
             if (dispatchEvents)
             {
-                DispathOnVisibilityChange(false);
+                DispatchOnVisibilityChange(false);
             }
 
             foreach (var hide in hides)
@@ -60,7 +60,7 @@ namespace Pelsara.Galaga.UI
             gameObject.SetActive(true);
 
             // The show event is always raised; on hide it can be suppressed with dispatchEvents.
-            DispathOnVisibilityChange(true);
+            DispatchOnVisibilityChange(true);
 
             var shows = GetComponentsInChildren<IOnScreenShow>();
             foreach (var show in shows)
@@ -69,7 +69,7 @@ namespace Pelsara.Galaga.UI
             }
         }
 
-        private void DispathOnVisibilityChange(bool visible)
+        private void DispatchOnVisibilityChange(bool visible)
         {
             if (OnVisibilityChange != null)
             {

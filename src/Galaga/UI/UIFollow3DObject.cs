@@ -129,7 +129,7 @@ namespace Pelsara.Galaga.UI
         }
 
 
-        Vector2 AjustBounds(Vector2 finalPosition)
+        Vector2 AdjustBounds(Vector2 finalPosition)
         {
             // These edges assume a centered pivot, because half the size is taken on each side of
             // the position.
@@ -202,7 +202,7 @@ namespace Pelsara.Galaga.UI
             /* Check if we should limit the UI to the screen bounds */
             if (keepInCanvas)
             {
-                finalPosition = AjustBounds(finalPosition);
+                finalPosition = AdjustBounds(finalPosition);
             }
 
             if (smoothTransition)

@@ -11,13 +11,13 @@ namespace Pelsara.Galaga.UI
         /// </summary>
         public static Vector3 WorldPositionToUIPosition(Vector3 worldPosition, Canvas canvas, float depth = 100)
         {
-            Vector3 pos = Camera.main.WorldToViewportPoint(worldPosition);
-            Vector3 WorldObject_ScreenPosition = canvas.worldCamera.ViewportToWorldPoint(pos);
-            var pos1 = canvas.worldCamera.transform.InverseTransformPoint(WorldObject_ScreenPosition);
-            var f = depth / WorldObject_ScreenPosition.z;
-            pos1 *= f;
-            WorldObject_ScreenPosition = canvas.worldCamera.transform.TransformPoint(pos1);
-            return WorldObject_ScreenPosition;
+            Vector3 viewportPosition = Camera.main.WorldToViewportPoint(worldPosition);
+            Vector3 uiPosition = canvas.worldCamera.ViewportToWorldPoint(viewportPosition);
+            var cameraLocalPosition = canvas.worldCamera.transform.InverseTransformPoint(uiPosition);
+            var depthScale = depth / uiPosition.z;
+            cameraLocalPosition *= depthScale;
+            uiPosition = canvas.worldCamera.transform.TransformPoint(cameraLocalPosition);
+            return uiPosition;
         }
     }
 }

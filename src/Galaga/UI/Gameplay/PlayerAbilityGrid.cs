@@ -34,13 +34,13 @@ namespace Pelsara.Galaga.UI.Gameplay
     /// </summary>
     private void OnActiveSlotIndexChange(int abilitySlot)
     {
-      Transform transform = SimplePool.SpawnType(GameplayPoolType.AbilitySlotsParticles).transform;
-      transform.localScale = Vector3.one;
+      Transform particles = SimplePool.SpawnType(GameplayPoolType.AbilitySlotsParticles).transform;
+      particles.localScale = Vector3.one;
 
       // With the parent set and worldPositionStays false, the particles keep their local unit
       // scale.
       if (abilitySlot >= 0)
-        transform.SetParent(abilityUISlots[abilitySlot].transform, false);
+        particles.SetParent(abilityUISlots[abilitySlot].transform, false);
     }
 
     /// <summary>
