@@ -159,7 +159,7 @@ namespace Pelsara.Galaga.UI
       if (canBeatHighscore && playerData.Score > 0 &&  score > playerData.Score)
       {
         canBeatHighscore = false;
-        messageDisplayService.Reference.Show(MessageType.StraightMessage, 1, localizationService.Reference.GetString(NEW_HIGHSCORE_KEY));
+        messageDisplayService.Reference.Show(MessageType.StraightMessage, ADDITIONAL_TIME_ON_SCREEN_NEW_HIGHSCORE, localizationService.Reference.GetString(NEW_HIGHSCORE_KEY));
         audioService.Reference.PlaySound(newHighscoreSound, 0);
       }
     }
