@@ -21,7 +21,7 @@ namespace Pelsara.Galaga.UI.Screens
     public class GachaScreen : UIBaseScreen, IOnScreenInitialize
     {
         /// <summary>
-        /// Declared as a delay value and not referenced in this file.
+        /// Wait after the item's texts appear before a tap or back press is taken again.
         /// </summary>
         private const float SAFE_PRESS_DELAY = 0.5f;
 
@@ -99,7 +99,7 @@ namespace Pelsara.Galaga.UI.Screens
                 }
             }
         }
-        #endregion IOngachaScreenInitialize
+        #endregion IOnScreenInitialize
 
         #region public functions
 
@@ -107,7 +107,7 @@ namespace Pelsara.Galaga.UI.Screens
         /// Shows the single "GachaScreen" screen through the UI manager; each call reuses the same
         /// instance and replaces its callback.
         /// </summary>
-        private static GachaScreen GetAndShowOverlayPopupScreen()
+        private static GachaScreen GetAndShowGachaScreen()
         {
             ServiceReference<UIManager> uiManager = new ServiceReference<UIManager>();
             var screen = uiManager.Reference.GetScreenByName("GachaScreen");
@@ -117,16 +117,16 @@ namespace Pelsara.Galaga.UI.Screens
 
         public static void Show(GachaItemType gachaType, System.Action onCloseCallback)
         {
-            var screen = GetAndShowOverlayPopupScreen();
+            var screen = GetAndShowGachaScreen();
             screen.onCloseCallback = onCloseCallback;
-            List<GachaItemType> gachItemsList = new List<GachaItemType>();
-            gachItemsList.Add(gachaType);
-            screen.Init(gachItemsList);
+            List<GachaItemType> gachaItems = new List<GachaItemType>();
+            gachaItems.Add(gachaType);
+            screen.Init(gachaItems);
         }
 
         public static void Show(List<GachaItemType> gachaTypes, System.Action onCloseCallback)
         {
-            GachaScreen screen = GetAndShowOverlayPopupScreen();
+            GachaScreen screen = GetAndShowGachaScreen();
             screen.onCloseCallback = onCloseCallback;
             screen.Init(gachaTypes);
         }
@@ -238,7 +238,7 @@ namespace Pelsara.Galaga.UI.Screens
 
             gachaText.gameObject.SetActive(true);
             gachaDescriptionText.gameObject.SetActive(true);
-            yield return new WaitForRealSeconds(0.5f);
+            yield return new WaitForRealSeconds(SAFE_PRESS_DELAY);
 
             // The tap and back button become active again only after the reveal has finished.
             gachaButton.onClick.AddListener(OnGachaButtonClick);
