@@ -32,7 +32,7 @@ namespace Pelsara.Galaga.UI.Screens
     protected override void OnClickOnButton()
     {
       base.OnClickOnButton();
-      gameOverScreen.TransiteTo("PlayerShipSelectScreen");
+      gameOverScreen.TransitionTo("PlayerShipSelectScreen");
       // The stack is cleared and rebuilt with only the menu, so backing out of ship selection
       // returns to the menu.
       uiManagerService.Reference.ClearScreenStack();

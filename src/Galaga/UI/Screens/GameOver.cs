@@ -177,7 +177,7 @@ namespace Pelsara.Galaga.UI.Screens
             // SetUpdate(true) makes the tween ignore time scale, and WaitForRealSeconds below
             // matches it, so the count-up still runs if gameplay time is paused.
             DOTween.To(() => { return currentScore; }, x => { currentScore = x; }, scoreController.Reference.Score,
-                       SCORE_COUNT_DURATION).OnUpdate(UpdateHighscore).SetUpdate(true);
+                       SCORE_COUNT_DURATION).OnUpdate(UpdateScore).SetUpdate(true);
             yield return new WaitForRealSeconds(SCORE_COUNT_DURATION);
             audioService.Reference.PlaySound(scoreCountSoundFinal);
             scoreEffectController.PlayUnscaled();
@@ -305,7 +305,7 @@ namespace Pelsara.Galaga.UI.Screens
             return false;
         }
 
-        void UpdateHighscore()
+        void UpdateScore()
         {
             scoreText.text = string.Format("{0}", currentScore);
         }
@@ -468,14 +468,14 @@ namespace Pelsara.Galaga.UI.Screens
         public void OnClickMenu()
         {
             gameAnalyticsService.Reference.RecordUIEvent("scoreScreenHome", "button", "button");
-            TransiteTo("Menu");
+            TransitionTo("Menu");
         }
 
         /// <summary>
         /// A new highscore resets the interstitial timer, so that check happens before deciding
         /// whether to show an ad.
         /// </summary>
-        public void TransiteTo(string targetScreen)
+        public void TransitionTo(string targetScreen)
         {
             uiManagerService.Reference.ClearOnBackButtonPressedEvent();
             if (scoreController.Reference.GotHighscore())

@@ -56,7 +56,7 @@ namespace Pelsara.Galaga.UI.Screens
 
             // After moving to Upgrades, the stack is rebuilt to hold only Menu, so going back goes
             // to the menu and not to game over.
-            this.gameOverScreen.TransiteTo( "Upgrades" );
+            this.gameOverScreen.TransitionTo( "Upgrades" );
 
             this.uiManagerService.Reference.ClearScreenStack();
             this.uiManagerService.Reference.AddScreenToStack( "Menu" );
