@@ -100,9 +100,9 @@ namespace Pelsara.Galaga.UI.Screens
             }
             informationText.text += AddTitle("ENEMIES INFORMATION");
             // Every enemy type is listed, including ones never killed, which show a total of 0.
-            foreach (Enemy.Type enemyTypeType in System.Enum.GetValues(typeof(Enemy.Type)))
+            foreach (Enemy.Type enemyType in System.Enum.GetValues(typeof(Enemy.Type)))
             {
-                informationText.text += string.Format("<color=#FFE556FF>{0}</color> TOTAL:<color=#FF0000>{1}</color> AVERAGE:<color=#FF0000>{2}</color>\n", enemyTypeType.ToString().ToUpper(), achievementData.AmountOfKilledEnemiesOfType(enemyTypeType), achievementData.GamesPlayed > 0 ? (float)achievementData.AmountOfKilledEnemiesOfType(enemyTypeType) / achievementData.GamesPlayed : 0f);
+                informationText.text += string.Format("<color=#FFE556FF>{0}</color> TOTAL:<color=#FF0000>{1}</color> AVERAGE:<color=#FF0000>{2}</color>\n", enemyType.ToString().ToUpper(), achievementData.AmountOfKilledEnemiesOfType(enemyType), achievementData.GamesPlayed > 0 ? (float)achievementData.AmountOfKilledEnemiesOfType(enemyType) / achievementData.GamesPlayed : 0f);
             }
         }
 
@@ -117,9 +117,9 @@ namespace Pelsara.Galaga.UI.Screens
         /// <summary>
         /// Leads with a newline so each section title is separated from the previous block.
         /// </summary>
-        string AddTitle(string generalInformation)
+        string AddTitle(string title)
         {
-            return string.Format("\n<color=#FF9900FF>{0} </color>\n", generalInformation);
+            return string.Format("\n<color=#FF9900FF>{0} </color>\n", title);
         }
     }
 }

@@ -111,14 +111,14 @@ namespace Pelsara.Galaga.UI.Screens
             {
                 // Despite the key names, a stored true means the channel is enabled; the default
                 // true leaves sound and music on.
-                var muteSoundToggleValue = PlayerPrefsUtility.GetBool(SOUND_MUTE_STORAGE_KEY, true);
-                soundToggle.SetToggle(muteSoundToggleValue); //Can't use "SUR" because it makes the toggle not animate
-                OnSoundToggleButton(muteSoundToggleValue);
+                var soundToggleValue = PlayerPrefsUtility.GetBool(SOUND_MUTE_STORAGE_KEY, true);
+                soundToggle.SetToggle(soundToggleValue); //Can't use "SUR" because it makes the toggle not animate
+                OnSoundToggleButton(soundToggleValue);
                 soundToggle.OnToggleChangeEvent += OnSoundToggleButton;
                 
-                var muteMusicToggleValue = PlayerPrefsUtility.GetBool(MUSIC_MUTE_STORAGE_KEY, true);
-                musicToggle.SetToggle(muteMusicToggleValue); //Can't use "SUR" because it makes the toggle not animate
-                OnMusicToggleButton(muteMusicToggleValue);
+                var musicToggleValue = PlayerPrefsUtility.GetBool(MUSIC_MUTE_STORAGE_KEY, true);
+                musicToggle.SetToggle(musicToggleValue); //Can't use "SUR" because it makes the toggle not animate
+                OnMusicToggleButton(musicToggleValue);
                 musicToggle.OnToggleChangeEvent += OnMusicToggleButton;
             });
         }
