@@ -76,7 +76,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
 				TrackAbilityClick();
 
                 // if we are selected, notify the parent, that our selection has changed.
-                this.parent.ShowAbiltyDescription( this.abilityType );
+                this.parent.ShowAbilityDescription( this.abilityType );
 			}
             // Set initial state
             this.selectedIcon.gameObject.SetActive( selected );
@@ -125,7 +125,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
         {
             // This is done, so that the original gets cloned, and scaled
             // properly according to the parent layout.
-            var newinstance = ( GameObject )GameObject.Instantiate( clonefrom.gameObject );
+            var newinstance = GameObject.Instantiate( clonefrom.gameObject );
             // Passing false for worldPositionStays keeps the local layout values, so the layout
             // scales the copy like the original.
             newinstance.transform.SetParent( clonefrom.transform.parent, false );

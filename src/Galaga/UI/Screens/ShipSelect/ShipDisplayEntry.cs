@@ -30,7 +30,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
         public ShipDisplayEntry Clone( PlayerShipConfig playerShipConfig )
         {
             // Duplicate this component
-            var newinstance = ( GameObject ) GameObject.Instantiate( this.gameObject );
+            var newinstance = GameObject.Instantiate( this.gameObject );
 
             // The template may be kept inactive in the scene, so each copy is switched on
             // explicitly.

@@ -111,7 +111,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
             this.selectButton.onClick.AddListener( this.OnClickSelect );
 
             // instanciate the prefab associated with this ui.
-            this.InstanciateShip();
+            this.InstantiateShip();
 
         }
 
@@ -166,7 +166,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
         ///     Show the given description for the ability type in the UI
         /// </summary>
         /// <param name="abilityType"></param>
-        public void ShowAbiltyDescription(AbilityType abilityType)
+        public void ShowAbilityDescription(AbilityType abilityType)
         {
             this.currentAbilityType = abilityType;
             var name = this.configService.Reference.Config.AbilitiesConfig.GetAbilityConfig(this.currentAbilityType).AbilityName;
@@ -212,7 +212,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
         }
 
         /// <summary>
-        ///     Called explicitly by the <see cref="ShipSelectScreen"/>, when the screen was selected.
+        ///     Called explicitly by the <see cref="PlayerShipSelectScreen"/>, when the screen was selected.
         /// </summary>
         public void OnShow()
         {
@@ -221,7 +221,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
         }
 
         /// <summary>
-        ///     Called explicitly by the <see cref="ShipSelectScreen"/> when the current screen selected was changed.
+        ///     Called explicitly by the <see cref="PlayerShipSelectScreen"/> when the current screen selected was changed.
         /// </summary>
         /// <param name="isSelected">Wether or not the currently displayed screen was selected.</param>
         public void OnSelectionChange( bool isSelected )
@@ -373,21 +373,21 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
         /// <summary>
         ///     Putting the playership into the running gameworld.
         /// </summary>
-        private void InstanciateShip()
+        private void InstantiateShip()
         {
             // The ship sits under shipPosition with a local zero position and a unit scale, so the
             // anchor in the scene decides where it appears and how large.
-            var clone = (GameObject)GameObject.Instantiate( this.playerShipConfig.Prefab );
+            var clone = GameObject.Instantiate( this.playerShipConfig.Prefab );
             clone.transform.SetParent( this.shipPosition );
             clone.transform.localPosition = Vector3.zero;
             clone.transform.localScale = Vector3.one;
 
             // Get a reference to the component responsible for swinging the ship.
-            var shipswing = clone.GetComponentInChildren<ShipSwing>();
+            var shipSwing = clone.GetComponentInChildren<ShipSwing>();
 
             // The swing axis is forced to Z here; this needs a ShipSwing somewhere under the
             // prefab, or the call fails on null.
-            shipswing.SetSwingAxis( ShipSwing.SwingAxis.Z );
+            shipSwing.SetSwingAxis( ShipSwing.SwingAxis.Z );
 
             // NOTE:
             // getcomponent in children, the shipanimation for the ship it active by default on the spaceship prefab,

@@ -93,7 +93,7 @@ namespace Pelsara.Galaga.UI.Screens.ShipSelect
             var shipPositionTransform = renderCameraSetup.transform.Find( SHIP_POSITION_CHILD_NAME );
 
             // instanciate the prefab.
-            var clone = ( GameObject ) GameObject.Instantiate( playerShipConfig.Prefab );
+            var clone = GameObject.Instantiate( playerShipConfig.Prefab );
             clone.transform.SetParent( shipPositionTransform );
             clone.transform.localPosition = Vector3.zero;
             clone.transform.localScale    = Vector3.one;
