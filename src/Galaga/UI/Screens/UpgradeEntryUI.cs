@@ -62,7 +62,7 @@ namespace Pelsara.Galaga.UI.Screens
         private ServiceReference<ILocalizationService>  localizationService = new ServiceReference<ILocalizationService>();
         private ServiceReference<ConfigService> configService = new ServiceReference<ConfigService>();
         private ServiceReference<GameAnalytic> gameAnalyticsService = new ServiceReference<GameAnalytic>();
-        private ServiceReference<NotificationController> notitificationService = new ServiceReference<NotificationController>();
+        private ServiceReference<NotificationController> notificationService = new ServiceReference<NotificationController>();
 
         // Reference the players data service.
         private PlayerSaveData							playerSaveData;
@@ -124,7 +124,7 @@ namespace Pelsara.Galaga.UI.Screens
             {
                 // Registers for notifications at purchase time, presumably so completion can be
                 // announced later.
-                notitificationService.Reference.RegisterForNotification();
+                notificationService.Reference.RegisterForNotification();
                 
                 // The upgrade is started before coins are taken; both happen only after the
                 // balance check.
@@ -286,8 +286,7 @@ namespace Pelsara.Galaga.UI.Screens
             // The localization key is the upgrade text in upper case, so the keys must be stored
             // in upper case.
             string upgradeText = this.localizationService.Reference.GetString(this.abilityUpgrade.GetNextValue().UpgradeText.ToUpper());
-            string[] parameters = new string[] { upgradeText };
-            return parameters;
+            return new string[] { upgradeText };
         }
 
         public void UpdateBlink( bool blink )
@@ -304,15 +303,14 @@ namespace Pelsara.Galaga.UI.Screens
             // The seconds are cast to int, and the hh format wraps at a day: 90061 seconds shows
             // as 01:01:01.
             var ts = new TimeSpan( 0, 0, ( int ) abilityUpgrade.GetSecondsRemaining() );
-            string[] parameters = new string[] { string.Format(  "{0:hh\\:mm\\:ss}", ts ) };
-            return parameters;
+            return new string[] { string.Format(  "{0:hh\\:mm\\:ss}", ts ) };
         }
 
         public static UpgradeEntryUI Clone( UpgradeEntryUI clonefrom )
         {
             // This is done, so that the original gets cloned, and scaled
             // properly according to the parent layout.
-            var newinstance = ( GameObject )GameObject.Instantiate( clonefrom.gameObject );
+            var newinstance = GameObject.Instantiate( clonefrom.gameObject );
             // Passing false for worldPositionStays keeps local values, so the layout scales the
             // copy like the template; the clone still needs Initialize.
             newinstance.transform.SetParent( clonefrom.transform.parent, false );

@@ -105,9 +105,9 @@ namespace Pelsara.Galaga.UI.Screens
         /// Rebuilds every block and resets both progress values to 0, so progress must be set again
         /// after this call.
         /// </summary>
-        public void SetBlockAmount(int blocks)
+        public void SetBlockAmount(int amount)
         {
-            blockAmount = blocks;
+            blockAmount = amount;
             DeleteBlocks();
             CreateBlocks();
         }

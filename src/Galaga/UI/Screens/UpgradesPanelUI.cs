@@ -120,8 +120,7 @@ namespace Pelsara.Galaga.UI.Screens
         private string[] ShipNameParameter()
         {
             string shipName = gameDataController.Reference.GameData.SelectedPlayerShip.Name;
-            string[] parameters = { localizationService.Reference.GetString(shipName) };
-            return parameters;
+            return new string[] { localizationService.Reference.GetString(shipName) };
         }
 
         private void Update()

@@ -63,8 +63,7 @@ namespace Pelsara.Galaga.UI.Screens
         
         private string[] CoinsAmountParameters()
         {
-            string[] parameters = {configService.Reference.Config.WelcomePackCoinAmount.ToString()};
-            return parameters;
+            return new string[] {configService.Reference.Config.WelcomePackCoinAmount.ToString()};
         }
 
         private void OnWelcomePackButtonClick()
