@@ -166,7 +166,7 @@ namespace Pelsara.Galaga.Gameplay.Stage
         /// </summary>
         public Data.StageConfig GetRandomStage(params Stage.Type[] types)
         {
-            List<Stage.Type> desireTypes = new List<Stage.Type>(types);
+            List<Stage.Type> desiredTypes = new List<Stage.Type>(types);
             // The pool is rebuilt only when it is empty, not when it has no stage of a wanted
             // type.
             if (possibleStages.Count == 0)
@@ -179,7 +179,7 @@ namespace Pelsara.Galaga.Gameplay.Stage
             for (int i = 0; i < possibleStages.Count; i++)
             {
                 Data.StageConfig config = possibleStages[i];
-                if (desireTypes.Contains(config.Balance.TYPE))
+                if (desiredTypes.Contains(config.Balance.TYPE))
                 {
                     currentStageConfig = config;
                     break;
@@ -246,8 +246,7 @@ namespace Pelsara.Galaga.Gameplay.Stage
                 Data.WaveConfig waveConfig = new Data.WaveConfig();
                 waveConfig.SetData(waveData);
 
-                List<Data.WaveTimeEventConfig> waveData1 = GenerateWaveTimeEvents(waveData);
-                waveConfig.SetWaveTimeEvents(waveData1);
+                waveConfig.SetWaveTimeEvents(GenerateWaveTimeEvents(waveData));
 
                 waveConfigs.Add(waveConfig);
             }
@@ -274,11 +273,11 @@ namespace Pelsara.Galaga.Gameplay.Stage
 
                 // Enemy type names must match Enemy.Type members exactly, as Enum.Parse throws on
                 // an unknown name.
-                string[] wavenemies = waveEventBalance.Enemiestype.Split(',');
-                Enemy.Type[] enemyTypes = new Enemy.Type[wavenemies.Length];
-                for (int j = 0; j < wavenemies.Length; j++)
+                string[] waveEnemies = waveEventBalance.Enemiestype.Split(',');
+                Enemy.Type[] enemyTypes = new Enemy.Type[waveEnemies.Length];
+                for (int j = 0; j < waveEnemies.Length; j++)
                 {
-                    enemyTypes[j] = (Enemy.Type)Enum.Parse(typeof(Enemy.Type), wavenemies[j]);
+                    enemyTypes[j] = (Enemy.Type)Enum.Parse(typeof(Enemy.Type), waveEnemies[j]);
                 }
 
                 waveEventConfig.SetInterval(waveEventBalance.Spawinterval);
