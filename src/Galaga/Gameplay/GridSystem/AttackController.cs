@@ -92,7 +92,7 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
         /// Sends up to MaxSimultaneosAttack divers; empty picks are skipped, so fewer may go out.
         /// </summary>
         private void ReleaseEnemies() {
-            bool foudedEnemy = false;
+            bool foundEnemy = false;
             for (int i = 0; i < gridDifficulty.MaxSimultaneosAttack; i++) {
                 EnemyGridRelation enemyRelation = GetEnemyForDive();
                 if (enemyRelation.gridSlot == null) {
@@ -108,11 +108,11 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
 
                 MakeEnemyAttack(targetEnemyShip);
 
-                foudedEnemy = true;
+                foundEnemy = true;
             }
 
             // If no diver was found, tries again every 0.5 seconds until one is.
-            if (!foudedEnemy) {
+            if (!foundEnemy) {
 				waitBeforeStartRoutine = Routine.WaitForSeconds(0.5f, ReleaseEnemies);
             }
         }
@@ -147,20 +147,20 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
             Spline typeSpline = gameplayService.Reference.SplineController.GetSpline(targetPosition, targetEnemyShip.Type);
             SimplePool.SpawnType(EffectPoolType.TransformSparkle, targetPosition, Quaternion.identity);
 
-            EnemyShip[] tobeReleased = new EnemyShip[transformationBalanceData.Quantity];
+            EnemyShip[] toBeReleased = new EnemyShip[transformationBalanceData.Quantity];
             for (int i = 0; i < transformationBalanceData.Quantity; i++) {
                 EnemyShip childShip = gameplayService.Reference.EnemyManager.SpawnEnemy(transformationBalanceData.Enemytype);
                 childShip.Health.ChangeHealth(currentShipHealth);
                 childShip.ActionController.AddActionsToQueue(true, true, true, true, new AssignPositionAction(targetPosition, new Vector3(0, 0, 0)));
-                tobeReleased[i] = childShip;
+                toBeReleased[i] = childShip;
             }
 
             // Waits one frame so the children's queued placing action runs before the queue is
             // replaced.
             yield return null;
 
-            for (int i = 0; i < tobeReleased.Length; i++) {
-                EnemyShip ship = tobeReleased[i];
+            for (int i = 0; i < toBeReleased.Length; i++) {
+                EnemyShip ship = toBeReleased[i];
                 ship.ActionController.OverwriteCurrentActionQueue(new FollowSplineAction(typeSpline, ship.DiveSpeed), new RunAwayAction());
                 // The children leave 0.15 seconds apart instead of stacked on one another.
                 yield return new WaitForSeconds(0.15f);
@@ -232,7 +232,7 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
         /// An empty type list allows every type; null, free and busy slots are left out.
         /// </summary>
         private List<EnemyGridRelation> GetAvailableEnemies(params Enemy.Type[] allowedEnemyTypes) {
-            List<EnemyGridRelation> candidades = new List<EnemyGridRelation>();
+            List<EnemyGridRelation> candidates = new List<EnemyGridRelation>();
             for (int i = 0; i < grid.Slots.Length; i++) {
                 GridSlot slot = grid.Slots[i];
                 if (slot == null) {
@@ -251,10 +251,10 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
                     continue;
                 }
 
-                candidades.Add(new EnemyGridRelation(slot, slot.CurrentShip));
+                candidates.Add(new EnemyGridRelation(slot, slot.CurrentShip));
             }
 
-            return candidades;
+            return candidates;
         }
 
         /// <summary>

@@ -91,9 +91,7 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
 
             // Every slot is full here: a ship of the same type, or else any ship holding a slot, is
             // sent to attack and its slot is handed over.
-            GridSlot makedRootForAttack = MakeRoomForEnemy(targetEnemyShip.Type);
-
-            return makedRootForAttack;
+            return MakeRoomForEnemy(targetEnemyShip.Type);
         }
 
         public void RemoveEnemyFromSlot(GridSlot targetSlot) {
@@ -140,9 +138,9 @@ namespace Pelsara.Galaga.Gameplay.GridSystem {
         /// Clears old slots before the new attack controller starts, because the attack phase
         /// starts in its constructor.
         /// </summary>
-        public void Initialize(GridStageConfig targetGridStageConfig, GridDifficultyConfig gridProgressionBalanceData) {
+        public void Initialize(GridStageConfig targetGridStageConfig, GridDifficultyConfig targetGridDifficulty) {
             ClearGrid();
-            currentGridDifficulty = gridProgressionBalanceData;
+            currentGridDifficulty = targetGridDifficulty;
             gridStageConfig = targetGridStageConfig;
             enemiesUsingGrid.Clear();
             attackController = new AttackController(this, currentGridDifficulty, gridStageConfig);

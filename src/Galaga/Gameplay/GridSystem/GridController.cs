@@ -143,10 +143,10 @@ namespace Pelsara.Galaga.Gameplay.GridSystem
         {
             for(int i = 0; i < availableGrids.Length; i++)
             {
-                var currenTGrid = availableGrids[i];
-                if (string.Equals(currenTGrid.name, gridName))
+                var grid = availableGrids[i];
+                if (string.Equals(grid.name, gridName))
                 {
-                    return currenTGrid;
+                    return grid;
                 }
             }
             Debug.LogError("Can't found grid with name "+ gridName+" returning 0 instead");
@@ -161,11 +161,11 @@ namespace Pelsara.Galaga.Gameplay.GridSystem
 
             for (int i = 0; i < availableGrids.Length; i++)
             {
-                var currentGrid = availableGrids[i];
-                availableGridNames[i] = currentGrid.name;
+                var grid = availableGrids[i];
+                availableGridNames[i] = grid.name;
                 if (disableAll)
                 {
-                    currentGrid.gameObject.SetActive(false);
+                    grid.gameObject.SetActive(false);
                 }
             }
         }
@@ -180,8 +180,7 @@ namespace Pelsara.Galaga.Gameplay.GridSystem
                 sector = gridProgression.Count - 1;
             }
 
-            var gridProgressionData = gridProgression[sector];
-            return gridProgressionData;
+            return gridProgression[sector];
         }
 
         public TransformationBalanceData GetTransformationBalanceData()

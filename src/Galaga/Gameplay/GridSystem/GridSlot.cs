@@ -35,9 +35,9 @@ namespace Pelsara.Galaga.Gameplay.GridSystem
             currentShip = null;
         }
 
-        public void AssignShip(EnemyShip gridShipBehavior)
+        public void AssignShip(EnemyShip enemyShip)
         {
-            currentShip = gridShipBehavior;
+            currentShip = enemyShip;
         }
 
         public void SetIndex(int targetIndex)
