@@ -49,7 +49,7 @@ namespace Pelsara.Galaga.Gameplay.Boss
         private Color firstAnimationColor = new Color(1, 1, 1, 1);
         private Color secondAnimationColor = new Color(1, 1, 1, 1);
 
-        private Routine ColorAnimationRoutine;
+        private Routine colorAnimationRoutine;
 
         private void Awake()
         {
@@ -73,9 +73,9 @@ namespace Pelsara.Galaga.Gameplay.Boss
             // the dead colour.
             if (currentHealth <= 0)
             {
-                if (ColorAnimationRoutine != null)
+                if (colorAnimationRoutine != null)
                 {
-                    ColorAnimationRoutine.Stop();
+                    colorAnimationRoutine.Stop();
                 }
                 SetColor(deadColor);
                 return;
@@ -85,13 +85,13 @@ namespace Pelsara.Galaga.Gameplay.Boss
             // the result is a quarter of the way from low to full.
             firstAnimationColor = Color.Lerp(lowHealthFirstColor, fullHealthFirstColor, bossHitPart.Health.NormalizedHealth);
             secondAnimationColor = Color.Lerp(lowHealthSecondColor, fullHealthSecondColor, bossHitPart.Health.NormalizedHealth);
-            if (ColorAnimationRoutine != null)
+            if (colorAnimationRoutine != null)
             {
-                ColorAnimationRoutine.Stop();
+                colorAnimationRoutine.Stop();
             }
             // The hit flash runs from hitColor towards the first colour, then hands over to the
             // looping blink.
-            ColorAnimationRoutine = Routine.Start(hitAnimation.GetAnimationEnumerator(HitAnimationStep, StartBlinkColorAnimation), this);
+            colorAnimationRoutine = Routine.Start(hitAnimation.GetAnimationEnumerator(HitAnimationStep, StartBlinkColorAnimation), this);
         }
 
         private void HitAnimationStep(Timer timer, float currentValue)
@@ -103,11 +103,11 @@ namespace Pelsara.Galaga.Gameplay.Boss
         {
             // The finished hit routine is stopped before the loop starts, so only one routine
             // writes the colour.
-            if (ColorAnimationRoutine != null)
+            if (colorAnimationRoutine != null)
             {
-                ColorAnimationRoutine.Stop();
+                colorAnimationRoutine.Stop();
             }
-            ColorAnimationRoutine = Routine.Start(blinkAnimation.GetLoopingAnimationEnumerator(BlinkColorAnimationStep), this);
+            colorAnimationRoutine = Routine.Start(blinkAnimation.GetLoopingAnimationEnumerator(BlinkColorAnimationStep), this);
         }
 
         private void BlinkColorAnimationStep(Timer timer, float currentValue)

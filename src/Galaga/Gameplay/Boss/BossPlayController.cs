@@ -196,19 +196,18 @@ namespace Pelsara.Galaga.Gameplay.Boss
 
         private void ParseBossBalanceData()
         {
-            BossData[] bossData = new BossData[bossBalance.dataArray.Length];
             bossDataPerSector = new Dictionary<int, BossData>();
-            for (int i = 0; i < bossData.Length; i++)
+            for (int i = 0; i < bossBalance.dataArray.Length; i++)
             {
-                BossBalanceData dataBalance = bossBalance.dataArray[i];
+                BossBalanceData balanceData = bossBalance.dataArray[i];
                 BossData data = new BossData();
-                data.key = dataBalance.Key;
-                data.sector = dataBalance.Sector;
-                data.tractorBeamStart = dataBalance.Tractorbeamstart;
-                data.tractorBeamDuration = dataBalance.Tractorbeamduration;
-                data.hitPartHP = dataBalance.Hitpartshp;
-                string[] burstSequenceIDs = dataBalance.Burstsequences.ConvertGoogleSheetStringToArray();
-                string[] cannonPointIDs = dataBalance.Cannonpoint.ConvertGoogleSheetStringToArray();
+                data.key = balanceData.Key;
+                data.sector = balanceData.Sector;
+                data.tractorBeamStart = balanceData.Tractorbeamstart;
+                data.tractorBeamDuration = balanceData.Tractorbeamduration;
+                data.hitPartHP = balanceData.Hitpartshp;
+                string[] burstSequenceIDs = balanceData.Burstsequences.ConvertGoogleSheetStringToArray();
+                string[] cannonPointIDs = balanceData.Cannonpoint.ConvertGoogleSheetStringToArray();
                 // Cannon IDs are paired with sequence IDs by position, so the cannon list needs at
                 // least as many entries; an unknown sequence key throws.
                 data.cannonBurstSequences = new CannonBurstSequence[burstSequenceIDs.Length];
