@@ -23,14 +23,13 @@ namespace Pelsara.Galaga.Gameplay.Splines
         {
             // The routine has no owner, so it keeps running even if the enemy is despawned during
             // the pause.
-            var pauseRoutine = Routine.Start(PauseRoutine(enemyShip, pauseTime));
+            Routine.Start(PauseRoutine(enemyShip, pauseTime));
         }
 
         private IEnumerator PauseRoutine(EnemyShip enemyShip, float time)
         {
             enemyShip.EnemyShipMovement.CurrentTween.Pause();
-            var waitRoutine = Routine.WaitForSeconds(time);
-            yield return waitRoutine;
+            yield return Routine.WaitForSeconds(time);
             // Toggles the pause rather than forcing play, which assumes the tween is still paused
             // when the wait ends.
             enemyShip.EnemyShipMovement.CurrentTween.TogglePause();
