@@ -186,12 +186,12 @@ namespace Pelsara.Galaga.Gameplay.Sector
         /// </summary>
         public GameplayEvent GetGameplayEventRelativeToCurrent(int steps)
         {
-            int nextEventInEvents = this.eventIndexInSector + steps;
+            int eventIndex = this.eventIndexInSector + steps;
             List<GameplayEvent> gameplayEvents = this.sectorData[sector].GameplayEvents;
 
-            if (nextEventInEvents >= 0 && nextEventInEvents < gameplayEvents.Count)
+            if (eventIndex >= 0 && eventIndex < gameplayEvents.Count)
             {
-                return gameplayEvents[nextEventInEvents];
+                return gameplayEvents[eventIndex];
             }
             else
             {
