@@ -47,7 +47,7 @@ namespace Pelsara.Galaga.Gameplay.Friends
             this.stageBusService.Reference.OnStageStartEvent -= this.ClearMessages;
         }
 
-        private void ClearMessages(StageConfig stagedata)
+        private void ClearMessages(StageConfig stageData)
         {
             this.ClearMessages();
         }
@@ -85,14 +85,14 @@ namespace Pelsara.Galaga.Gameplay.Friends
 		/// <summary>
 		/// Runs whenever the picture finishes loading; once the ship is gone it shows nothing.
 		/// </summary>
-		private void OnFriendImageLoaded(Texture obj)
+		private void OnFriendImageLoaded(Texture texture)
 		{
             if (this.targetEnemyShip == null)
             {
                 return;
             }
 
-            this.rawImage.texture = obj;
+            this.rawImage.texture = texture;
             holder.SetActive(true);
             this.holderRectTransform.DOAnchorPos(SHOW_POSITION, 0.7f).SetEase(Ease.OutBounce);
         }

@@ -54,7 +54,7 @@ namespace Pelsara.Galaga.Gameplay.Friends
         /// <summary>
         /// Beats that arrive while a sequence is running are dropped, not queued.
         /// </summary>
-        private void OnFriendScoreBeaten(FacebookUser beatedUserData)
+        private void OnFriendScoreBeaten(FacebookUser beatenUserData)
         {
             if (this.displaying)
             {
@@ -62,7 +62,7 @@ namespace Pelsara.Galaga.Gameplay.Friends
             }
 
             this.displaying = true;
-            this.displayingUser = beatedUserData;
+            this.displayingUser = beatenUserData;
             // The sequence starts only once the picture has loaded; displaying stays true until
             // that sequence ends.
             this.displayingUser.GetUserProfilePicture(this.OnFriendReadyToBeDisplayed);
@@ -71,14 +71,14 @@ namespace Pelsara.Galaga.Gameplay.Friends
         private void OnFriendReadyToBeDisplayed(Texture friendLoadedTexture)
         {
             this.friendPictureDisplay.texture = friendLoadedTexture;
-            Routine.Start(this.ShowFriendBeatenNumerator(), this);
+            Routine.Start(this.ShowFriendBeatenEnumerator(), this);
         }
 
         /// <summary>
         /// Each delay staggers the slide-ins; the longer wait keeps the message on screen before
         /// the picture shakes.
         /// </summary>
-        private IEnumerator ShowFriendBeatenNumerator()
+        private IEnumerator ShowFriendBeatenEnumerator()
         {
             this.audioService.Reference.PlaySound(this.beatFriendSound, 0d);
             this.ResetElements();

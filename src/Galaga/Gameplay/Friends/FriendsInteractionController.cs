@@ -18,7 +18,7 @@ namespace Pelsara.Galaga.Gameplay.Friends
     public class FriendsInteractionController : MonoBehaviour
     {
         #region Events
-        public delegate void FriendBeatenDelegate(FacebookUser beatedUserData);
+        public delegate void FriendBeatenDelegate(FacebookUser beatenUserData);
         public event FriendBeatenDelegate OnFriendScoreBeatenEvent;
         #endregion
         #region References
@@ -69,17 +69,17 @@ namespace Pelsara.Galaga.Gameplay.Friends
             // A strictly higher score is needed; a tie does not count as beating.
             if (currentPlayerScore > this.nextFriendToBeat.Score)
             {
-                this.FriendBeated();
+                this.FriendBeaten();
                 this.GetNextFriendToBeat();
             }
         }
 
-        private void FriendBeated()
+        private void FriendBeaten()
         {
-            this.DispatchFriendBeatedEvent(this.nextFriendToBeat);
+            this.DispatchFriendBeatenEvent(this.nextFriendToBeat);
         }
 
-        private void DispatchFriendBeatedEvent(FacebookUser userData)
+        private void DispatchFriendBeatenEvent(FacebookUser userData)
         {
             if (OnFriendScoreBeatenEvent != null)
             {
@@ -87,7 +87,7 @@ namespace Pelsara.Galaga.Gameplay.Friends
             }
         }
 
-        private void OnScoresLoadedSuccess(List<FacebookUser> facebookusers)
+        private void OnScoresLoadedSuccess(List<FacebookUser> facebookUsers)
         {
             this.scoresLoaded = true;
         }
