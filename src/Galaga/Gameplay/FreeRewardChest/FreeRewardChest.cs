@@ -80,13 +80,12 @@ namespace Pelsara.Galaga.Gameplay.FreeRewardChest
         {
             ServiceReference<ScoreController> scoreController = new ServiceReference<ScoreController>();
             int playerHighscore = (int)scoreController.Reference.GetPersonalBest();
-            float pontageCoinRandomGenerated = randomCoinsReward * .01f;
+            float randomCoinPercentage = randomCoinsReward * .01f;
 
-            int highscoreToCoinsGenerated = (int)Math.Floor((double)(playerHighscore * freeRewardChestConfig.HighScoreToCoinRatio));
+            int highscoreToCoinsGenerated = (int)Math.Floor(playerHighscore * freeRewardChestConfig.HighScoreToCoinRatio);
 
-            int coinRewardBasedOnHighscore = (int)Math.Floor((double)(highscoreToCoinsGenerated * pontageCoinRandomGenerated));
-            int minHighscoreCoinReward = Math.Max(freeRewardChestConfig.MinimumHighscoreCoinReward, coinRewardBasedOnHighscore);
-            return minHighscoreCoinReward;
+            int coinRewardBasedOnHighscore = (int)Math.Floor(highscoreToCoinsGenerated * randomCoinPercentage);
+            return Math.Max(freeRewardChestConfig.MinimumHighscoreCoinReward, coinRewardBasedOnHighscore);
         }
 
         private void GenerateRandomCoinsAmount()

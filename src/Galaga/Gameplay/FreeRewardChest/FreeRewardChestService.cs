@@ -9,7 +9,7 @@ namespace Pelsara.Galaga.Gameplay.FreeRewardChest
     public class FreeRewardChestService
     {
         #region References
-        private ServiceReference<IPlayerSaveDataService> playerSavedDataService;
+        private ServiceReference<IPlayerSaveDataService> playerSaveDataService;
         #endregion
 
         private FreeRewardChest freeRewardChest;
@@ -22,7 +22,7 @@ namespace Pelsara.Galaga.Gameplay.FreeRewardChest
                 if (this.freeRewardChest == null)
                 {
                     this.freeRewardChest = new FreeRewardChest();
-                    playerSaveData = this.playerSavedDataService.Reference.GetPlayerSaveData();
+                    playerSaveData = this.playerSaveDataService.Reference.GetPlayerSaveData();
                     // A player who has never claimed a chest gets the first one at once.
                     if (playerSaveData.FreeRewardChestData.Claimed == 0)
                     {
