@@ -63,9 +63,9 @@ namespace Pelsara.Galaga.Gameplay.PlayerData
             }
             // Any saved version other than the current one is discarded, so progress is lost on
             // every version bump. This reset raises the new-data event too.
-            if (playerSaveData.VersionNumber != "0.0.0.16")
+            if (playerSaveData.VersionNumber != PlayerSaveData.CURRENT_VERSION)
             {
-                Debug.LogFormat("PlayerSaveData version changed from {0} to {1}, resetting PlayerSaveData", playerSaveData.VersionNumber, "0.0.0.16");
+                Debug.LogFormat("PlayerSaveData version changed from {0} to {1}, resetting PlayerSaveData", playerSaveData.VersionNumber, PlayerSaveData.CURRENT_VERSION);
                 isNewPlayerData = true;
                 playerSaveData = CreateNewPlayerSaveData();
             }
