@@ -72,10 +72,6 @@ namespace Pelsara.Galaga.Gameplay {
         private DamageTriggerController damageTriggerController;
         private bool canRevive;
 
-        /// <summary>
-        /// Never read or assigned here; only gameOverRoutine is used by the death handling.
-        /// </summary>
-        private Routine gameOveRoutine = null;
         private Routine gameOverRoutine = null;
 
         public bool CanRevive {
