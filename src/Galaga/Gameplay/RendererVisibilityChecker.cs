@@ -9,16 +9,16 @@ namespace Pelsara.Galaga.Gameplay
     [RequireComponent(typeof(Renderer))]
     public class RendererVisibilityChecker : MonoBehaviour
     {
-        public event VoidDelegate OnBecomeVisibileForTheFirstTimeEvent;
+        public event VoidDelegate OnBecomeVisibleForTheFirstTimeEvent;
         public event VoidDelegate OnBecomeInvisibleAfterBeingVisibleEvent;
         public event VoidDelegate OnBecomeInvisibleEvent;
         public event VoidDelegate OnBecomeVisibleEvent;
         public event BoolDelegate OnVisibilityChangeEvent;
 
-        private bool haveBeingVisible = false;
-        public bool HaveBeingVisible
+        private bool hasBeenVisible = false;
+        public bool HasBeenVisible
         {
-            get { return haveBeingVisible; }
+            get { return hasBeenVisible; }
         }
 
         private bool isVisible = false;
@@ -33,7 +33,7 @@ namespace Pelsara.Galaga.Gameplay
         /// </summary>
         private void OnEnable()
         {
-            haveBeingVisible = false;
+            hasBeenVisible = false;
         }
 
         /// <summary>
@@ -45,11 +45,11 @@ namespace Pelsara.Galaga.Gameplay
             if (!gameObject.activeSelf || !gameObject.activeInHierarchy)
                 return;
             // The first-time event goes out before the general visible and change events.
-            if (!haveBeingVisible)
+            if (!hasBeenVisible)
             {
-                DispatchOnBecomeVisibileForTheFirstTime();
+                DispatchOnBecomeVisibleForTheFirstTime();
             }
-            haveBeingVisible = true;
+            hasBeenVisible = true;
             isVisible = true;
             DispatchOnBecomeVisible();
             DispatchOnVisibilityChangeEvent();
@@ -61,7 +61,7 @@ namespace Pelsara.Galaga.Gameplay
                 return;
             // Objects that go invisible without ever having been seen skip this event but still
             // get the general invisible and change events.
-            if (haveBeingVisible)
+            if (hasBeenVisible)
             {
                 DispatchOnBecomeInvisibleAfterBeingVisibleEvent();
             }
@@ -88,10 +88,10 @@ namespace Pelsara.Galaga.Gameplay
                 OnBecomeInvisibleAfterBeingVisibleEvent();
         }
 
-        private void DispatchOnBecomeVisibileForTheFirstTime()
+        private void DispatchOnBecomeVisibleForTheFirstTime()
         {
-            if (OnBecomeVisibileForTheFirstTimeEvent != null)
-                OnBecomeVisibileForTheFirstTimeEvent();
+            if (OnBecomeVisibleForTheFirstTimeEvent != null)
+                OnBecomeVisibleForTheFirstTimeEvent();
         }
 
         private void DispatchOnBecomeVisible()
@@ -105,7 +105,7 @@ namespace Pelsara.Galaga.Gameplay
         /// </summary>
         public void Clear()
         {
-            haveBeingVisible = false;
+            hasBeenVisible = false;
         }
 
         public delegate void VoidDelegate();
