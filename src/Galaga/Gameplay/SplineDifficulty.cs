@@ -25,27 +25,27 @@ namespace Pelsara.Galaga.Gameplay
             {
                 return;
             }
-            var temp = shootingPoints.Split(',');
-            activeShootingPoints = new int[temp.Length];
-            for (int i = 0; i < temp.Length; i++)
+            var shootingPointsString = shootingPoints.Split(',');
+            activeShootingPoints = new int[shootingPointsString.Length];
+            for (int i = 0; i < shootingPointsString.Length; i++)
             {
                 // int.Parse throws on blank or non-numeric entries, so "1,,3" fails. Surrounding
                 // spaces are accepted.
-                activeShootingPoints[i] = int.Parse(temp[i]);
+                activeShootingPoints[i] = int.Parse(shootingPointsString[i]);
             }
         }
 
-        public void SetDivingPoints(string targetDiveEventsSplinePoins)
+        public void SetDivingPoints(string divingPoints)
         {
-            if (string.IsNullOrEmpty(targetDiveEventsSplinePoins))
+            if (string.IsNullOrEmpty(divingPoints))
             {
                 return;
             }
-            var temp = targetDiveEventsSplinePoins.Split(',');
-            activeDivingPoints = new int[temp.Length];
-            for (int i = 0; i < temp.Length; i++)
+            var divingPointsString = divingPoints.Split(',');
+            activeDivingPoints = new int[divingPointsString.Length];
+            for (int i = 0; i < divingPointsString.Length; i++)
             {
-                activeDivingPoints[i] = int.Parse(temp[i]);
+                activeDivingPoints[i] = int.Parse(divingPointsString[i]);
             }
         }
 

@@ -64,13 +64,13 @@ namespace Pelsara.Galaga.Gameplay
                 PickUpType.FireRate,
             };
 
-            float failSaveTime = 0f;
+            float failSafeTime = 0f;
             DamageTriggerController damageTriggerController = gameplayController.Reference.DamageTriggerController;
             // Waits at most 5 seconds for triggers aimed at the player, so leaked triggers cannot
             // block the end of the stage.
-            while (damageTriggerController.GetNumberOfDamageTriggers(DamageableType.Player) != 0 && failSaveTime < MAX_TIME_TO_WAIT_ON_DAMAGETRIGGERS)
+            while (damageTriggerController.GetNumberOfDamageTriggers(DamageableType.Player) != 0 && failSafeTime < MAX_TIME_TO_WAIT_ON_DAMAGETRIGGERS)
             {
-                failSaveTime += Time.deltaTime;
+                failSafeTime += Time.deltaTime;
                 yield return null;
             }
 
