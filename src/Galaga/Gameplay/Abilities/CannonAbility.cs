@@ -47,8 +47,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
 
         private BaseBullet CreateBullet(Vector3 position, GameplayPoolType bulletType)
         {
-            var bullet = SimplePool.SpawnType<GameplayPoolType>(bulletType, position).GetComponent<BaseBullet>();
-            return bullet;
+            return SimplePool.SpawnType<GameplayPoolType>(bulletType, position).GetComponent<BaseBullet>();
         }
 
         protected void Shoot()

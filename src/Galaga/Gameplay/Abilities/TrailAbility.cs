@@ -41,7 +41,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
         {
             nodes = new List<TrailNode>();
 
-            trailPlacementRoutine = Pelsara.Framework.Routines.Routine.Start(TrailPlacementEnumerator(), this);
+            trailPlacementRoutine = Routine.Start(TrailPlacementEnumerator(), this);
 
             trailLoopAudioPlayer = audioService.Reference.PlaySound(trailLoopSound);
         }
@@ -55,16 +55,16 @@ namespace Pelsara.Galaga.Gameplay.Abilities
 
             // Squared distances are compared so no square root is taken per frame; 15 units
             // becomes 225.
-            float sqrtNodeDistance = (nodeDistance * nodeDistance);
+            float sqrNodeDistance = (nodeDistance * nodeDistance);
 
             while (true)
             {
-                float sqrtDistance = (activeTrailNode.transform.position - playerShip.transform.position).sqrMagnitude;
+                float sqrDistance = (activeTrailNode.transform.position - playerShip.transform.position).sqrMagnitude;
 
 
                 // A new node is dropped each time the ship gets nodeDistance away from the last
                 // one.
-                if (sqrtDistance >= sqrtNodeDistance)
+                if (sqrDistance >= sqrNodeDistance)
                 {
                     TrailNode newNode = GetTrailNode(playerShip.transform.position);
                     newNode.SetConnection(playerShip.transform);

@@ -36,7 +36,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
 
         public void SetSelfDestruction(float duration, Action<TrailNode> onSelfDestruct)
         {
-            selfDestructRoutine = Pelsara.Framework.Routines.Routine.WaitForSeconds(duration, () =>
+            selfDestructRoutine = Routine.WaitForSeconds(duration, () =>
             {
                 SelfDestruct(onSelfDestruct);
             });
