@@ -10,7 +10,7 @@ namespace Pelsara.Galaga.Gameplay.Ship
         /// <summary>
         ///    Hit by player ship.
         /// </summary>
-        /// <param name="playerShip"> The player shop hitting this ship. </param>
+        /// <param name="playerShip"> The player ship hitting this ship. </param>
         void HitByPlayerShip( PlayerShip playerShip );
     }
 }

@@ -128,7 +128,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy
 				return false;
 			}
 
-			float closestPosition = float.PositiveInfinity;
+			float closestDistance = float.PositiveInfinity;
 
 			foreach ( KeyValuePair<Enemy.Type, List<EnemyShip>> pair in this.aliveEnemies )
 			{
@@ -138,13 +138,13 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy
 					// Squared distance is enough to compare and avoids a square root.
 					float distanceCheck = ( ship.transform.position - worldPosition ).sqrMagnitude;
 
-					if ( distanceCheck < closestPosition )
+					if ( distanceCheck < closestDistance )
 					{
 						// Visibility is checked only for ships nearer than the best so far.
 						// Returns false when no ship is visible, even if some are alive.
 						if ( ship.RendererVisibilityChecker.IsVisible )
 						{
-							closestPosition = distanceCheck;
+							closestDistance = distanceCheck;
 							closestEnemy	= ship;
 						}
 					}

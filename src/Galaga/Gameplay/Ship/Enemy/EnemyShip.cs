@@ -22,7 +22,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy
 	[RequireComponent(typeof(EnemyShipMovement))]
 	public class EnemyShip : BaseShip
 	{
-		public delegate void ShipDestroyedDelegate( EnemyShip enemyShip, global::Pelsara.Galaga.Gameplay.Ship.Enemy.Enemy.RemoveCause removeCause );
+		public delegate void ShipDestroyedDelegate( EnemyShip enemyShip, Enemy.RemoveCause removeCause );
 		public event ShipDestroyedDelegate OnShipDestroyedEvent;
 
 		[SerializeField] private float speed		= 90;
@@ -34,7 +34,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy
 		/// </summary>
 		private float currentSpeed;
 
-		[SerializeField] private global::Pelsara.Galaga.Gameplay.Ship.Enemy.Enemy.Type type;
+		[SerializeField] private Enemy.Type type;
 
 		[SerializeField] private List<GameObject> rankExplosions;
 

@@ -24,13 +24,12 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy.Actions
 
             enemyShip.transform.SetParent(attachedSlot.transform);
 
-            // Despite the name, this is a position offset of 20 units toward -z, used as a way
-            // point.
-            Vector3 targetRotation = new Vector3(0, 0, -20f);
+            // A position offset of 20 units toward -z, used as a way point.
+            Vector3 approachOffset = new Vector3(0, 0, -20f);
             Vector3[] path = new Vector3[]
             {
-                enemyShip.transform.localPosition-targetRotation,
-                targetRotation,
+                enemyShip.transform.localPosition-approachOffset,
+                approachOffset,
                 new Vector3(0,0,0)
             };
 
