@@ -61,9 +61,9 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
 
             // Subscribing here needs the gameplay service and its state machine to exist by Start;
             // OnDestroy assumes the same.
-            var portalState = gameplayService.Reference.PlayStateMachine.GetState<IntroPlayState>();
-            portalState.OnEnterEvent += OnIntroEnter;
-            portalState.OnExitEvent += OnIntroExit;
+            var introState = gameplayService.Reference.PlayStateMachine.GetState<IntroPlayState>();
+            introState.OnEnterEvent += OnIntroEnter;
+            introState.OnExitEvent += OnIntroExit;
 
             gameplayService.Reference.Player.OnPlayerRevivedEvent += OnPlayerRevived;
             gameplayService.Reference.Player.OnPlayerDiedEvent += OnPlayerDied;
@@ -101,9 +101,9 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
 
         private void OnDestroy()
         {
-            var portalState = gameplayService.Reference.PlayStateMachine.GetState<IntroPlayState>();
-            portalState.OnEnterEvent -= OnIntroEnter;
-            portalState.OnExitEvent -= OnIntroExit;
+            var introState = gameplayService.Reference.PlayStateMachine.GetState<IntroPlayState>();
+            introState.OnEnterEvent -= OnIntroEnter;
+            introState.OnExitEvent -= OnIntroExit;
 
             gameplayService.Reference.Player.OnPlayerRevivedEvent -= OnPlayerRevived;
             gameplayService.Reference.Player.OnPlayerDiedEvent -= OnPlayerDied;
@@ -146,7 +146,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
             // The plane is y = 0. If the ray runs parallel to it, distance comes back 0 and the
             // point falls back to the ray origin.
             inputXZPlane.Raycast(ray, out var distance);
-            var point = (ray.GetPoint(distance));
+            var point = ray.GetPoint(distance);
             var screenPoint = point + fingerOffset;
             // With strength 0 the ship follows the finger; with strength 1 it goes to lerpedOffset
             // instead.
@@ -154,8 +154,8 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
 
             // Caps travel at moveSpeed units per second, so a fast finger is not matched
             // instantly.
-            var target = (Vector3.MoveTowards(transform.position, lerpedPosition, moveSpeed * Time.deltaTime));
-            transform.position = (CheckBoundaries(target));
+            var target = Vector3.MoveTowards(transform.position, lerpedPosition, moveSpeed * Time.deltaTime);
+            transform.position = CheckBoundaries(target);
         }
 
         /// <summary>
@@ -191,11 +191,11 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
 
             if (hit)
             {
-                var eventPos = fieldService.Reference.GetScreenPosition(position);
-                newPosition.x = eventPos.x;
-                newPosition.z = eventPos.z;
+                var worldPosition = fieldService.Reference.GetScreenPosition(position);
+                newPosition.x = worldPosition.x;
+                newPosition.z = worldPosition.z;
             }
-            return (newPosition);
+            return newPosition;
         }
 
         public void UpdateLerpedOffset(Vector3 offsetPosition, float strength)
@@ -204,14 +204,14 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
             lerpedOffsetValue = strength;
         }
 
-        public void UpdateFingerOffset(Vector3 vector3)
+        public void UpdateFingerOffset(Vector3 offset)
         {
-            fingerOffset = vector3;
+            fingerOffset = offset;
         }
 
-        public void LockPlayerMovement(bool active)
+        public void LockPlayerMovement(bool locked)
         {
-            playerMovementLocked = active;
+            playerMovementLocked = locked;
         }
 
         public void MoveBackToStartPosition(Action onComplete)
@@ -230,7 +230,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Player
             // If moveSpeed is 0 the loop never ends.
             while (Vector3.SqrMagnitude(transform.position - targetPosition) > 0.1f)
             {
-                transform.position = (Vector3.MoveTowards(transform.position, targetPosition, moveSpeed * Time.deltaTime));
+                transform.position = Vector3.MoveTowards(transform.position, targetPosition, moveSpeed * Time.deltaTime);
                 yield return null;
             }
             transform.position = targetPosition;
