@@ -98,8 +98,7 @@ namespace Pelsara.Galaga.Gameplay.Damage
         private BaseBullet CreateBullet(Vector3 position, GameplayPoolType bulletType)
         {
             // The spawn rotation is unused, because Shoot sets the real rotation afterwards.
-            BaseBullet bullet = SimplePool.SpawnType(bulletType, position, default(Quaternion)).GetComponent<BaseBullet>();
-            return bullet;
+            return SimplePool.SpawnType(bulletType, position, default(Quaternion)).GetComponent<BaseBullet>();
         }
 
         private void PlayFireSound()

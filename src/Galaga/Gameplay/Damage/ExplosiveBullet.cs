@@ -66,14 +66,14 @@ namespace Pelsara.Galaga.Gameplay.Damage
 
         private void OnDrawGizmos()
         {
-            Color temp = Gizmos.color;
+            Color oldColor = Gizmos.color;
             Gizmos.color = Color.yellow;
             
             // Falls back to the transform so the editor gizmo still draws when no centre is set.
             Vector3 gizmoPosition = (explosionCenter != null) ? explosionCenter.position : transform.position;
 
             Gizmos.DrawWireSphere(gizmoPosition, explosionRadius);
-            Gizmos.color = temp;
+            Gizmos.color = oldColor;
 
         }
 

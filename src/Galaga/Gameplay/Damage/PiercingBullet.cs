@@ -76,8 +76,7 @@ namespace Pelsara.Galaga.Gameplay.Damage
             }
             else
             {
-                float duration = pierceEffectDuration;
-                SimplePool.SpawnType(pierceEffect, transform.position, default(Quaternion), duration);
+                SimplePool.SpawnType(pierceEffect, transform.position, default(Quaternion), pierceEffectDuration);
             }
         }
 

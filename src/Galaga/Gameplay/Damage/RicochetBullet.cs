@@ -100,12 +100,12 @@ namespace Pelsara.Galaga.Gameplay.Damage
 
         private bool IsBulletOutOfScreenAndBounce(ref Vector3 forwardDirection)
         {
-            Vector3 cachedPosition = Camera.main.WorldToViewportPoint(transform.position);
+            Vector3 viewportPosition = Camera.main.WorldToViewportPoint(transform.position);
 
             bool isOutOfScreen = false;
 
             //Check X extremes
-            if (cachedPosition.x < 0f || cachedPosition.x > 1f)
+            if (viewportPosition.x < 0f || viewportPosition.x > 1f)
             {
                 // Reflects across the vertical edge, flipping x.
                 forwardDirection.x = -forwardDirection.x;
@@ -113,7 +113,7 @@ namespace Pelsara.Galaga.Gameplay.Damage
             }
 
             //Check Y extremes
-            if (cachedPosition.y < 0f || cachedPosition.y > 1f)
+            if (viewportPosition.y < 0f || viewportPosition.y > 1f)
             {
                 // The game plays on the XZ plane, so the top and bottom edges flip z, not y.
                 forwardDirection.z = -forwardDirection.z;
@@ -143,13 +143,13 @@ namespace Pelsara.Galaga.Gameplay.Damage
 
             // The two perpendiculars on the XZ plane, one to the left and one to the right of
             // travel.
-            Vector3 normalX = new Vector3(-direction.z, 0, direction.x);
-            Vector3 normalZ = new Vector3(direction.z, 0, -direction.x);
+            Vector3 leftNormal = new Vector3(-direction.z, 0, direction.x);
+            Vector3 rightNormal = new Vector3(direction.z, 0, -direction.x);
 
             // Bends toward a random side by up to maxAngle/180 of the way to the perpendicular; at
             // 180 that can be fully sideways.
             direction = Vector3.Lerp(direction,
-                ((Random.value > 0.5f) ? normalX : normalZ), Random.value * (maxDeflectionAngle / 180f));
+                ((Random.value > 0.5f) ? leftNormal : rightNormal), Random.value * (maxDeflectionAngle / 180f));
 
             transform.forward = direction;
         }
