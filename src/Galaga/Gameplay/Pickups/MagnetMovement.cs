@@ -13,7 +13,7 @@ namespace Pelsara.Galaga.Gameplay.Pickups
         private PickUpMovement originalMovement;
         
         private float attractionSpeed = 300f;
-        private float magnitude;
+        private float remainingDistance;
         
         
         public MagnetMovement(PickUp pickUp, PlayerShip playerShip, PickUpMovement originalMovement) : base(pickUp)
@@ -22,7 +22,7 @@ namespace Pelsara.Galaga.Gameplay.Pickups
             this.originalMovement = originalMovement;
             // The start distance is a budget that shrinks by attractionSpeed every frame. At 600
             // units away it runs out after 2 seconds, and then the pickup snaps onto the ship.
-            magnitude = (playerShip.transform.position-pickUp.transform.position).magnitude;
+            remainingDistance = (playerShip.transform.position-pickUp.transform.position).magnitude;
         }
 
         public override void UpdateVelocity()
@@ -30,17 +30,17 @@ namespace Pelsara.Galaga.Gameplay.Pickups
             if (pickUp.Active && !playerShip.Health.IsDead)
             {
 
-                magnitude -= attractionSpeed * Time.deltaTime;
-                if (magnitude > 0)
+                remainingDistance -= attractionSpeed * Time.deltaTime;
+                if (remainingDistance > 0)
                 {
                     var diff = playerShip.transform.position - pickUp.transform.position;
-                    float speedSq = diff.sqrMagnitude;
+                    float sqrDistance = diff.sqrMagnitude;
                 
                     // Within sqrt(0.1), about 0.32 units, the previous velocity is kept, avoiding
                     // division by a near-zero length.
-                    if (speedSq > 0.1f)
+                    if (sqrDistance > 0.1f)
                     {
-                        velocity = diff / Mathf.Sqrt(speedSq) * attractionSpeed;
+                        velocity = diff / Mathf.Sqrt(sqrDistance) * attractionSpeed;
                     }
                 }
                 else

@@ -43,7 +43,7 @@ namespace Pelsara.Galaga.Gameplay.Pickups
 
         private float lifePercent;
         private bool isHidden;
-        private float flickPickUpWait;
+        private float flickerTime;
 
 
         public delegate void OnPickUpDelegate(PickUp pickup);
@@ -76,7 +76,7 @@ namespace Pelsara.Galaga.Gameplay.Pickups
             active = true;
             lifeTime = 0;
             isHidden = false;
-            flickPickUpWait = 0;
+            flickerTime = 0;
             OnFlickerShow();
             if (type == PickUpType.HyperSpaceCoins)
             {
@@ -156,8 +156,8 @@ namespace Pelsara.Galaga.Gameplay.Pickups
             lifePercent = lifeTime / MaxLifeTime;
             if (lifePercent > LIFETIME_PERCENT_FLICKER)
             {
-                flickPickUpWait += Time.deltaTime;
-                bool shouldHide = (flickPickUpWait % (FLICKER_INTERVAL * 2f)) < FLICKER_INTERVAL;
+                flickerTime += Time.deltaTime;
+                bool shouldHide = (flickerTime % (FLICKER_INTERVAL * 2f)) < FLICKER_INTERVAL;
                 if (shouldHide != isHidden)
                 {
                     isHidden = shouldHide;
