@@ -12,7 +12,7 @@ namespace Pelsara.Galaga.Gameplay.Effect
 		private bool playUnscaled = false;
 		private float lastTime = 0.0f;
 		
-		#region Extenal_API
+		#region External_API
 		
 		public void Play ()
 		{

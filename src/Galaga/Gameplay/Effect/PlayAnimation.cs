@@ -23,23 +23,23 @@ namespace Pelsara.Galaga.Gameplay.Effect
 		public float PlayAndReturnClipLength (string clipName, float blendTime = 0f)
 		{
 			Animation [] targets = Animations;
-			float totalTime = 0.0f;
+			float maxLength = 0.0f;
 			foreach (Animation target in targets)
 			{
-				foreach (AnimationState test in target)
+				foreach (AnimationState state in target)
 				{
-					if (test.name.EndsWith(clipName))
+					if (state.name.EndsWith(clipName))
 					{
-						Play (target, test, blendTime);
-						float testLength = test.length;
-						if (totalTime < testLength)
+						Play (target, state, blendTime);
+						float clipLength = state.length;
+						if (maxLength < clipLength)
 						{
-							totalTime = testLength;
+							maxLength = clipLength;
 						}
 					}
 				}
 			}
-			return totalTime;
+			return maxLength;
 		}
 		
 		private void Play (Animation animation, AnimationState state, float blendTime)

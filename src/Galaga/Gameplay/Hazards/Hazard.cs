@@ -29,8 +29,8 @@ namespace Pelsara.Galaga.Gameplay.Hazards
         private void OnTriggerEnterEvent(TriggerVolume volume, Collider collider)
         {
             // Hits every IHitByHazard on the entered collider and its active children.
-            var objects = collider.GetComponentsInChildren<IHitByHazard>();
-            foreach (var hitByHazard in objects)
+            var targets = collider.GetComponentsInChildren<IHitByHazard>();
+            foreach (var hitByHazard in targets)
             {
                 hitByHazard.HitByHazard(this);
             }
