@@ -142,7 +142,7 @@ namespace Pelsara.Galaga.Gameplay.Cheat
 		public static void SpawnTwin()
 		{
 			ServiceLocator.ServiceReference<GameplayController> gameplayService = new ServiceLocator.ServiceReference<GameplayController>();
-			EnemyShip twin = gameplayService.Reference.EnemyManager.SpawnEnemy(global::Pelsara.Galaga.Gameplay.Ship.Enemy.Enemy.Type.SpecialCommander);
+			EnemyShip twin = gameplayService.Reference.EnemyManager.SpawnEnemy(Enemy.Type.SpecialCommander);
 			Splines.Spline spline = gameplayService.Reference.SplineController.GetSpline(Vector3.zero, Vector3.zero, "FS_Friend");
 			twin.transform.position = spline.CachedWorldPosition[0];
 			twin.transform.eulerAngles = Vector3.zero;
