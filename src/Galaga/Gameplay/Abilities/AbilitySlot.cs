@@ -21,7 +21,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
         public void AddPickup()
         {
             // There is no upper bound; pickups keep counting past the threshold until Reset.
-            ++(pickups);
+            ++pickups;
             DispatchOnPickupCountChangedEvent();
         }
         

@@ -55,7 +55,7 @@ namespace Pelsara.Galaga.Gameplay.Abilities
 
             // Squared distances are compared so no square root is taken per frame; 15 units
             // becomes 225.
-            float sqrNodeDistance = (nodeDistance * nodeDistance);
+            float sqrNodeDistance = nodeDistance * nodeDistance;
 
             while (true)
             {
