@@ -1,4 +1,5 @@
 using Pelsara.Framework.Core.ServiceLocator;
+using Pelsara.Framework.Routines;
 using System.Collections;
 using UnityEngine;
 
@@ -41,7 +42,7 @@ namespace Pelsara.Galaga.Gameplay.Damage
                 OnTriggerEnterEvent(null, collidersInRange[i]);
             }
 
-            Pelsara.Framework.Routines.Routine.Start(ExplosionEnumerator(), this);
+            Routine.Start(ExplosionEnumerator(), this);
 
             if(visuals != null)
             {

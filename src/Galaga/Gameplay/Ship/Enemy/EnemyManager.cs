@@ -1,6 +1,7 @@
 using Pelsara.Framework.Core.ServiceLocator;
 using Pelsara.Galaga.Pooling;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 
 namespace Pelsara.Galaga.Gameplay.Ship.Enemy
@@ -71,7 +72,7 @@ namespace Pelsara.Galaga.Gameplay.Ship.Enemy
 			int result = 0;
 			foreach ( KeyValuePair<Enemy.Type, List<EnemyShip>> pair in this.aliveEnemies )
 			{
-				if ( System.Linq.Enumerable.Contains( targetTypes, pair.Key ) )
+				if ( targetTypes.Contains( pair.Key ) )
 				{
 					result += pair.Value.Count;
 				}
